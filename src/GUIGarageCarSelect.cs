@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Random = UnityEngine.Random;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Carousel of vehicle previews; each selection sets a camera z as that vehicle's camZoom factor
+/// times the starting z.
+/// </summary>
+public class GUIGarageCarSelect : MonoBehaviour
+{
+    public HorizontalScrollSnap scrollSnap;
+    public List<CONSkinnerController> carSkinners;
+    [SerializeField] private float[] customScales;
+    [SerializeField] private Camera cam;
+
+    [SerializeField] public List<float> camZoom;
+
+    [SerializeField] private bool enableZoom;
+    private float originalZoom, currentZoom, currentPosition;
+    private float velOfCam;
+    [SerializeField] private float timeDampingZoom = 0.3f;
+
+    public void Init(GameObject[] gos)
+    {
+        if (cam != null)
+        {
+            // The starting camera z is the base all zoom factors multiply.
+            originalZoom = currentPosition = currentZoom = cam.transform.position.z;
+        }
+
+        for (int i = 0; i < gos.Length; i++)
+        {
+            var einst = Object.Instantiate(gos[i]);
+            // Previews are display-only: driving input, motion and stabilising are turned off and
+            // effects stopped.
+            einst.GetComponent<IControllsVehicle>().Enable = false;
+            einst.transform.rotation = Quaternion.Euler(0f, -45f, 0f);
+            einst.GetComponent<Rigidbody>().velocity = Vector3.zero;
+            einst.GetComponent<CONVehicleController>().useStabiliing = false;
+            carSkinners.Add(einst.GetComponent<CONSkinnerController>());
+            var pieffs = einst.GetComponentsInChildren<ParticleSystem>(true);
+            if (pieffs != null)
+            {
+                for (int j = 0; j < pieffs.Length; j++)
+                {
+                    pieffs[j].Stop();
+                }
+            }
+
+            var scale = 1f;
+            // Vehicles without an entry in customScales use scale 1.
+            if (customScales.Length > i)
+            {
+                scale = customScales[i];
+            }
+
+            var nGo = scrollSnap.AddIco(einst, scale);
+            Helpers.SetOnGround(einst.transform, einst.transform.position);
+            Debug.Log(nGo.name);
+            // Pads camZoom with 1 so every vehicle index has a factor, which keeps the lookups in
+            // the zoom handlers in range.
+            if (camZoom.Count <= i)
+            {
+                camZoom.Add(1f);
+            }
+        }
+
+        scrollSnap.Init();
+
+        if (cam != null)
+        {
+            // Zoom handlers are hooked only when a camera is set, since they use cam.
+            scrollSnap.OnChangeImmediate += SetCamImmediate;
+            scrollSnap.OnChange += CamChange;
+        }
+    }
+
+    private void SetCamImmediate(int obj)
+    {
+        var vz = cam.transform.position;
+        // E.g. a starting z of -10 and a factor of 1.5 place the camera at z -15.
+        vz.z = currentZoom = originalZoom * camZoom[obj];
+        cam.GetComponent<PositionComponent>().Position = vz;
+    }
+
+    private void Update()
+    {
+        if (enableZoom)
+        {
+            // Eases toward the target zoom over about timeDampingZoom seconds; velOfCam carries
+            // the speed between frames.
+            currentPosition = Mathf.SmoothDamp(currentPosition, currentZoom, ref velOfCam, timeDampingZoom);
+        }
+        else
+        {
+            // Without zoom, the current camera z is mirrored, so cam must be set in that case.
+            currentPosition = cam.transform.position.z;
+        }
+    }
+
+    private void CamChange(int obj)
+    {
+        // Only the target changes here; Update moves currentPosition toward it gradually.
+        currentZoom = originalZoom * camZoom[obj];
+    }
+
+
+    public float OriginalZoom => originalZoom;
+    public float CurrentZoom => currentZoom;
+    public float CurrentPosition => currentPosition;
+}

@@ -1,0 +1,20 @@
+using UnityEngine.UI;
+using Mono.Xml;
+using UnityEngine;
+
+
+
+/// <summary>
+/// Deactivates its own GameObject once, when play starts.
+/// </summary>
+public class IOSObject : MonoBehaviour {
+    
+    void Start () {
+        // Start runs only while active, so this never repeats.
+        this.gameObject.SetActive(false);
+    }
+    
+    void Update () {
+    
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+/// <summary>
+/// Empty marker; its presence alone marks an object as in use.
+/// </summary>
+public class ObjectIsUse : MonoBehaviour
+{
+}
