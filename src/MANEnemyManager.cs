@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Helpers = Lorvizo.Helpers;
 
 /// <summary>
 /// Tracks live enemies, hands them targets, groups deaths into multi-kill events and drops rewards

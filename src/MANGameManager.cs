@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using CnControls;
 using Lorvizo.GameManager;
-using Lorvizo.Init;
 using UnityEngine.SceneManagement;
 
 /// <summary>

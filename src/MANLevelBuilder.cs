@@ -1,7 +1,5 @@
 using UnityEngine;
 using Lorvizo.GameManager;
-using Lorvizo.Init;
-using Lorvizo.Utils;
 using UnityEngine.SceneManagement;
 
 

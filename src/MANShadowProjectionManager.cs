@@ -1,6 +1,5 @@
 using FastShadowReceiver;
 using UnityEngine;
-using WindWrapper;
 
 
 public class MANShadowProjectionManager : MonoBehaviour

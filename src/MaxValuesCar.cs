@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UnityEngine.Networking;
 using Newtonsoft.Json;
 using SmartLocalization;
 using UnityEngine.SceneManagement;

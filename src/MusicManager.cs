@@ -1,6 +1,5 @@
 using UnityEngine;
 using Lorvizo.Audio;
-using Lorvizo.Core;
 
 /// <summary>
 /// Music manager.

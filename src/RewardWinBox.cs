@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Shows the end-of-level reward chests one at a time; the chest index comes from the level's saved

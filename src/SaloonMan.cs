@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using HedgehogTeam.EasyTouch;
-using Lorvizo.MAN;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Lorvizo.Modular.AssetGlobalSaver;
 using System;
 using System.Linq;
 using UnityEngine.EventSystems;

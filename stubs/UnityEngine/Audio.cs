@@ -1,0 +1,81 @@
+// Stand-in for Unity's engine: audio as plain state. A source plays for its clip's length of
+// unscaled game time (forever when looping); nothing is heard.
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        // A placeholder clip (the sound itself is not here) lasts one second.
+        public float length { get; internal set; } = 1f;
+        public int samples { get { return (int)(length * frequency); } }
+        public int frequency { get { return 44100; } }
+        public int channels { get { return 2; } }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public float pitch = 1f;
+        public bool loop;
+        public bool mute;
+        public bool playOnAwake = true;
+        public float spatialBlend;
+        public int priority = 128;
+        public float minDistance = 1f;
+        public float maxDistance = 500f;
+
+        private bool playing;
+        private bool paused;
+        private float startTime;
+        private float pausedAt;
+
+        private float Elapsed { get { return paused ? pausedAt : Time.unscaledTime - startTime; } }
+
+        public bool isPlaying
+        {
+            get { return playing && !paused && clip != null && (loop || Elapsed < clip.length); }
+        }
+
+        public float time
+        {
+            get { return playing && clip != null ? (loop && clip.length > 0f ? Elapsed % clip.length : Mathf.Min(Elapsed, clip.length)) : 0f; }
+            set { startTime = Time.unscaledTime - value; pausedAt = value; }
+        }
+
+        private void OnEnable()
+        {
+            if (playOnAwake && clip != null) Play();
+        }
+
+        private void OnDisable() { Stop(); }
+
+        public void Play() { PlayDelayed(0f); }
+        public void PlayDelayed(float delay)
+        {
+            playing = true;
+            paused = false;
+            startTime = Time.unscaledTime + delay;
+        }
+        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public void Stop() { playing = false; paused = false; }
+        public void Pause()
+        {
+            if (!playing || paused) return;
+            pausedAt = Elapsed;
+            paused = true;
+        }
+        public void UnPause()
+        {
+            if (!paused) return;
+            paused = false;
+            startTime = Time.unscaledTime - pausedAt;
+        }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
+    }
+}

@@ -1,0 +1,382 @@
+// Stand-in for Unity's engine: cameras, canvases, renderers, materials, textures and culling as plain
+// state; nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay = 0,
+        ScreenSpaceCamera = 1,
+        WorldSpace = 2
+    }
+
+    public enum CameraClearFlags
+    {
+        Skybox = 1,
+        SolidColor = 2,
+        Depth = 3,
+        Nothing = 4
+    }
+
+    public enum TextureFormat
+    {
+        Alpha8 = 1,
+        RGB24 = 3,
+        RGBA32 = 4,
+        ARGB32 = 5
+    }
+
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60f;
+        public bool orthographic;
+        public float orthographicSize = 5f;
+        public float nearClipPlane = 0.3f;
+        public float farClipPlane = 1000f;
+        public float depth;
+        public int cullingMask = -1;
+        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+
+        public RenderTexture targetTexture { get; set; }
+
+        // The first enabled camera tagged MainCamera, else the first enabled camera.
+        public static Camera main
+        {
+            get
+            {
+                Camera[] all = Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
+                return all.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? all.FirstOrDefault();
+            }
+        }
+
+        public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
+        public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
+        public float aspect { get { return pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; } }
+
+        // Nothing is drawn: when the camera is enabled or told to render, the scripts on it get
+        // OnRenderImage once with a blank frame of the camera's size.
+        private void OnEnable() { Render(); }
+        public void Render()
+        {
+            RenderTexture source = new RenderTexture(pixelWidth, pixelHeight, 24) { name = name };
+            Type[] args = { typeof(RenderTexture), typeof(RenderTexture) };
+            foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+            {
+                MethodInfo m = mb.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
+                try
+                {
+                    m?.Invoke(mb, new object[] { source, targetTexture });
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException);
+                }
+            }
+        }
+
+        // Half height of the view at distance 1 (perspective) or in world units (orthographic).
+        private float HalfHeight { get { return orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float h = orthographic ? HalfHeight : HalfHeight * local.z;
+            if (Mathf.Abs(h) < 1e-6f) h = 1e-6f;
+            return new Vector3(0.5f + local.x / (2f * h * aspect), 0.5f + local.y / (2f * h), local.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 v = WorldToViewportPoint(position);
+            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            float h = orthographic ? HalfHeight : HalfHeight * position.z;
+            Vector3 local = new Vector3((position.x - 0.5f) * 2f * h * aspect, (position.y - 0.5f) * 2f * h, position.z);
+            return transform.position + transform.rotation * local;
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
+        }
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+            Vector3 dir = orthographic ? transform.forward : near - transform.position;
+            return new Ray(near, dir);
+        }
+    }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
+        public int sortingOrder;
+        public float scaleFactor = 1f;
+        public Camera worldCamera { get; set; }
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool interactable = true;
+        public bool blocksRaycasts = true;
+        public bool ignoreParentGroups;
+    }
+
+    public class Renderer : Component
+    {
+        private bool enabledField = true;
+        private Material shared;
+        private bool instanced;
+
+        public bool enabled { get { return enabledField; } set { enabledField = value; } }
+        public int sortingOrder { get; set; }
+        public bool isVisible { get { return enabledField && gameObject.activeInHierarchy; } }
+        public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+
+        public Material sharedMaterial { get { return shared; } set { shared = value; instanced = false; } }
+
+        // As in Unity, the first read makes this renderer its own copy of the shared material.
+        public Material material
+        {
+            get
+            {
+                if (!instanced)
+                {
+                    shared = shared != null ? new Material(shared) : new Material(Shader.Find("Standard"));
+                    instanced = true;
+                }
+                return shared;
+            }
+            set { shared = value; instanced = true; }
+        }
+
+        public Material[] sharedMaterials { get { return shared != null ? new[] { shared } : new Material[0]; } set { sharedMaterial = value.FirstOrDefault(); } }
+        public Material[] materials { get { return new[] { material }; } set { material = value.FirstOrDefault(); } }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color = Color.white;
+        public bool flipX;
+        public bool flipY;
+    }
+
+    public class Shader : Object
+    {
+        private static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
+
+        public static Shader Find(string name) { return new Shader { name = name }; }
+        public static void WarmupAllShaders() { }
+
+        public static int PropertyToID(string name)
+        {
+            int id;
+            if (!ids.TryGetValue(name, out id)) ids[name] = id = ids.Count + 1;
+            return id;
+        }
+    }
+
+    public class Material : Object
+    {
+        private Dictionary<string, float> floats = new Dictionary<string, float>();
+        private Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        private Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+
+        public Shader shader { get; set; }
+        public int renderQueue { get; set; } = 2000;
+
+        public Material() { }
+        public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+        public Material(Material source)
+        {
+            name = source.name;
+            shader = source.shader;
+            renderQueue = source.renderQueue;
+            floats = new Dictionary<string, float>(source.floats);
+            colors = new Dictionary<string, Color>(source.colors);
+            textures = new Dictionary<string, Texture>(source.textures);
+        }
+
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+
+        public bool HasProperty(string name) { return name == "_Color" || name == "_MainTex" || floats.ContainsKey(name) || colors.ContainsKey(name) || textures.ContainsKey(name); }
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
+        public void SetInt(string name, int value) { SetFloat(name, value); }
+        public int GetInt(string name) { return (int)GetFloat(name); }
+        public void SetColor(string name, Color value) { colors[name] = value; }
+        public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.white; }
+        public void SetTexture(string name, Texture value) { textures[name] = value; }
+        public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; } = 4;
+        public virtual int height { get; set; } = 4;
+    }
+
+    public class Texture2D : Texture
+    {
+        private Color[] pixels;
+        public TextureFormat format { get; private set; }
+
+        // A placeholder texture (art that is not here) is 4 x 4 and clear.
+        internal Texture2D() : this(4, 4) { }
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            this.width = width;
+            this.height = height;
+            this.format = format;
+            pixels = new Color[width * height];
+        }
+
+        // Out-of-range coordinates repeat, as with Unity's default wrap mode.
+        private int Index(int x, int y) { return (((y % height) + height) % height) * width + ((x % width) + width) % width; }
+
+        public Color GetPixel(int x, int y) { return pixels[Index(x, y)]; }
+        public void SetPixel(int x, int y, Color color) { pixels[Index(x, y)] = color; }
+        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
+        public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
+        public void Apply() { }
+
+        // Nothing is rendered, so the active render texture reads as clear pixels.
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            for (int y = 0; y < (int)source.height; y++)
+            {
+                for (int x = 0; x < (int)source.width; x++)
+                {
+                    if (destX + x < width && destY + y < height) SetPixel(destX + x, destY + y, Color.clear);
+                }
+            }
+        }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public static RenderTexture active { get; set; }
+        public int depth { get; set; }
+
+        internal RenderTexture() { }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+
+        public bool Create() { return true; }
+        public void Release() { }
+        public bool IsCreated() { return true; }
+    }
+
+    public class Sprite : Object
+    {
+        private Texture2D textureField;
+
+        public Rect rect { get; private set; } = new Rect(0, 0, 4, 4);
+        public Vector2 pivot { get; private set; }
+
+        // A placeholder sprite gets a blank texture of its own on first use.
+        public Texture2D texture { get { return textureField ?? (textureField = new Texture2D(4, 4) { name = name }); } }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { textureField = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
+        }
+    }
+
+    public class Font : Object
+    {
+    }
+
+    public class Projector : Behaviour
+    {
+        public float nearClipPlane = 0.1f;
+        public float farClipPlane = 100f;
+        public float fieldOfView = 60f;
+        public bool orthographic;
+        public float orthographicSize = 10f;
+        public int ignoreLayers;
+        public Material material { get; set; }
+    }
+
+    public struct BoundingSphere
+    {
+        public Vector3 position;
+        public float radius;
+
+        public BoundingSphere(Vector3 pos, float rad) { position = pos; radius = rad; }
+    }
+
+    public struct CullingGroupEvent
+    {
+        public int index { get; internal set; }
+        public bool isVisible { get; internal set; }
+        public bool wasVisible { get; internal set; }
+        public bool hasBecomeVisible { get { return isVisible && !wasVisible; } }
+        public bool hasBecomeInvisible { get { return !isVisible && wasVisible; } }
+        public int currentDistance { get; internal set; }
+        public int previousDistance { get; internal set; }
+    }
+
+    // Nothing is culled here: every sphere counts as visible, so no state ever changes.
+    public class CullingGroup : IDisposable
+    {
+        public delegate void StateChanged(CullingGroupEvent sphere);
+
+        private BoundingSphere[] spheres = new BoundingSphere[0];
+        private int count;
+
+        public Camera targetCamera { get; set; }
+        public StateChanged onStateChanged { get; set; }
+        public bool enabled { get; set; } = true;
+
+        public void SetBoundingSpheres(BoundingSphere[] array) { spheres = array ?? new BoundingSphere[0]; count = spheres.Length; }
+        public void SetBoundingSphereCount(int count) { this.count = count; }
+        public void SetBoundingDistances(float[] distances) { }
+        public void SetDistanceReferencePoint(Vector3 point) { }
+        public void SetDistanceReferencePoint(Transform transform) { }
+        public bool IsVisible(int index) { return index >= 0 && index < count; }
+        public int GetDistance(int index) { return 0; }
+        public void Dispose() { onStateChanged = null; targetCamera = null; }
+    }
+
+    public struct TextGenerationSettings
+    {
+        public Font font;
+        public int fontSize;
+        public float lineSpacing;
+        public Vector2 generationExtents;
+        public TextAnchor textAnchor;
+        public bool richText;
+        public Color color;
+    }
+
+    // Plain metrics: a character is half the font size wide, a line is the font size high.
+    public class TextGenerator
+    {
+        public float GetPreferredWidth(string str, TextGenerationSettings settings)
+        {
+            return (str ?? "").Split('\n').Max(l => l.Length) * settings.fontSize * 0.5f;
+        }
+
+        public float GetPreferredHeight(string str, TextGenerationSettings settings)
+        {
+            return (str ?? "").Split('\n').Length * settings.fontSize * (settings.lineSpacing > 0f ? settings.lineSpacing : 1f);
+        }
+    }
+}
