@@ -1,10 +1,145 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
-// The start: plays the engine's part (scenes, frames, screen, typed input).
+// The start: plays the engine's part. It registers the scenes, loads the first one, runs frames
+// of game time and takes typed commands (see README.md).
 public static class Program
 {
+    const float FrameTime = 1f / 30f;
+
+    static bool quit;
+
     public static void Main(string[] args)
     {
-        Console.WriteLine("Game host");
+        Scenes.Register();
+        Application.quitting += () => quit = true;
+        SceneManager.LoadScene("Preloader");
+        Run(1f);
+        Console.WriteLine("Commands: show, press PATH, hold PATH SECONDS, back, wait SECONDS, quit");
+        Show();
+        string line;
+        while (!quit && (line = Console.ReadLine()) != null)
+        {
+            Execute(line.Trim());
+        }
+        if (!quit)
+            Application.Quit();
+    }
+
+    // Runs frames of game time for the given seconds.
+    public static void Run(float seconds)
+    {
+        for (float t = 0; t < seconds && !quit; t += FrameTime)
+            EngineLoop.Frame(FrameTime);
+    }
+
+    public static void Execute(string line)
+    {
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+            return;
+        string command = words[0].ToLowerInvariant();
+        string path = words.Length > 1 ? words[1] : "";
+        switch (command)
+        {
+            case "show":
+                Show();
+                return;
+            case "press":
+            case "hold":
+                GameObject target = Find(path);
+                if (target == null)
+                {
+                    Console.WriteLine("No active object at " + path);
+                    return;
+                }
+                if (command == "press")
+                {
+                    PointerInput.Press(target);
+                    Run(1f);
+                }
+                else
+                {
+                    PointerInput.Down(target);
+                    Run(words.Length > 2 ? Seconds(words[2]) : 1f);
+                    PointerInput.Up(target);
+                    Run(FrameTime);
+                }
+                break;
+            case "back":
+                Input.SetKey(KeyCode.Escape, true);
+                Run(FrameTime);
+                Input.SetKey(KeyCode.Escape, false);
+                Run(1f);
+                break;
+            case "wait":
+                Run(Seconds(path));
+                break;
+            case "quit":
+                Application.Quit();
+                quit = true;
+                return;
+            default:
+                Console.WriteLine("Unknown command: " + command);
+                return;
+        }
+        Console.WriteLine("> " + line);
+    }
+
+    static float Seconds(string word)
+    {
+        float seconds;
+        return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) ? seconds : 1f;
+    }
+
+    static IEnumerable<Transform> ActiveObjects()
+    {
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy);
+    }
+
+    public static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+
+    // An object by its whole path, or by the end of its path.
+    public static GameObject Find(string path)
+    {
+        var all = ActiveObjects().ToList();
+        var exact = all.FirstOrDefault(t => PathOf(t) == path);
+        if (exact != null)
+            return exact.gameObject;
+        var end = all.FirstOrDefault(t => PathOf(t).EndsWith("/" + path));
+        return end != null ? end.gameObject : null;
+    }
+
+    // The screen as text: the loaded scenes, the active texts, and what can be pressed.
+    public static void Show()
+    {
+        var screen = new StringBuilder();
+        var scenes = new List<string>();
+        for (int i = 0; i < SceneManager.sceneCount; i++)
+            scenes.Add(SceneManager.GetSceneAt(i).name);
+        screen.AppendLine("== Scene: " + SceneManager.GetActiveScene().name + " (loaded: " + string.Join(", ", scenes) + ")");
+        foreach (var t in ActiveObjects().OrderBy(PathOf, StringComparer.Ordinal))
+        {
+            var text = t.GetComponent<Text>();
+            if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+                screen.AppendLine("  text   " + PathOf(t) + ": " + text.text.Replace("\n", " "));
+            var selectable = t.GetComponent<Selectable>();
+            if (selectable != null && selectable.interactable && selectable.enabled)
+            {
+                var toggle = selectable as Toggle;
+                screen.AppendLine((toggle != null ? "  toggle " : "  button ") + PathOf(t) + (toggle != null ? (toggle.isOn ? " [on]" : " [off]") : ""));
+            }
+        }
+        Console.Write(screen.ToString());
     }
 }

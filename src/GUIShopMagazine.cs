@@ -5,6 +5,7 @@ using Lorvizo.Analytics;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using GameWrapperPlatform;
 
 public class GUIShopMagazine : MonoBehaviour
 {
@@ -204,7 +205,7 @@ public class GUIShopMagazine : MonoBehaviour
         }
         else
         {
-            ProgressCokies.shop.AddPremMoney(price, "Buy item " + ActiveBuyWindow.typeBuy, "Shop Panel Window");
+            ProgressCokies.shop.AddPremMoney(-price, "Buy item " + ActiveBuyWindow.typeBuy, "Shop Panel Window");
             MusicManager.OnBayShop(0);
             BuyInAppProductPrem();
         }
@@ -477,7 +478,7 @@ public class GUIShopMagazine : MonoBehaviour
                     MusicManager.OnBayShop(0);
                     Ups.Add(new GUIShopPanel.UpAnimation(GUIShopPanel.eTypePanel.Premium, price));
                     GUIUpperPanel.Instance._shopPanelAnimationDownPlay(Ups);
-                    ProgressCokies.shop.AddPremMoney(price, "Buy item " + ActiveBuyWindow.typeBuy, "Shop Panel Window");
+                    ProgressCokies.shop.AddPremMoney(-price, "Buy item " + ActiveBuyWindow.typeBuy, "Shop Panel Window");
                     BuyInAppProduct(type ? index - 1 : index);
                 }
 

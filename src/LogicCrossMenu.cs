@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using System.Linq;
 using Lorvizo.Social;
 using Lorvizo.Audio;
+using GameWrapperPlatform;
 
 public class LogicCrossMenu : MonoBehaviour {
 

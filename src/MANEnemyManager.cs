@@ -256,7 +256,7 @@ public class MANEnemyManager : MonoBehaviour
             return;
         }
 
-        GameObject go = Pool.Element(enemy.transform.position, rewardItems[targetId].killReward);
+        GameObject go = Pool.Element(enemy.transform.position, rewardItems[targetId].killReward.ToString());
         var booster = go.GetComponentInChildren<ACTBooster>();
         // Direction becomes the z of the drop point. One is added for a health booster when
         // countEnemies > 1; otherwise one is added when a companion is present.

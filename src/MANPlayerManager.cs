@@ -161,9 +161,9 @@ public class MANPlayerManager : MonoBehaviour
         // Hits on a Player, Enemy or Support layer play the high-hit sound, and all other layers
         // play the medium one.
         if (Helpers.HasLayerMask(LayerMask.GetMask(new string[]{"Player","Enemy", "Support"}), 1 << layer))
-            MusicManager.PlayAudio(Audio.Action.OnRamHighthit);
+            MusicManager.PlayAudio(Audio.Action.OnRamHighthit, 1f);
         else
-            MusicManager.PlayAudio(Audio.Action.OnRamMedHit);
+            MusicManager.PlayAudio(Audio.Action.OnRamMedHit, 1f);
     }
 
     /// <summary>
@@ -316,7 +316,7 @@ public class MANPlayerManager : MonoBehaviour
                 MANBaseManager.Instance.TimeScale = 1f;
         }
         if (LogicHUDController.Instance.ActiveRevive)
-            LogicHUDController.Instance.ReviveFinishOk();
+            LogicHUDController.Instance.ReviveFinishOk(true);
     }
 
     /// <summary>

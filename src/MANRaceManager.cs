@@ -8,6 +8,7 @@ using FyberPlugin;
 using Object = UnityEngine.Object;
 using Lorvizo.Audio;
 using Lorvizo.Analytics;
+using GameWrapperPlatform;
 
 /// <summary>
 /// Mission controller: opens with an optional briefing and boosters, runs the timer, kills and ally

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using UnityEngine.Serialization;
+using GameWrapperPlatform;
+using TaskItem = SCRDailyTasks.TaskItem;
 
 [System.Serializable]
 public class ProgressCokies : Lorvizo.Progress.ProgressBase<ProgressCokies>

@@ -66,6 +66,8 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetActiveScene() { return new Scene(Active()); }
+        public static int sceneCount { get { return loaded.Count; } }
+        public static Scene GetSceneAt(int index) { return new Scene(loaded[index]); }
         public static bool SetActiveScene(Scene scene)
         {
             if (scene.data == null || !loaded.Contains(scene.data)) return false;
