@@ -1,0 +1,11 @@
+using Xunit;
+
+public class StartTests : GameTest
+{
+    [Fact]
+    public void PreloaderShowsTheSplash()
+    {
+        Load("Preloader");
+        Find("SplashScreen/tapButton");
+    }
+}
