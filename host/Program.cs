@@ -22,7 +22,7 @@ public static class Program
         Application.quitting += () => quit = true;
         SceneManager.LoadScene("Preloader");
         Run(1f);
-        Console.WriteLine("Commands: show, press PATH, hold PATH SECONDS, back, wait SECONDS, quit");
+        Console.WriteLine("Commands: show, press PATH, hold PATH SECONDS, back, back 2, wait SECONDS, quit");
         Show();
         string line;
         while (!quit && (line = Console.ReadLine()) != null)
@@ -31,6 +31,7 @@ public static class Program
         }
         if (!quit)
             Application.Quit();
+        quit = false;
     }
 
     // Runs frames of game time for the given seconds.
@@ -74,9 +75,14 @@ public static class Program
                 }
                 break;
             case "back":
-                Input.SetKey(KeyCode.Escape, true);
-                Run(FrameTime);
-                Input.SetKey(KeyCode.Escape, false);
+                // "back 2": two presses in quick succession (the hub's quit asks on a double back).
+                for (int i = words.Length > 1 && words[1] == "2" ? 2 : 1; i > 0; i--)
+                {
+                    Input.SetKey(KeyCode.Escape, true);
+                    Run(FrameTime);
+                    Input.SetKey(KeyCode.Escape, false);
+                    Run(0.1f);
+                }
                 Run(1f);
                 break;
             case "wait":
@@ -139,6 +145,8 @@ public static class Program
                 var toggle = selectable as Toggle;
                 screen.AppendLine((toggle != null ? "  toggle " : "  button ") + PathOf(t) + (toggle != null ? (toggle.isOn ? " [on]" : " [off]") : ""));
             }
+            else if (t.GetComponent<EventTrigger>() != null)
+                screen.AppendLine("  tap    " + PathOf(t));
         }
         Console.Write(screen.ToString());
     }

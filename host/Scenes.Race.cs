@@ -1,14 +1,300 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using SmartLocalization.Editor;
 
 public static partial class Scenes
 {
     // Every level scene that the mission config names, and the tutorial level.
     static void RegisterLevels()
     {
+        foreach (var task in ConfigLoader.TaskRelations.tasks)
+        {
+            var t = task;
+            SceneManager.RegisterScene(t.sceneLoad, () => BuildLevel(t));
+        }
+        SceneManager.RegisterScene("Lvl_01_00", () => BuildLevel(null));
     }
 
+    // A straight track along +x from the start at 0: an enemy activator every 20 units (as many
+    // as a kill task needs, at least three), a death zone on every other mission, a boss before
+    // the finish of a boss mission, control tips on the tutorial level.
+    static void BuildLevel(SCRTasksRelations.TaskItem task)
+    {
+        int enemies = task != null ? Mathf.Max(3, task.needValue) : 3;
+        float length = 120 + enemies * 20;
+
+        var cam = new GameObject("Main Camera");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        cam.AddComponent<CONCameraController>();
+
+        var level = new GameObject("Level");
+        level.AddComponent<MANLevelBuilder>();
+        if (task != null)
+        {
+            level.AddComponent<MANRaceManager>();
+        }
+        else
+        {
+            // The intro: its car stands in the scene and drives itself into the raiders.
+            var car = Object.Instantiate(ConfigLoader.CarUpgrade.Cars[0].Car);
+            car.name = "IntroCar";
+            level.AddComponent<MANCinematicsManager>().playerControlls = car.GetComponent<CONPlayerControlls>();
+        }
+
+        new GameObject("Start").tag = "Start";
+        var finish = new GameObject("Finish");
+        finish.tag = "Finish";
+        finish.transform.position = new Vector3(length, 0, 0);
+
+        var ground = new GameObject("Ground");
+        ground.layer = 12;
+        ground.transform.position = new Vector3(length / 2, -1, 0);
+        ground.AddComponent<BoxCollider>().size = new Vector3(length * 2, 2, 40);
+
+        new GameObject("Pool").AddComponent<Pool>();
+        new GameObject("CarPoolEnemy").AddComponent<CarPoolEnemy>();
+
+        if (task != null && task.task == MANTaskManager.eTypeTask.Tutorial)
+        {
+            RaceTrigger<TRGTutorial>("Tip Acceleration", 30, 20).type = TRGTutorial.eTypeTutorialTip.Acceleration;
+            RaceTrigger<TRGTutorial>("Tip ChangeWeapon", 60, 20).type = TRGTutorial.eTypeTutorialTip.ChangeWeapon;
+            RaceTrigger<TRGTutorial>("Tip Rocket", 90, 20).type = TRGTutorial.eTypeTutorialTip.Rocket;
+            RaceTrigger<TRGTutorial>("Tip BrakeSpeed", 120, 20).type = TRGTutorial.eTypeTutorialTip.BrakeSpeed;
+        }
+        for (int i = 0; i < enemies; i++)
+        {
+            var act = RaceTrigger<TRGEnemyActivator>("Enemy " + i, 40 + i * 20);
+            act.typeCar = i % 2;
+            act.offset = new Vector3(25, 0, 0);
+        }
+        if (task != null && task.id % 2 == 1)
+        {
+            var zone = RaceTrigger<TRGDeathMatch>("Death Zone", length - 60);
+            zone.needTime = 10;
+            zone.carItems = new List<DeathZoneCars>
+            {
+                new DeathZoneCars { typeCar = 0, onTime = 1, coords = new Vector3(length - 30, 0, 0) },
+                new DeathZoneCars { typeCar = 1, onTime = 4, coords = new Vector3(length - 75, 0, 0) }
+            };
+        }
+        if (task != null && task.task == MANTaskManager.eTypeTask.RescueFriend)
+        {
+            // Where the friend is found: the friend's car, made waiting by the race, joins in.
+            var found = RaceTrigger<CONTutorialVehicle>("Friend", 60);
+            found.collideWithTag = "Player";
+            found.onTutorialTrigger.AddListener(() =>
+            {
+                var players = Object.FindObjectOfType<MANPlayerManager>();
+                if (players != null && players.companionControlls != null)
+                    players.companionControlls.gameObject.SetActive(true);
+            });
+        }
+        if (task != null && task.task == MANTaskManager.eTypeTask.KillBoss)
+        {
+            var act = RaceTrigger<TRGEnemyActivator>("Boss", length - 40);
+            act.typeCar = 2;
+            act.isBoss = true;
+            act.offset = new Vector3(30, 0, 0);
+        }
+    }
+
+    // A trigger across the lanes at x, width long.
+    static T RaceTrigger<T>(string name, float x, float width = 2) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.position = new Vector3(x, 0, 0);
+        var box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(width, 10, 40);
+        return go.AddComponent<T>();
+    }
+
+    // The race HUD, loaded additively by the level. Windows start hidden; bars, buttons and
+    // animators that the code reaches through a parent are placed under one.
     static void BuildHUD()
     {
+        var root = new GameObject("HUD");
+        root.AddComponent<RectTransform>();
+        var logic = root.AddComponent<LogicHUDController>();
+        // Both layouts start hidden; the race shows the one of the chosen control scheme.
+        var controls = RaceHidden(RaceChild(root, "TypeControlsOne"));
+        logic.TypeControlsOne = controls;
+        logic.Gas = RaceChild<GUIButtonSelect>(controls, "Gas");
+        logic.Break = RaceChild<GUIButtonSelect>(controls, "Break");
+        logic.Turrel = RaceChild<GUIButtonSelect>(controls, "Turrel");
+        logic.rocket = RaceChild<GUIButtonSelect>(controls, "Rocket");
+        controls = RaceHidden(RaceChild(root, "TypeControlsTwo"));
+        logic.TypeControlsTwo = controls;
+        logic.Gas2 = RaceChild<GUIButtonSelect>(controls, "Gas");
+        logic.Break2 = RaceChild<GUIButtonSelect>(controls, "Break");
+        logic.Turrel2 = RaceChild<GUIButtonSelect>(controls, "Turrel");
+        logic.rocket2 = RaceChild<GUIButtonSelect>(controls, "Rocket");
+        logic.OptionWindow = RaceChild<Animator>(root, "OptionWindow").gameObject;
+        logic.AreYouSureWindow = RaceHidden(RaceChild(root, "AreYouSureWindow"));
+        logic.AreYouYes = RaceChild<Button>(logic.AreYouSureWindow, "AreYouYes");
+        logic.AreYouNo = RaceChild<Button>(logic.AreYouSureWindow, "AreYouNo");
+        logic.AnimationFuel = RaceChild<Animator>(root, "AnimationFuel");
+
+        var hud = RaceChild<VisibleHUDManager>(root, "HUD");
+        logic.HUD = hud;
+        var go = hud.gameObject;
+        go.AddComponent<RectTransform>();
+        hud.groupHud = go.AddComponent<CanvasGroup>();
+        hud.HpBarImage = RaceBar(go, "HpBar");
+        hud.HpEnemyBar = RaceBar(go, "HpEnemyBar");
+        hud.SupportHpBar = RaceBar(go, "SupportHpBar");
+        hud.ProgressBar = RaceBar(go, "ProgressBar");
+        hud.FuelImage = RaceBar(RaceChild(go, "FuelPanel"), "FuelBar");
+        var counters = RaceChild(go, "Counters");
+        hud.CountRockets = RaceChild<Text>(counters, "CountRockets");
+        hud.textCount = RaceChild<Text>(counters, "Kills");
+        hud.CountRocketFb = RaceChild<Text>(RaceHidden(RaceChild(go, "FriendRockets")), "CountRocketFb");
+        hud.PauseObject = RaceChild<Animator>(go, "PauseObject").gameObject;
+        hud.Resume = RaceChild<Button>(hud.PauseObject, "Resume");
+        hud.Reset = RaceChild<Button>(hud.PauseObject, "Reset");
+        hud.Exit = RaceChild<Button>(hud.PauseObject, "Exit");
+        hud.ButtonOption = RaceChild<Button>(hud.PauseObject, "ButtonOption");
+        hud.TextCountFuel = RaceChild<Text>(hud.PauseObject, "TextCountFuel");
+        hud.AreYouSure = RaceHidden(RaceChild(go, "AreYouSureRestart"));
+        hud.ButtonYesRestart = RaceChild<Button>(hud.AreYouSure, "ButtonYesRestart");
+        hud.ButtonNoRestart = RaceChild<Button>(hud.AreYouSure, "ButtonNoRestart");
+        var tasks = RaceChild(go, "Tasks");
+        hud.TaskParent = RaceTasks(tasks, "TaskParent");
+        hud.TaskParentPause = RaceTasks(hud.PauseObject, "TaskParentPause");
+        hud.AllyBar = RaceHidden(RaceChild<Scrollbar>(go, "AllyBar").gameObject).GetComponent<Scrollbar>();
+        hud.TheftAuto = RaceHidden(RaceChild<Scrollbar>(go, "TheftAuto").gameObject).GetComponent<Scrollbar>();
+        hud.SkipCinematics = RaceHidden(RaceChild<Button>(go, "SkipCinematics").gameObject).GetComponent<Button>();
+        hud.Boosters = new GameObject[3];
+        var boosters = RaceChild(go, "Boosters");
+        for (int i = 0; i < 3; i++)
+            hud.Boosters[i] = RaceHidden(RaceChild(boosters, "Booster" + i));
+        hud.friendHp = RaceHidden(RaceChild<HUDFriendHpBar>(go, "friendHp").gameObject).GetComponent<HUDFriendHpBar>();
+        hud.damageParent = RaceHidden(RaceChild(go, "damageParent"));
+        foreach (var name in new[] { "tutorialGas", "tutorialTurret", "tutorialBrake", "tutorialRocket" })
+            RaceSet(hud, name, RaceHidden(RaceChild(go, name)));
+        hud.ParentHpBar = RaceChild<RectTransform>(go, "ParentHpBar").gameObject;
+        hud.StatPlayer = RaceChild<RectTransform>(go, "StatPlayer").gameObject;
+        hud.StatFbUser = RaceChild<RectTransform>(go, "StatFbUser").gameObject;
+        hud.dialogue = RaceHidden(RaceChild<GUIDialogueController>(go, "dialogue").gameObject).GetComponent<GUIDialogueController>();
+        hud.FinishResult = RaceFinish(go, hud);
+
+        logic.brifWindows = RaceHidden(RaceChild<GUIBriefingGame>(root, "Briefing").gameObject).GetComponent<GUIBriefingGame>();
+        var revive = RaceHidden(RaceChild<ReviveHUDWindow>(root, "Revive").gameObject).GetComponent<ReviveHUDWindow>();
+        RaceSet(logic, "revive", revive);
+        revive.upperBarGame = RaceChild<GUIUpperBarBriefing>(revive.gameObject, "upperBarGame");
+        revive.upperBarGame.shop = RaceHidden(RaceChild<GUIShopMagazine>(revive.upperBarGame.gameObject, "shop").gameObject).GetComponent<GUIShopMagazine>();
+        revive.upperBarGame.UpperBar = RaceHidden(RaceChild(revive.upperBarGame.gameObject, "UpperBar"));
+        revive.novideo = RaceHidden(RaceChild<GUINoVideoAvailable>(revive.gameObject, "novideo").gameObject).GetComponent<GUINoVideoAvailable>();
+        logic.bossHpBar = RaceHidden(RaceChild<GUIBossPbr>(root, "BossBar").gameObject).GetComponent<GUIBossPbr>();
+        logic.bossHpBar.bossesPortraits = RaceChildren(logic.bossHpBar.gameObject, "Boss", 3);
+        logic.bossHpBar.KillBoss = RaceChild<GUIDeadAnimationBoss>(root, "BossDead");
+        logic.bossHpBar.KillBoss.bossesPortraits = RaceChildren(logic.bossHpBar.KillBoss.gameObject, "Boss", 3);
+    }
+
+    // The results window with its reward chests, and the animator graph its coroutines wait on.
+    static FinishWindow RaceFinish(GameObject parent, VisibleHUDManager hud)
+    {
+        var finish = RaceChild<FinishWindow>(parent, "FinishResult");
+        var go = RaceHidden(finish.gameObject);
+        finish.GlobalAnimator = go.AddComponent<Animator>();
+        finish.GlobalAnimator.transitions = new[] { "WinRace>MiniChests", "MiniChests>OpenBox", "LoseRace>ButtonsLose" };
+        foreach (var pair in new[] { "ShowButtonLose=ButtonsLose", "ShowButtonWin=ButtonsWin", "StartOpenBox=OpenBox", "StartOpenMiniChest=MiniChests" })
+        {
+            var kv = pair.Split('=');
+            RaceSet(finish, kv[0], kv[1]);
+        }
+        finish.rewardGo = RaceChildren(go, "RewardImage", 6);
+        RaceSet(finish, "TutorialButton", RaceHidden(RaceChild<Button>(go, "TutorialButton").gameObject).GetComponent<Button>());
+        finish.miniChestOpen = new Animator[3];
+        for (int i = 0; i < 3; i++)
+            finish.miniChestOpen[i] = RaceHidden(RaceChild<Animator>(go, "MiniChest" + i).gameObject).GetComponent<Animator>();
+        foreach (MANTaskManager.eTypeOver type in System.Enum.GetValues(typeof(MANTaskManager.eTypeOver)))
+            finish.results.Add(new FinishWindow.ResultStruct { resultgo = RaceChild(go, "Result" + type), type = type });
+        var buttons = RaceHidden(RaceChild(go, "Buttons"));
+        hud.ResultText = RaceChild<ListText>(go, "ResultText");
+        hud.ResultText.TextCountFuelRestart = finish.TextCountFuelRestart = RaceChild<Text>(buttons, "RestartFuel");
+        hud.ExitFinich = RaceChild<Button>(buttons, "ExitFinich");
+        hud.ResetFinich = RaceChild<Button>(buttons, "ResetFinich");
+        var records = RaceChild(go, "Records");
+        finish.RecordObject = new ListText.RecordStruct { TimeRecord = RaceHidden(RaceChild(records, "TimeRecord")), KillRecord = RaceHidden(RaceChild(records, "KillRecord")), ComboRecord = RaceHidden(RaceChild(records, "ComboRecord")) };
+        finish.keyLocalizionNumberMission = RaceChild<LocalizedText>(go, "NumberMissionKey");
+        finish.keyLocalizionNumberMission.localizedKey = "mission_number";
+
+        var box = RaceHidden(RaceChild<RewardWinBox>(go, "RewardBox").gameObject).GetComponent<RewardWinBox>();
+        finish.finishBoxReward = box;
+        box.finishWindows = finish;
+        RaceSet(box, "FinishWindowAnimator", finish.GlobalAnimator);
+        box.AnimatorBox = new Animator[3];
+        box.buttonBox = new Button[3];
+        box.contextReward = new CardRewardInfo[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var chest = RaceHidden(RaceChild<Animator>(box.gameObject, "Chest" + i).gameObject);
+            box.AnimatorBox[i] = chest.GetComponent<Animator>();
+            box.AnimatorBox[i].transitions = new[] { "ChestAppear>ChestJiggle", "if_opened>ChestOpen", "ChestOpen>CardActivated" };
+            box.buttonBox[i] = chest.AddComponent<Button>();
+            box.contextReward[i] = RaceChild<CardRewardInfo>(chest, "Card");
+        }
+        hud.RewardInFinishNew = box.gameObject;
+        return finish;
+    }
+
+    // Six task lines (finish, kills, boss, support, time, kills by time), each a text; the kill
+    // lines name the count left with "*".
+    static GameObject RaceTasks(GameObject parent, string name)
+    {
+        var tasks = RaceChild(parent, name);
+        var lines = new[] { "Reach the finish", "Kill * enemies", "Kill the boss", "Bring the convoy through", "Reach the finish in time", "Kill * enemies in time" };
+        for (int i = 0; i < lines.Length; i++)
+        {
+            var text = RaceChild<Text>(tasks, "Task" + i);
+            text.text = lines[i];
+            if (i == 1 || i == 5)
+                text.gameObject.AddComponent<LocalizedText>().localizedKey = "week_KillEnemis";
+        }
+        return tasks;
+    }
+
+    // A bar frame holding its fill; the fill is returned.
+    static Image RaceBar(GameObject parent, string name)
+    {
+        var frame = RaceChild<Image>(parent, name + "Frame");
+        frame.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(100, 10);
+        return RaceChild<Image>(frame.gameObject, name);
+    }
+
+    static GameObject[] RaceChildren(GameObject parent, string name, int count)
+    {
+        var list = new GameObject[count];
+        for (int i = 0; i < count; i++)
+            list[i] = RaceChild(parent, name + i);
+        return list;
+    }
+
+    static GameObject RaceChild(GameObject parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    static T RaceChild<T>(GameObject parent, string name) where T : Component
+    {
+        return RaceChild(parent, name).AddComponent<T>();
+    }
+
+    // A serialized field the scene wires, private ones included.
+    static void RaceSet(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+    }
+
+    static GameObject RaceHidden(GameObject go)
+    {
+        go.SetActive(false);
+        return go;
     }
 }

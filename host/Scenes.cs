@@ -1,5 +1,8 @@
+using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 // The scenes that the code loads, each with the root objects it holds. What the roots reference
 // is filled by the engine stand-in; lists and animator graphs that a scene would wire are set here.
@@ -19,25 +22,171 @@ public static partial class Scenes
 
     static void BuildPreloader()
     {
-        new GameObject("SplashScreen").AddComponent<GUISplashScreenTap>();
+        var splash = new GameObject("SplashScreen").AddComponent<GUISplashScreenTap>();
+        splash.fbScreen = HubHidden("fbScreen", splash.transform).AddComponent<FBWindowNice>();
+        splash.FbFail = HubHidden("FbFail", splash.transform);
+        HubHideAll();
     }
 
+    // Nothing in the code loads the Menu scene.
     static void BuildMenu()
     {
     }
 
+    // The hub: the tappable hub objects, its windows, the settings, and the shop, map and saloon.
     static void BuildCrossMenu()
     {
+        new GameObject("UpperPanel").AddComponent<GUIUpperPanel>();
         AddShop();
         AddMap();
         AddSaloon();
+        GameObject realMap = HubRootWith<MissionLoadMultiTasks>(), bar = HubRootWith<SaloonMan>();
+
+        var camera = new GameObject("HubCamera");
+        camera.tag = "MainCamera";
+        var mainCamera = camera.AddComponent<Camera>();
+
+        var hub = new GameObject("Hub");
+        var logic = hub.AddComponent<LogicCrossMenu>();
+        var view = hub.AddComponent<VisibleCrossMenu>();
+        logic.ViewObjectCrossmenu = view;
+        logic.MyCamera = mainCamera;
+        HubObject(logic, "MapObject", LogicCrossMenu.EventWork.LoadMap);
+        HubObject(logic, "GarageObject", LogicCrossMenu.EventWork.Garage);
+        HubObject(logic, "SaloonObject", LogicCrossMenu.EventWork.Bar);
+        HubObject(logic, "VideoObject", LogicCrossMenu.EventWork.Advertising);
+        HubObject(logic, "TasksObject", LogicCrossMenu.EventWork.Daily);
+        HubObject(logic, "ChestObject", LogicCrossMenu.EventWork.DailyReward);
+
+        logic.dialogue = HubHidden("Dialogue", hub.transform).AddComponent<GUIDialogueController>();
+        logic.crossmenuTutorial = HubHidden("TutorialPointers", hub.transform).AddComponent<GUITutorialCrossmenu>();
+        logic.crossmenuTutorial.steps = Enumerable.Range(0, 4).Select(i => HubChild("Step" + i, logic.crossmenuTutorial.transform)).ToArray();
+        logic.FbNice = HubHidden("FbNice", hub.transform).AddComponent<FBWindowNice>();
+        logic.FbConfirm = HubHidden("FbConfirm", hub.transform).AddComponent<FBWindowNice>();
+        logic.dailyRewardNew = HubHidden("DailyReward", hub.transform).AddComponent<GUIDailyRewards>();
+        logic.timerBox = HubHidden("NextChestTimer", hub.transform).AddComponent<GUITimerOpenNextBox>();
+        logic.FamilyPortrait = HubHidden("FamilyPortrait", hub.transform);
+        logic.FamilyPortrait.AddComponent<Animator>();
+        var rate = HubHidden("RateUs", hub.transform).AddComponent<GUIRateUs>();
+        rate.toggles = Enumerable.Range(1, 5).Select(i => HubChild("Star" + i, rate.transform).AddComponent<Toggle>()).ToArray();
+        logic.RateUsWindows = rate.gameObject;
+
+        view.AreYouSure = HubHidden("AreYouSure", hub.transform);
+        view.OKExitButton = HubChild("OKExitButton", view.AreYouSure.transform).AddComponent<Button>();
+        view.CancelExitButton = HubChild("CancelExitButton", view.AreYouSure.transform).AddComponent<Button>();
+        view.connectionFailed = HubHidden("connectionFailed", hub.transform);
+        view.connectionSuccess = HubHidden("connectionSuccess", hub.transform);
+        view.TintSallon = HubHidden("TintSallon", hub.transform);
+        view.cloudSave = HubHidden("CloudSave", hub.transform).AddComponent<GUICloudSave>();
+        view.rewardVideo = HubHidden("RewardVideo", hub.transform).AddComponent<GUIRewardVideoWindow>();
+        view.weekMission = HubHidden("WeekTasks", hub.transform).AddComponent<GUIWeekGameTasks>();
+        view.SettingPanel = AddSettings(hub.transform);
+        view.RealMap = realMap;
+        view.BarElement = bar;
+        HubHideAll();
     }
 
+    // The settings window: sub-panels (each with its CanvasGroup), control schemes, language
+    // buttons, the reset confirmation, and the credits' logo that turns cheats on.
+    static GameObject AddSettings(Transform parent)
+    {
+        var go = HubHidden("Settings", parent);
+        var settings = go.AddComponent<SettingCrossMenu>();
+        settings.AnimationPlay = go.AddComponent<Animator>();
+        settings.ControlsPanel = HubPanel("ControlsPanel", go);
+        var controls = settings.ControlsPanel.AddComponent<ContolsCrossMenu>();
+        for (int i = 0; i < 3; i++)
+        {
+            var scheme = HubChild("Controls" + i, settings.ControlsPanel.transform);
+            settings.ListControls.Add(scheme);
+            controls.ListControls.Add(scheme);
+        }
+        settings.NextControls = HubChild("NextControls", settings.ControlsPanel.transform).AddComponent<Button>();
+        settings.LanguagePanel = HubPanel("LanguagePanel", go);
+        foreach (string code in new[] { "en", "ru" })
+        {
+            var button = HubChild(code, settings.LanguagePanel.transform);
+            button.AddComponent<Button>();
+            button.AddComponent<GUIButtonLanguage>().language = code;
+        }
+        settings.TutorialPanel = HubPanel("TutorialPanel", go);
+        settings.CreditsPanel = HubPanel("CreditsPanel", go);
+        var logo = HubChild("Logo", settings.CreditsPanel.transform);
+        logo.AddComponent<Button>();
+        logo.AddComponent<CheatActivator>();
+        settings.AudioPanel = HubPanel("AudioPanel", go);
+        settings.ProgressResetPanel = HubPanel("ResetPanel", go);
+        settings.ResetProgress = settings.ProgressResetPanel.AddComponent<GUIResetProgress>();
+        return go;
+    }
+
+    // Nothing in the code loads the achievement scenes: achievements show through the game
+    // service (GameWrapper.AchievementsShow) from the hub's button.
     static void BuildAchievementScene()
     {
     }
 
     static void BuildAchievements()
     {
+    }
+
+    // A hub object the player taps: its EventTrigger calls ClickObjectCrossmenu as the scene wires it.
+    static GameObject HubObject(LogicCrossMenu logic, string name, LogicCrossMenu.EventWork work)
+    {
+        var go = HubChild(name, logic.transform);
+        go.AddComponent<BoxCollider>();
+        var click = go.AddComponent<ClickObjectCrossmenu>();
+        click._object = go;
+        var trigger = go.AddComponent<EventTrigger>();
+        HubTrigger(trigger, EventTriggerType.PointerClick, click.ClickHandlerTouchObject);
+        HubTrigger(trigger, EventTriggerType.Drag, click.ClickHandlerDrag);
+        HubTrigger(trigger, EventTriggerType.PointerExit, click.ClickHandlerPointExit);
+        logic.ListObjectCollider.Add(new LogicCrossMenu.ObjectWork { Obj = go, WorkClick = work });
+        return go;
+    }
+
+    static void HubTrigger(EventTrigger trigger, EventTriggerType id, System.Action call)
+    {
+        var entry = new EventTrigger.Entry { eventID = id };
+        entry.callback.AddListener(data => call());
+        trigger.triggers.Add(entry);
+    }
+
+    static GameObject HubChild(string name, Transform parent)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    static readonly System.Collections.Generic.List<GameObject> hubHidden = new System.Collections.Generic.List<GameObject>();
+
+    // A window that starts hidden in the scene: hidden once the build has added its parts, so
+    // that the engine fills their references.
+    static GameObject HubHidden(string name, Transform parent)
+    {
+        var go = HubChild(name, parent);
+        hubHidden.Add(go);
+        return go;
+    }
+
+    static void HubHideAll()
+    {
+        foreach (var go in hubHidden)
+            go.SetActive(false);
+        hubHidden.Clear();
+    }
+
+    static GameObject HubPanel(string name, GameObject parent)
+    {
+        var go = HubChild(name, parent.transform);
+        go.AddComponent<CanvasGroup>();
+        return go;
+    }
+
+    // The root object, built by this scene so far, that holds a T.
+    static GameObject HubRootWith<T>() where T : Component
+    {
+        return SceneManager.GetActiveScene().GetRootGameObjects().FirstOrDefault(g => g.GetComponentsInChildren<T>(true).Length > 0);
     }
 }

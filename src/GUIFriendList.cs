@@ -45,6 +45,12 @@ public class GUIFriendList : MonoBehaviour
 
     void Start()
     {
+        closeButton.onClick.AddListener(OnClose);
+    }
+
+    void OnEnable()
+    {
+        Init();
     }
 
     void OnClose()
@@ -82,6 +88,8 @@ public class GUIFriendList : MonoBehaviour
             go.Init(user.image, user.username, scores[1], scores[2], scores[3], scores[4], scores[5]);
 
             counter = i;
+            int index = counter;
+            go.playButton.onClick.AddListener(() => Play(index));
             go.gameObject.SetActive(true);
             currentObjects.Push(go);
         }
@@ -98,6 +106,8 @@ public class GUIFriendList : MonoBehaviour
             var scores = Helpers.Decode(user.score);
             go.Init(user.image, user.username, scores[1], scores[2], scores[3], scores[4], scores[5]);
             counter++;
+            int botIndex = counter;
+            go.playButton.onClick.AddListener(() => Play(botIndex));
 
             go.gameObject.SetActive(true);
             currentObjects.Push(go);

@@ -55,16 +55,24 @@ public class GUIGarageBayPrem : MonoBehaviour
     void OnEnable()
     {
 
+        PriceCars = DPPrices.GetPremCar4().prices[0].value;
+        buyBtn.onClick.AddListener(ClickHandlerBuyPrem);
 
     }
     private void ClickHandlerBuyPrem()
     {
 
+        // Without enough gold the gold shop opens; else the garage takes the gold and gives the car.
+        if (ProgressCokies.shop.premMoney < PriceCars)
+            GUIUpperPanel.Instance.OpenWindowShop(GUIShopPanel.eTypePanel.Premium, PriceCars, SCRShopMagazine.eTypeShopBuy.Coins);
+        else if (isBuyCarHandler != null)
+            isBuyCarHandler(true);
     }
 
     void OnDisable()
     {
 
+        buyBtn.onClick.RemoveListener(ClickHandlerBuyPrem);
 
     }
 }

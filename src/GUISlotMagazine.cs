@@ -25,12 +25,25 @@ public class GUISlotMagazine : MonoBehaviour
     public void InitFuel()
     {
         fuelCard = true;
+        name = "FuelTank";
         Active = true;
         buyProduct.gameObject.SetActive(false);
         UpdateFuel();
     }
 
     public void InitCard(SCRShopMagazine.eTypePurchases typeBuy, SCRShopMagazine.PurchasesBase value, int index)
+    {
+        // Named after its entry, so that each card can be told apart.
+        name = "Card" + (index + 1);
+        Show(typeBuy, value);
+    }
+
+    public void InitBestOffer(SCRShopMagazine.eTypePurchases typeBuy, SCRShopMagazine.PurchasesBase value)
+    {
+        Show(typeBuy, value);
+    }
+
+    void Show(SCRShopMagazine.eTypePurchases typeBuy, SCRShopMagazine.PurchasesBase value)
     {
         fuelCard = false;
         buyProduct.gameObject.SetActive(true);
@@ -39,11 +52,6 @@ public class GUISlotMagazine : MonoBehaviour
         priceText.text = typeBuy == SCRShopMagazine.eTypePurchases.Prem
             ? InAppManager.instance.GetPrice(value.typePurchases)
             : value.Price.ToString();
-    }
-
-    public void InitBestOffer(SCRShopMagazine.eTypePurchases typeBuy, SCRShopMagazine.PurchasesBase value)
-    {
-        InitCard(typeBuy, value, 0);
     }
 
     void Update()

@@ -391,7 +391,7 @@ public class LogicCrossMenu : MonoBehaviour {
 
     void CloseTutorial() {
 
-        MANInputBackManager.Instance.DestroyLast(Tutorial);
+        MANInputBackManager.Instance.DestroyLast(CloseTutorial);
         ProgressCokies.progressGame.CrossmenuPassed = true;
         crossmenuTutorial.SetTutorial(-1);
         Debug.Log("click, click");

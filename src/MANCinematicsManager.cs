@@ -98,6 +98,13 @@ public class MANCinematicsManager : MANBaseManager
 		_started = true;
 	}
 
+	// The intro's car is placed in the scene (playerControlls), not made from the chosen car.
+	public override void CreatePlayerCar()
+	{
+		_player = playerControlls.gameObject;
+		SetCameraAndPlayer();
+	}
+
 	protected override void SetCameraAndPlayer()
 	{
 		playerControlls.autoAccelerating = true;

@@ -1066,6 +1066,8 @@ public class ProgressCokies : Lorvizo.Progress.ProgressBase<ProgressCokies>
             // cohort_day is stored as the UTC date read as a whole number, for example 20240131.
             GlobalGame.Instance.UpdateUserProperty("cohort_day", int.Parse(string.Format("{0:yyyyMMdd}", DateTime.UtcNow)), true);
         }
+        // The daily tasks start afresh on a new day
+        Daily.CheckDate();
         DPPrices.Init();
         Lorvizo.Social.FBLeaderboard.Init();
 		AdvertWrapper.instance.Init();

@@ -17,7 +17,19 @@ public class PrototypeScript : MonoBehaviour
         public Text textTask;
     }
 
-    public string NameConfigMission;
+    private string nameConfigMission;
+
+    // The mission's name in the config; the card is named after it.
+    public string NameConfigMission
+    {
+        get { return nameConfigMission; }
+        set
+        {
+            nameConfigMission = value;
+            name = "Card_" + value;
+        }
+    }
+
     public int indexMission;
     public bool isActive;
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -19,8 +20,20 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(dataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         EngineLoop.Reset();
+        ResetStatics();
         ProgressCokies.Reload();
         Scenes.Register();
+    }
+
+    // A new process starts with no transition running: a test that ended inside one must not
+    // leave MANGameManager's static flags set for the next.
+    static void ResetStatics()
+    {
+        foreach (var field in typeof(MANGameManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+        {
+            if (field.FieldType.IsValueType)
+                field.SetValue(null, Activator.CreateInstance(field.FieldType));
+        }
     }
 
     // A restart of the program on the same data folder.
@@ -28,6 +41,7 @@ public abstract class GameTest : IDisposable
     {
         ProgressCokies.Save();
         EngineLoop.Reset();
+        ResetStatics();
         ProgressCokies.Reload();
         Scenes.Register();
     }

@@ -1,5 +1,6 @@
-// Stand-in for the Fyber ads SDK: every request finds an ad at once, and a started ad finishes as watched.
+// Stand-in for the Fyber ads SDK: every request finds an ad on the next frame, and a started ad finishes as watched.
 using System;
+using System.Collections;
 using UnityEngine;
 
 namespace FyberPlugin
@@ -47,10 +48,24 @@ namespace FyberPlugin
         public static event Action<RequestError> RequestFail;
         public static event Action<AdResult> AdFinished;
 
+        // As the SDK does, the answer to a request comes later, on the next frame.
         internal static void Available(AdFormat format)
         {
+            GameObject go = new GameObject("FyberAnswer");
+            UnityEngine.Object.DontDestroyOnLoad(go);
+            go.AddComponent<FyberAnswer>().StartCoroutine(Answer(go, format));
+        }
+
+        static IEnumerator Answer(GameObject go, AdFormat format)
+        {
+            yield return null;
+            UnityEngine.Object.Destroy(go);
             if (AdAvailable != null)
                 AdAvailable(new Ad { AdFormat = format, PlacementId = "local" });
+        }
+
+        class FyberAnswer : MonoBehaviour
+        {
         }
 
         internal static void Finish(AdResult result)

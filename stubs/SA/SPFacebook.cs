@@ -92,6 +92,13 @@ public class SPFacebook : Singleton<SPFacebook>
 
     public void Login()
     {
+        // The login dialog answers on a later frame, as the SDK's does.
+        StartCoroutine(LoginAnswer());
+    }
+
+    private System.Collections.IEnumerator LoginAnswer()
+    {
+        yield return null;
         Store store = Load();
         store.loggedIn = true;
         Save(store);

@@ -67,9 +67,13 @@ namespace UnityEngine
         // Destroys every object and clears scenes, registrations, time and static engine state
         public static void Reset()
         {
-            foreach (GameObject go in GameObject.all.ToArray())
+            // objects that OnDisable/OnDestroy make while the others go are destroyed too
+            for (int pass = 0; pass < 4 && GameObject.all.Any(g => !g.destroyed); pass++)
             {
-                if (!go.destroyed && go.transform.parentField == null) DestroyNow(go);
+                foreach (GameObject go in GameObject.all.ToArray())
+                {
+                    if (!go.destroyed && go.transform.parentField == null) DestroyNow(go);
+                }
             }
             foreach (ScriptableObject so in ScriptableObject.all) so.destroyed = true;
             ScriptableObject.all.Clear();

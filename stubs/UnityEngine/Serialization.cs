@@ -53,7 +53,7 @@ namespace UnityEngine
 
         static bool IsSerializableClass(Type t)
         {
-            return t.IsClass && !t.IsAbstract && IsGameType(t) && !typeof(Object).IsAssignableFrom(t)
+            return t.IsClass && !t.IsAbstract && (IsGameType(t) || t.Assembly == typeof(Object).Assembly) && !typeof(Object).IsAssignableFrom(t)
                 && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null;
         }
         static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
@@ -123,6 +123,12 @@ namespace UnityEngine
                 else if (value != null && nest < NestDepth && IsSerializableClass(ft))
                 {
                     Fill(value, owner, depth, nest + 1);
+                }
+                else if (nest < NestDepth && ft.IsValueType && !ft.IsEnum && IsGameType(ft) && ft.IsDefined(typeof(SerializableAttribute), false))
+                {
+                    // a [Serializable] struct of the game's: filled in the boxed copy, stored back
+                    Fill(value, owner, depth, nest + 1);
+                    f.SetValue(obj, value);
                 }
             }
         }

@@ -1,0 +1,170 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class MapTests : GameTest, System.IDisposable
+{
+    public MapTests()
+    {
+        MapTests.FreshStatics();
+    }
+
+    void System.IDisposable.Dispose()
+    {
+        Dispose();
+        MapTests.FreshStatics();
+    }
+
+    // The game's static screen state as a fresh program has it (a test may end inside a
+    // transition, with screens on the hub's stack, or with a garage visit asked for).
+    internal static void FreshStatics()
+    {
+        LogicCrossMenu.Enters.Clear();
+        typeof(MANGameManager).GetField("transiting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        GUIGarageModel.LoadToCar = 0;
+        GUIGarageModel.ShowTutorial = default(GUIDataTutorial.eTypeTurorial);
+        MANLevelBuilder.friendId = -1;
+    }
+
+    // Missions given and accepted (by task id), past the hub tutorial.
+    internal static void OpenLevels(params int[] ids)
+    {
+        ProgressCokies.progressGame.CrossmenuPassed = true;
+        foreach (int id in ids)
+        {
+            ProgressCokies.levels.GetLevelByID(id).activatedLevel = true;
+            ProgressCokies.levels.GetLevelByID(id).isOpen = true;
+        }
+    }
+
+    // A tap on a hub object that opens the map or the saloon, through the hub's own handler.
+    internal static void TapHub(LogicCrossMenu.EventWork work)
+    {
+        GameObject tapped = new GameObject("Tapped" + work);
+        LogicCrossMenu.Instance.ListObjectCollider.Add(new LogicCrossMenu.ObjectWork { Obj = tapped, WorkClick = work });
+        LogicCrossMenu.Instance.LogicCrossMenu_EventTouch(LogicCrossMenu.EventTouchAction.clicked, tapped);
+        Program.Run(3f);
+    }
+
+    void OpenMap()
+    {
+        Load("CrossMenu");
+        TapHub(LogicCrossMenu.EventWork.LoadMap);
+    }
+
+    static PrototypeScript[] Cards()
+    {
+        Transform area = Program.Find("Map/Missions/MissionArea").transform;
+        return Enumerable.Range(0, area.childCount).Select(i => area.GetChild(i))
+            .Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<PrototypeScript>()).ToArray();
+    }
+
+    static GUIBriefingWindow Briefing
+    {
+        get { return LogicCrossMenu.Instance.ViewObjectCrossmenu.briefWindow; }
+    }
+
+    [Fact]
+    public void OpenMissionsShowInOrderWithRewardsStarsAndDifficulty()
+    {
+        OpenLevels(0, 1, 2);
+        ProgressCokies.Levels.LevelsItem first = ProgressCokies.levels.GetLevelByID(0);
+        first.won = true;
+        first.countWon = 1;
+        first.rewardBluePrint = 1;
+        OpenMap();
+
+        PrototypeScript[] cards = Cards();
+        Assert.Equal(new[] { "M1_03", "M1_02", "M1_01" }, cards.Select(c => c.NameConfigMission));
+        Assert.Equal("1. Dust Road", cards[1].NameMission.text);
+        Assert.Equal(new[] { "+ 150", "+ 2", "+ 2" }, cards[1]._rewardText.Select(t => t.text));
+        // The first mission: one prize taken (one star, its reward hidden), won once.
+        Assert.Equal(1, cards[2].Stars.Count(s => s.activeSelf));
+        Assert.False(cards[2]._rewardText[0].gameObject.activeSelf);
+        Assert.True(Find("Markers/M1_01/Difficulty/Mark1").activeSelf);
+        Assert.Null(Program.Find("Markers/M1_01/Difficulty/Mark2"));
+        // A closed mission of this stage shows its marker, shut; later stages hide theirs.
+        Assert.False(Find("Markers/M1_04").GetComponent<Button>().interactable);
+        Assert.Null(Program.Find("Markers/M2_01"));
+    }
+
+    [Fact]
+    public void TappingAMarkerFiltersTheListAndOpensItsBriefing()
+    {
+        OpenLevels(0, 1, 2);
+        OpenMap();
+        Press("Markers/M1_02");
+        Assert.Equal(new[] { "M1_02" }, Cards().Select(c => c.NameConfigMission));
+        Assert.True(Briefing.IsActive);
+        Assert.Equal(1, Briefing.ActiveIdTask);
+
+        Press("Map/Missions/MapButton");
+        Assert.Equal(3, Cards().Length);
+        Assert.False(Briefing.IsActive);
+    }
+
+    [Fact]
+    public void BlueprintSearchShowsOnlyMissionsStillGivingIt()
+    {
+        OpenLevels(0, 1, 2);
+        MissionLoadMultiTasks.findBl = "BluePrintEngine";
+        OpenMap();
+        Assert.Equal(new[] { "M1_02" }, Cards().Select(c => c.NameConfigMission));
+        Assert.Equal(1, Briefing.ActiveIdTask);
+        Assert.Equal(string.Empty, MissionLoadMultiTasks.findBl);
+    }
+
+    [Fact]
+    public void StartingAMissionChargesItsFuel()
+    {
+        OpenLevels(1);
+        ProgressCokies.progressGame.CountFuel = 20;
+        OpenMap();
+        Press("Markers/M1_02");
+        int cost = DPGameConfig.GetNeedFuel(ProgressCokies.progressGame.choosenCar);
+        Assert.Equal("-" + cost, Find("Briefing/countFuel").GetComponent<Text>().text);
+        Press("Briefing/startBtn", 3f);
+        Assert.Equal(20 - cost, ProgressCokies.progressGame.CountFuel);
+    }
+
+    [Fact]
+    public void TooLittleFuelOpensTheFuelShop()
+    {
+        OpenLevels(1);
+        ProgressCokies.progressGame.CountFuel = 1;
+        OpenMap();
+        Press("Markers/M1_02");
+        Press("Briefing/startBtn", 3f);
+        Assert.Equal(1, ProgressCokies.progressGame.CountFuel);
+        Assert.Equal("CrossMenu", SceneManager.GetActiveScene().name);
+        Assert.True(Find("Shop/Tabs/Fuel/Selected").activeSelf);
+    }
+
+    [Fact]
+    public void AMissionForACarNotOwnedSendsToTheGarage()
+    {
+        OpenLevels(7);
+        ProgressCokies.progressGame.CountFuel = 20;
+        OpenMap();
+        Press("Markers/M2_02");
+        Press("Briefing/startBtn", 3f);
+        Assert.Equal("GarageScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(20, ProgressCokies.progressGame.CountFuel);
+    }
+
+    [Fact]
+    public void TheBriefingListsFriendsWithTheirCarsAndStats()
+    {
+        OpenLevels(1);
+        OpenMap();
+        GUIFriendObject viper = Object.FindObjectsOfType<GUIFriendObject>().Single(f => f.playerName.text == "Viper");
+        Assert.Equal(new[] { "2", "1", "2", "1" }, new[] { viper.damageText, viper.armorText, viper.speedText, viper.fuelText }.Select(t => t.text));
+        Assert.Equal(new[] { false, true, false, false, false }, viper.cars.Select(c => c.activeSelf));
+        PointerInput.Press(viper.playButton.gameObject);
+        Assert.Equal(2, MANLevelBuilder.friendId);
+    }
+}

@@ -1,0 +1,234 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The race (issue 6): a mission started as the briefing starts it, driven with the HUD's buttons.
+public class RaceTests : GameTest
+{
+    // The briefing's start: the mission's task and fuel, then its level with the HUD.
+    protected void StartMission(int id)
+    {
+        Load("Preloader", 1f);
+        Assert.True(MANLevelBuilder.LoadLevel(id));
+        Program.Run(6f);
+    }
+
+    protected static bool Over
+    {
+        get { return MANGameManager.CurrentState == MANGameManager.eStates.FinishWin; }
+    }
+
+    // Holds the gas (in bursts of `hold` out of every 2.5 s when slow) until the mission ends,
+    // taking the free revive.
+    protected void Drive(float seconds, float hold = 2.5f)
+    {
+        for (float t = 0; t < seconds && !Over; t += 2.5f)
+        {
+            if (MANGameManager.CurrentState == MANGameManager.eStates.Revive)
+                Press("Revive/freeButton");
+            if (Time.timeScale == 0f)
+                Press("dialogue/nextButton");
+            var gas = Find("TypeControlsOne/Gas");
+            PointerInput.Down(gas);
+            Program.Run(hold);
+            PointerInput.Up(gas);
+            Program.Run(2.5f - hold);
+        }
+    }
+
+    protected static CONPlayerControlls Player
+    {
+        get { return MANBaseManager.Instance.playerControlls; }
+    }
+
+    [Fact]
+    public void WinPaysTheChestUnlocksTheNextMissionAndIsSaved()
+    {
+        StartMission(1);
+        int money = ProgressCokies.shop.money;
+        Drive(60);
+        Program.Run(2f);
+
+        Assert.True(Over);
+        Assert.True(ProgressCokies.progressGame.lastResult);
+        Assert.Equal(1, ProgressCokies.levels.GetLevelByID(1).rewardBluePrint);
+        Assert.True(ProgressCokies.levels.GetLevelByID(2).activatedLevel);
+        // The first chest holds 150 coins, on top of the kills and the leftovers.
+        Assert.True(ProgressCokies.shop.money > money + 150);
+        Find("FinishResult/ResultFinish");
+        Press("FinishResult/RewardBox/Chest0", 6f);
+        Press("FinishResult/Buttons/ExitFinich", 3f);
+        Assert.Equal("CrossMenu", SceneManager.GetActiveScene().name);
+
+        Restart();
+        Assert.True(ProgressCokies.levels.GetLevelByID(1).won);
+        Assert.Equal(1, ProgressCokies.levels.GetLevelByID(1).rewardBluePrint);
+    }
+
+    // Each task ends its own way: kills and the boss are judged at the finish, the clock runs
+    // out, the convoy and the friend's car ride along.
+    [Theory]
+    [InlineData(3, 0f, false, "ResultByTime")]
+    [InlineData(4, 2.5f, true, "ResultFinish")]
+    [InlineData(5, 2.5f, false, "ResultDead")]
+    [InlineData(5, 0.5f, true, "ResultFinish")]
+    [InlineData(8, 2.5f, true, "ResultFinish")]
+    public void TaskEndsWonOrLost(int id, float hold, bool won, string result)
+    {
+        StartMission(id);
+        Drive(hold > 0 ? 200 : 0, hold);
+        for (int i = 0; i < 30 && !Over; i++)
+            Program.Run(5f);
+        Program.Run(2f);
+
+        Assert.True(Over);
+        Assert.Equal(won, ProgressCokies.progressGame.lastResult);
+        Assert.Equal(won, ProgressCokies.levels.GetLevelByID(id).won);
+        Find("FinishResult/" + result);
+    }
+
+    [Fact]
+    public void RocketsKillsOnTheHudDropsAndAKillsTaskWon()
+    {
+        StartMission(2);
+        var pool = Object.FindObjectOfType<Pool>();
+        bool dropped = false;
+        int rockets = 0;
+        Player.onRocketLaunch += fired => rockets += fired ? 1 : 0;
+        for (int i = 0; i < 40 && !Over; i++)
+        {
+            Drive(2.5f);
+            if (!Over)
+                PointerInput.Press(Find("TypeControlsOne/Rocket"));
+            dropped |= pool != null && pool.GetComponentsInChildren<ACTBooster>(true).Length > 0;
+        }
+        Program.Run(3f);
+
+        Assert.True(ProgressCokies.progressGame.lastResult);
+        Assert.True(ProgressCokies.progressGame.countKills >= 10);
+        Assert.Equal(ProgressCokies.progressGame.countKills.ToString(), Find("Counters/Kills").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.True(dropped);
+        Assert.True(rockets > 0);
+    }
+
+    [Fact]
+    public void DeathZoneSendsItsWaves()
+    {
+        StartMission(1);
+        var zone = Object.FindObjectOfType<TRGDeathMatch>();
+        for (int i = 0; i < 80 && Player.transform.position.x < zone.transform.position.x; i++)
+            Drive(2.5f, 0.5f);
+        Program.Run(5f);
+
+        Assert.Empty(zone.carItems);
+        Assert.False(Over);
+    }
+
+    [Fact]
+    public void ReviveFreeFirstThenForAVideoOrDeclined()
+    {
+        StartMission(1);
+        Drive(5);
+        Player.SetDamage(1000, ACTDamageObject.eTypeDamage.None);
+        Program.Run(3f);
+        Assert.Equal(MANGameManager.eStates.Revive, MANGameManager.CurrentState);
+        Assert.Null(Program.Find("Revive/btnClose"));
+        Press("Revive/freeButton");
+        Assert.Equal(MANGameManager.eStates.Game, MANGameManager.CurrentState);
+        Assert.True(Player.Health > 0);
+        Assert.Equal(1, ProgressCokies.progressGame.usedRevives);
+
+        // The next offer is for gold or a video, or it can be declined.
+        Restart();
+        StartMission(1);
+        Drive(5);
+        Player.SetDamage(1000, ACTDamageObject.eTypeDamage.None);
+        Program.Run(3f);
+        Assert.False(Find("Revive/goldButton").GetComponent<UnityEngine.UI.Button>().interactable);
+        Press("Revive/watchButton");
+        Assert.Equal(MANGameManager.eStates.Game, MANGameManager.CurrentState);
+        Assert.True(Player.Health > 0);
+
+        Restart();
+        StartMission(1);
+        Drive(5);
+        Player.SetDamage(1000, ACTDamageObject.eTypeDamage.None);
+        Program.Run(3f);
+        Press("Revive/btnClose", 4f);
+        Assert.True(Over);
+        Assert.False(ProgressCokies.progressGame.lastResult);
+        Find("FinishResult/ResultDead");
+    }
+
+    [Fact]
+    public void PauseResumeOptionsRestartAndExit()
+    {
+        StartMission(1);
+        Assert.Equal(MANGameManager.eStates.Game, MANGameManager.CurrentState);
+        Press("HUD/Pause");
+        Assert.Equal(0f, Time.timeScale);
+        Press("PauseObject/Resume");
+        Assert.Null(Program.Find("PauseObject"));
+        Assert.Equal(1f, Time.timeScale);
+
+        Press("HUD/Pause");
+        Press("PauseObject/ButtonOption");
+        Find("HUD/OptionWindow");
+        Input.SetKey(KeyCode.Escape, true);
+        Program.Run(0.1f);
+        Input.SetKey(KeyCode.Escape, false);
+        Program.Run(1f);
+
+        int fuel = ProgressCokies.progressGame.CountFuel;
+        Press("PauseObject/Reset");
+        Press("AreYouSureRestart/ButtonYesRestart", 8f);
+        Assert.Equal(MANGameManager.eStates.Game, MANGameManager.CurrentState);
+        Assert.True(ProgressCokies.progressGame.CountFuel < fuel);
+
+        Press("HUD/Pause");
+        Press("PauseObject/Exit");
+        Press("AreYouSureWindow/AreYouYes", 3f);
+        Assert.Equal("CrossMenu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void BriefingBoostersGoOnTheCar()
+    {
+        ProgressCokies.levels.GetLevelByID(0).won = true;
+        ProgressCokies.levels.GetLevelByID(0).countWon = 1;
+        ProgressCokies.shop.AddPremMoney(10, "test");
+        StartMission(1);
+        Assert.Equal(MANGameManager.eStates.BriefGame, MANGameManager.CurrentState);
+        int rockets = Player.Rockets;
+        Press("Briefing/rocketBooster");
+        Press("Briefing/hpBooster");
+        Press("Briefing/startButton");
+        Assert.Equal(0, ProgressCokies.shop.premMoney);
+        Assert.Equal(rockets + 3, Player.Rockets);
+        Assert.True(Player.boosterHp > 0);
+        Assert.Equal(MANGameManager.eStates.Game, MANGameManager.CurrentState);
+    }
+
+    [Fact]
+    public void IntroEndsInTheGarageAndTheTutorialShowsItsTips()
+    {
+        Load("Preloader", 1f);
+        MANLevelBuilder.LoadTutorial();
+        Program.Run(20f);
+        Press("HUD/SkipCinematics", 4f);
+        Assert.Equal("GarageScene", SceneManager.GetActiveScene().name);
+
+        StartMission(0);
+        var shown = new System.Collections.Generic.HashSet<string>();
+        PointerInput.Down(Find("TypeControlsOne/Gas"));
+        for (int i = 0; i < 150; i++)
+        {
+            Program.Run(0.1f);
+            foreach (var tip in new[] { "tutorialTurret", "tutorialRocket", "tutorialBrake" })
+                if (Program.Find("HUD/" + tip) != null)
+                    shown.Add(tip);
+        }
+        Assert.Equal(3, shown.Count);
+    }
+}
