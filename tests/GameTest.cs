@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -25,8 +26,8 @@ public abstract class GameTest : IDisposable
         Scenes.Register();
     }
 
-    // A new process starts with no transition running: a test that ended inside one must not
-    // leave MANGameManager's static flags set for the next.
+    // The game's static screen state as a new process has it: a test may end inside a
+    // transition, with screens on the hub's stack, or with a garage visit asked for.
     static void ResetStatics()
     {
         foreach (var field in typeof(MANGameManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
@@ -34,6 +35,25 @@ public abstract class GameTest : IDisposable
             if (field.FieldType.IsValueType)
                 field.SetValue(null, Activator.CreateInstance(field.FieldType));
         }
+        // Static events of the game and the SDKs drop the handlers of earlier tests' objects.
+        foreach (var assembly in new[] { typeof(ProgressCokies).Assembly, typeof(GameWrapperPlatform.GameWrapper).Assembly })
+        {
+            foreach (var type in assembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters || (type.Namespace ?? "").StartsWith("UnityEngine"))
+                    continue;
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    var handlers = typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsLiteral ? field.GetValue(null) as Delegate : null;
+                    if (handlers != null && !field.IsInitOnly)
+                        field.SetValue(null, Delegate.Combine(handlers.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object) || (UnityEngine.Object)h.Target != null).ToArray()));
+                }
+            }
+        }
+        LogicCrossMenu.Enters.Clear();
+        GUIGarageModel.LoadToCar = 0;
+        GUIGarageModel.ShowTutorial = default(GUIDataTutorial.eTypeTurorial);
+        MANLevelBuilder.friendId = -1;
     }
 
     // A restart of the program on the same data folder.

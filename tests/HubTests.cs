@@ -9,19 +9,6 @@ using Xunit;
 // Issue 7's hub jobs: the hub's objects and windows, the top bar, settings, and the rules under them.
 public class HubTests : GameTest
 {
-    // A new start has entered no panels yet (the stack is static), and the ads SDK's static events
-    // no longer call the ad wrappers of earlier tests.
-    public HubTests()
-    {
-        LogicCrossMenu.Enters.Clear();
-        foreach (var field in typeof(FyberPlugin.FyberCallback).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
-        {
-            var handlers = field.GetValue(null) as Delegate;
-            if (handlers != null)
-                field.SetValue(null, Delegate.Combine(handlers.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object) || (UnityEngine.Object)h.Target != null).ToArray()));
-        }
-    }
-
     VisibleCrossMenu Hub(bool tutorialDone = true)
     {
         ProgressCokies.progressGame.TutorialPassed = true;

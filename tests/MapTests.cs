@@ -6,30 +6,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class MapTests : GameTest, System.IDisposable
+public class MapTests : GameTest
 {
-    public MapTests()
-    {
-        MapTests.FreshStatics();
-    }
-
-    void System.IDisposable.Dispose()
-    {
-        Dispose();
-        MapTests.FreshStatics();
-    }
-
-    // The game's static screen state as a fresh program has it (a test may end inside a
-    // transition, with screens on the hub's stack, or with a garage visit asked for).
-    internal static void FreshStatics()
-    {
-        LogicCrossMenu.Enters.Clear();
-        typeof(MANGameManager).GetField("transiting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        GUIGarageModel.LoadToCar = 0;
-        GUIGarageModel.ShowTutorial = default(GUIDataTutorial.eTypeTurorial);
-        MANLevelBuilder.friendId = -1;
-    }
-
     // Missions given and accepted (by task id), past the hub tutorial.
     internal static void OpenLevels(params int[] ids)
     {

@@ -2,19 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class SaloonTests : GameTest, System.IDisposable
+public class SaloonTests : GameTest
 {
-    public SaloonTests()
-    {
-        MapTests.FreshStatics();
-    }
-
-    void System.IDisposable.Dispose()
-    {
-        Dispose();
-        MapTests.FreshStatics();
-    }
-
     void OpenSaloon()
     {
         ProgressCokies.progressGame.CrossmenuPassed = true;

@@ -2,19 +2,8 @@ using HeroCraftSDK.API;
 using UnityEngine;
 using Xunit;
 
-public class ShopTests : GameTest, System.IDisposable
+public class ShopTests : GameTest
 {
-    public ShopTests()
-    {
-        MapTests.FreshStatics();
-    }
-
-    void System.IDisposable.Dispose()
-    {
-        Dispose();
-        MapTests.FreshStatics();
-    }
-
     // The hub with the shop open on a tab, as the top bar opens it; gold as given.
     GUIShopMagazine OpenShop(SCRShopMagazine.eTypePurchases tab, int gold)
     {

@@ -68,8 +68,22 @@ namespace GameWrapperPlatform
             if (store.saveTime == null || PlayerPrefs.GetString(SeenSaveKey) == store.saveTime)
                 return;
             PlayerPrefs.SetString(SeenSaveKey, store.saveTime);
+            // As the platform does, the answer comes later, on the next frame.
+            GameObject go = new GameObject("GameWrapperAnswer");
+            UnityEngine.Object.DontDestroyOnLoad(go);
+            go.AddComponent<SaveAnswer>().StartCoroutine(Answer(go));
+        }
+
+        private static System.Collections.IEnumerator Answer(GameObject go)
+        {
+            yield return null;
+            UnityEngine.Object.Destroy(go);
             if (OnAvailableSaveFound != null)
                 OnAvailableSaveFound();
+        }
+
+        private class SaveAnswer : MonoBehaviour
+        {
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace HeroCraftSDK.API
         private static readonly HashSet<int> paidForTest = new HashSet<int>();
 
         /// <summary>
-        /// For tests only: the product's purchases answer Success and restore finds it.
+        /// For tests only: the next purchase of the product answers Success; until then restore finds it.
         /// </summary>
         public static void SetPaidForTest(int productId)
         {
@@ -55,7 +55,7 @@ namespace HeroCraftSDK.API
         /// </summary>
         public static void Purchase(int productId)
         {
-            bool paid = paidForTest.Contains(productId);
+            bool paid = paidForTest.Remove(productId);
             Debug.Log("HeroCraftSDK billing: product " + productId + (paid ? " paid" : " not paid"));
             if (purchaseCB != null)
                 purchaseCB(productId, paid ? PurchaseStates.Success : PurchaseStates.Failed,
