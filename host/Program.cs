@@ -22,7 +22,7 @@ public static class Program
         Application.quitting += () => quit = true;
         SceneManager.LoadScene("Preloader");
         Run(1f);
-        Console.WriteLine("Commands: show, press PATH, hold PATH SECONDS, back, back 2, wait SECONDS, quit");
+        Console.WriteLine("Commands: show, press PATH, hold PATH SECONDS, type PATH TEXT, back, back 2, wait SECONDS, quit");
         Show();
         string line;
         while (!quit && (line = Console.ReadLine()) != null)
@@ -73,6 +73,19 @@ public static class Program
                     PointerInput.Up(target);
                     Run(FrameTime);
                 }
+                break;
+            case "type":
+                // "type PATH TEXT": the text typed into an input field, then the keyboard closed.
+                InputField field = Find(path) != null ? Find(path).GetComponent<InputField>() : null;
+                if (field == null)
+                {
+                    Console.WriteLine("No input field at " + path);
+                    return;
+                }
+                field.ActivateInputField();
+                field.text = string.Join(" ", words.Skip(2));
+                field.DeactivateInputField();
+                Run(1f);
                 break;
             case "back":
                 // "back 2": two presses in quick succession (the hub's quit asks on a double back).
