@@ -63,6 +63,13 @@ namespace UnityEngine
             else next.Remove(key);
         }
         public static void SetMouseButton(int button, bool isDown) { SetKey(KeyCode.Mouse0 + button, isDown); }
+        // A pointer's finger: held in this frame already, and from the next frame on
+        internal static void HoldNow(KeyCode key, bool isDown)
+        {
+            SetKey(key, isDown);
+            if (isDown) held.Add(key);
+            else held.Remove(key);
+        }
         public static void SetMousePosition(Vector3 position) { mousePosition = position; }
         // Host: a touch seen in the next frame only
         public static void SetTouch(Touch touch) { nextTouches.Add(touch); }

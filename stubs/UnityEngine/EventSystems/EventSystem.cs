@@ -2,7 +2,6 @@
 // through which the host and the tests press, hold and drag UI objects.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine.EventSystems
 {
@@ -176,10 +175,7 @@ namespace UnityEngine.EventSystems
         // on enter), and stays from the next frame on through Input.SetKey.
         private static void Finger(bool down)
         {
-            Input.SetKey(KeyCode.Mouse0, down);
-            HashSet<KeyCode> held = typeof(Input).GetField("held", BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null) as HashSet<KeyCode>;
-            if (held != null && down) held.Add(KeyCode.Mouse0);
-            if (held != null && !down) held.Remove(KeyCode.Mouse0);
+            Input.HoldNow(KeyCode.Mouse0, down);
         }
 
         private static void Down(GameObject go, PointerEventData data)
