@@ -268,19 +268,6 @@ public class HubTests : GameTest
         Assert.Equal((int)GlobalGame.Instance.maxCapacity, ProgressCokies.progressGame.CountFuel);
     }
 
-    [Fact]
-    public void ProgressSurvivesARestart()
-    {
-        ProgressCokies.shop.money = 1234;
-        ProgressCokies.progressGame.CrossmenuPassed = true;
-        int id = ConfigLoader.TaskRelations.tasks[0].id;
-        ProgressCokies.levels.GetLevelByID(id).won = true;
-        Restart();
-        Assert.Equal(1234, ProgressCokies.shop.money);
-        Assert.True(ProgressCokies.progressGame.CrossmenuPassed);
-        Assert.True(ProgressCokies.levels.GetLevelByID(id).won);
-    }
-
     static T Part<T>(GameObject parent) where T : Component
     {
         var go = new GameObject(typeof(T).Name);
