@@ -47,7 +47,8 @@ public static class Program
         if (words.Length == 0)
             return;
         string command = words[0].ToLowerInvariant();
-        string path = words.Length > 1 ? words[1] : "";
+        // "press" takes the rest of the line, so names with spaces (the cheat buttons) can be pressed.
+        string path = command == "press" ? string.Join(" ", words.Skip(1)) : words.Length > 1 ? words[1] : "";
         switch (command)
         {
             case "show":

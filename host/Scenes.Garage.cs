@@ -96,9 +96,10 @@ public static partial class Scenes
         window.gameObject.SetActive(false);
         window.goSucces.SetActive(false);
 
-        // The top bar and its shop; made after the garage, which still calls the bar as it closes.
-        var upper = new GameObject("UpperPanel").AddComponent<GUIUpperPanel>();
+        // The shop, then the top bar; made after the garage, which still calls the bar as it closes
+        // (as the shop does).
         AddShop();
+        var upper = new GameObject("UpperPanel").AddComponent<GUIUpperPanel>();
         // Opened when a rush wants more gold than the player has.
         upper.CoinsWindow = GaragePart(upper.gameObject, "CoinsWindow").AddComponent<GUINotCoinsWindow>();
         upper.CoinsWindow.gameObject.SetActive(false);

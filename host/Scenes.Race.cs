@@ -133,6 +133,8 @@ public static partial class Scenes
         logic.Turrel2 = RaceChild<GUIButtonSelect>(controls, "Turrel");
         logic.rocket2 = RaceChild<GUIButtonSelect>(controls, "Rocket");
         logic.OptionWindow = RaceChild<Animator>(root, "OptionWindow").gameObject;
+        // Its back button returns to the pause menu.
+        RaceChild<Button>(logic.OptionWindow, "BackButton").onClick.AddListener(logic.ClickHandlerBackInOption);
         logic.AreYouSureWindow = RaceHidden(RaceChild(root, "AreYouSureWindow"));
         logic.AreYouYes = RaceChild<Button>(logic.AreYouSureWindow, "AreYouYes");
         logic.AreYouNo = RaceChild<Button>(logic.AreYouSureWindow, "AreYouNo");
@@ -173,8 +175,14 @@ public static partial class Scenes
             hud.Boosters[i] = RaceHidden(RaceChild(boosters, "Booster" + i));
         hud.friendHp = RaceHidden(RaceChild<HUDFriendHpBar>(go, "friendHp").gameObject).GetComponent<HUDFriendHpBar>();
         hud.damageParent = RaceHidden(RaceChild(go, "damageParent"));
-        foreach (var name in new[] { "tutorialGas", "tutorialTurret", "tutorialBrake", "tutorialRocket" })
-            RaceSet(hud, name, RaceHidden(RaceChild(go, name)));
+        // The control tips of the tutorial level, each with its words.
+        foreach (var name in new[] { "tutorialGas=Drive", "tutorialTurret=Shoot", "tutorialBrake=Drive", "tutorialRocket=Rocket" })
+        {
+            var kv = name.Split('=');
+            var tip = RaceHidden(RaceChild<Text>(go, kv[0]).gameObject);
+            tip.AddComponent<LocalizedText>().localizedKey = "dlg_Tutorial" + kv[1] + "_1";
+            RaceSet(hud, kv[0], tip);
+        }
         hud.ParentHpBar = RaceChild<RectTransform>(go, "ParentHpBar").gameObject;
         hud.StatPlayer = RaceChild<RectTransform>(go, "StatPlayer").gameObject;
         hud.StatFbUser = RaceChild<RectTransform>(go, "StatFbUser").gameObject;

@@ -98,10 +98,19 @@ public static partial class Scenes
         for (int i = 0; i < 3; i++)
         {
             var scheme = HubChild("Controls" + i, settings.ControlsPanel.transform);
+            scheme.AddComponent<Text>().text = "Scheme " + (i + 1);
             settings.ListControls.Add(scheme);
             controls.ListControls.Add(scheme);
         }
         settings.NextControls = HubChild("NextControls", settings.ControlsPanel.transform).AddComponent<Button>();
+        // The Facebook button's labels, one shown at a time.
+        settings.FaceBookLogout = HubChild("FaceBookLogout", go.transform).AddComponent<Button>();
+        foreach (string label in new[] { "SingIn", "Logout" })
+        {
+            var text = HubChild(label, settings.FaceBookLogout.transform).AddComponent<Text>();
+            text.text = label == "SingIn" ? "Log in to Facebook" : "Log out of Facebook";
+            ShopSet(settings, label, text);
+        }
         settings.LanguagePanel = HubPanel("LanguagePanel", go);
         foreach (string code in new[] { "en", "ru" })
         {
@@ -114,6 +123,10 @@ public static partial class Scenes
         var logo = HubChild("Logo", settings.CreditsPanel.transform);
         logo.AddComponent<Button>();
         logo.AddComponent<CheatActivator>();
+        // The credits' link to the game's store page.
+        var link = HubChild("StoreLink", settings.CreditsPanel.transform);
+        link.AddComponent<Button>();
+        link.AddComponent<LinkButton>().url = SCRLinkSettings.Instance.androidLink;
         settings.AudioPanel = HubPanel("AudioPanel", go);
         settings.ProgressResetPanel = HubPanel("ResetPanel", go);
         settings.ResetProgress = settings.ProgressResetPanel.AddComponent<GUIResetProgress>();

@@ -24,6 +24,8 @@ public class GUIDailyRewards : MonoBehaviour
     {
         this.onClose = onClose;
         gameObject.SetActive(true);
+        // The prize is the window's only way out, so back takes it too.
+        MANInputBackManager.Instance.RegisterAction(Claim);
         Reward reward = TodayReward;
         rewardText.text = string.Format("+{0}", reward.Suma);
         RewardType.TypeImage image = ConfigLoader.TypeReward.FindReward(reward.TypeReward);
@@ -41,6 +43,7 @@ public class GUIDailyRewards : MonoBehaviour
 
     void Claim()
     {
+        MANInputBackManager.Instance.DestroyLast(Claim);
         Reward reward = TodayReward;
         GiveReward(reward.TypeReward, reward.Suma, "Daily chest");
         ProgressCokies.Daily.chestsOpened.count++;

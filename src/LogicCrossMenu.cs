@@ -366,6 +366,7 @@ public class LogicCrossMenu : MonoBehaviour {
         }
         else ProgressCokies.OnCloudSaveAvailable = delegate () {
             ViewObjectCrossmenu.cloudSave.Show();
+            ProgressCokies.HasCloud = false;
         };
     }
 

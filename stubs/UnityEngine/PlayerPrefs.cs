@@ -18,7 +18,7 @@ namespace UnityEngine
             {
                 if (prefs == null)
                 {
-                    try { prefs = File.Exists(FilePath) ? JObject.Parse(File.ReadAllText(FilePath)) : new JObject(); }
+                    try { prefs = File.Exists(FilePath) ? JsonConvert.DeserializeObject<JObject>(File.ReadAllText(FilePath), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }) : new JObject(); }
                     catch (Exception e) { Debug.LogException(e); prefs = new JObject(); }
                 }
                 return prefs;

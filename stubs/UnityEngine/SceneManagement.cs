@@ -146,7 +146,10 @@ namespace UnityEngine.SceneManagement
 
         static void Unload(SceneData scene)
         {
-            foreach (GameObject go in GameObject.all.Where(g => g.sceneData == scene && g.transform.parentField == null).ToArray())
+            GameObject[] roots = GameObject.all.Where(g => g.sceneData == scene && g.transform.parentField == null).ToArray();
+            // As in Unity, every object of the scene gets OnDisable before any gets OnDestroy.
+            foreach (GameObject go in roots) if (!go.destroyed && go.activeInHierarchy) EngineLoop.ActivationChanged(go, false);
+            foreach (GameObject go in roots)
             {
                 if (!go.destroyed) EngineLoop.DestroyNow(go);
             }
