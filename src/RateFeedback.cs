@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public static class RateFeedback
 {
-    private const string SupportEmail = "YOUR_SUPPORT_EMAIL";
+    private const string SupportEmail = "support@example.com";
 
     public static void EmailUs(string subject, string body)
     {
