@@ -49,7 +49,7 @@ public class GUIBriefingGame : MonoBehaviour
         for (int i = 0; i < buttons.Length; i++)
         {
             buttons[i].gameObject.SetActive(true);
-            texts[i].text = ProgressCokies.progressGame.freeBoosters[i] ? "Free" : prices[i].ToString();
+            texts[i].text = ProgressCokies.progressGame.freeBoosters[i] ? MANLocalizationManager.Instance.GetWord("booster_free") : prices[i].ToString();
         }
         MANInputBackManager.Instance.RegisterAction(Close);
     }

@@ -51,7 +51,7 @@ public class GUIWeekGameTasks : MonoBehaviour
             ProgressCokies.GameMission.GameMissionItem item = ProgressCokies.gamesMission.GetMission(mission.typeTask);
             if (item.isComplete || item.CountComplited >= mission.needValue.Count)
             {
-                text.AppendLine(MANLocalizationManager.Instance.GetWord(mission.description).Replace("*", mission.needValue[mission.needValue.Count - 1].ToString()) + ": done");
+                text.AppendLine(MANLocalizationManager.Instance.GetWord(mission.description).Replace("*", mission.needValue[mission.needValue.Count - 1].ToString()) + ": " + MANLocalizationManager.Instance.GetWord("task_done"));
                 continue;
             }
             int need = mission.needValue[item.CountComplited];

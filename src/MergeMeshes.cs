@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Merges the car part's child meshes into one drawn with one material: after Merge every child
-/// renderer shares the first one's material.
+/// Gives every child renderer of the car part the first one's material; the meshes are not merged.
 /// </summary>
 public class MergeMeshes : MonoBehaviour
 {

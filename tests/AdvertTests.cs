@@ -3,7 +3,7 @@ using System.IO;
 using System.Reflection;
 using Xunit;
 
-// Jobs 22 and 24: the interstitials' rules, and what the game reports to analytics.
+// The interstitials' rules, and what the game reports to analytics.
 public class AdvertTests : GameTest
 {
     [Fact]

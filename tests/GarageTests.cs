@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The garage (jobs 12 and 13): upgrades with their timers, rushing and collecting, building a car
+// The garage: upgrades with their timers, rushing and collecting, building a car
 // from blueprints, the premium car, and the photo shared on Facebook.
 public class GarageTests : GameTest
 {

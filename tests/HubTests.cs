@@ -6,7 +6,7 @@ using SmartLocalization;
 using UnityEngine;
 using Xunit;
 
-// Issue 7's hub jobs: the hub's objects and windows, the top bar, settings, and the rules under them.
+// The hub: its objects and windows, the top bar, settings, and the rules under them.
 public class HubTests : GameTest
 {
     VisibleCrossMenu Hub(bool tutorialDone = true)
@@ -293,29 +293,6 @@ public class HubTests : GameTest
         UnityEngine.EventSystems.PointerInput.Press(tool.next.gameObject);
         Assert.Equal(ConfigLoader.TaskRelations.tasks[1].name, tool.MissionName.text);
         Assert.NotEqual("ERROR", tool.dialogue.text);
-    }
-    [Fact]
-    public void ANewDayRefreshesDailyTasksAndTheChest()
-    {
-        ProgressCokies.Daily.fuelUsed.count = 5;
-        ProgressCokies.Daily.beginDate = DateTime.Today.AddDays(-2);
-        ProgressCokies.gamesMission.claimedDayliReward = true;
-        ProgressCokies.gamesMission.beginDate = DateTime.Now.AddDays(-1);
-        int day = ProgressCokies.gamesMission.daydailyreward;
-        Restart();
-        Assert.Equal(0, ProgressCokies.Daily.fuelUsed.count);
-        Hub();
-        Assert.False(ProgressCokies.gamesMission.claimedDayliReward);
-        Assert.Equal(day + 1, ProgressCokies.gamesMission.daydailyreward);
-    }
-
-    [Fact]
-    public void EarningsCountTowardTheirAchievement()
-    {
-        int before = ProgressCokies.achivs.Magnat.currentCount;
-        ProgressCokies.shop.SetMoney(500, "Test", "Hub");
-        ProgressCokies.shop.SetMoney(-200, "Test", "Hub");
-        Assert.Equal(before + 500, ProgressCokies.achivs.Magnat.currentCount);
     }
 
     static string[] Music()

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -19,12 +20,10 @@ public class MapTests : GameTest
         }
     }
 
-    // A tap on a hub object that opens the map or the saloon, through the hub's own handler.
+    // A tap on the hub object that opens the map or the saloon.
     internal static void TapHub(LogicCrossMenu.EventWork work)
     {
-        GameObject tapped = new GameObject("Tapped" + work);
-        LogicCrossMenu.Instance.ListObjectCollider.Add(new LogicCrossMenu.ObjectWork { Obj = tapped, WorkClick = work });
-        LogicCrossMenu.Instance.LogicCrossMenu_EventTouch(LogicCrossMenu.EventTouchAction.clicked, tapped);
+        PointerInput.Press(LogicCrossMenu.Instance.ListObjectCollider.Find(o => o.WorkClick == work).Obj);
         Program.Run(3f);
     }
 
@@ -44,6 +43,32 @@ public class MapTests : GameTest
     static GUIBriefingWindow Briefing
     {
         get { return LogicCrossMenu.Instance.ViewObjectCrossmenu.briefWindow; }
+    }
+
+    [Fact]
+    public void MissionsOpenInOpenByOrderUntilAllAreWon()
+    {
+        var tasks = ConfigLoader.TaskRelations.tasks;
+        // a fresh game opens the missions that nothing opens
+        Assert.Equal(tasks.Where(t => t.openBy.Length == 0).Select(t => t.id),
+            tasks.Where(t => ProgressCokies.levels.GetLevelByID(t.id).activatedLevel).Select(t => t.id));
+
+        // win the open missions one at a time, as the race does
+        var won = new HashSet<int>();
+        while (true)
+        {
+            var next = tasks.Select(t => ProgressCokies.levels.GetLevelByID(t.id)).FirstOrDefault(l => l.activatedLevel && !l.won);
+            if (next == null) break;
+            next.won = true;
+            next.activatedLevel = false;
+            won.Add(next.id);
+            ProgressCokies.levels.CheckActivatedAfterWon(next.id);
+            foreach (var t in tasks.Where(t => ProgressCokies.levels.GetLevelByID(t.id).activatedLevel))
+            {
+                Assert.True(t.openBy.All(won.Contains), "mission " + t.id + " opened before all of " + string.Join(",", t.openBy));
+            }
+        }
+        Assert.Equal(tasks.Length, won.Count);
     }
 
     [Fact]

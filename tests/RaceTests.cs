@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The race (issue 6): a mission started as the briefing starts it, driven with the HUD's buttons.
+// The race: a mission started as the briefing starts it, driven with the HUD's buttons.
 public class RaceTests : GameTest
 {
     // The briefing's start: the mission's task and fuel, then its level with the HUD.

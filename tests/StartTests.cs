@@ -3,7 +3,7 @@ using System.IO;
 using Lorvizo.Social;
 using Xunit;
 
-// Issue 8: the start as the program runs it, and the Facebook connect at the splash.
+// The start as the program runs it, and the Facebook connect at the splash.
 public class StartTests : GameTest
 {
     // Runs the program on typed commands and returns what it printed.

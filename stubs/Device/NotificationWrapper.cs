@@ -1,9 +1,6 @@
+// Stand-in for the phone's local notifications: there is no notification service, so starting them only says so.
 using UnityEngine;
 
-/// <summary>
-/// Local notifications of the phone builds. This build has no notification service, so starting
-/// them only says so.
-/// </summary>
 public static class NotificationWrapper
 {
     public static void Init()
