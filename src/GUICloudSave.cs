@@ -1,10 +1,11 @@
 using System;
+using GameWrapperPlatform;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Asks whether to load the progress saved in the cloud. Loading reads the saved progress again
-/// and reopens the hub with it.
+/// Asks whether to load the progress saved in the cloud. Loading puts the cloud's progress in
+/// place of the local one and reopens the hub with it.
 /// </summary>
 public class GUICloudSave : MonoBehaviour
 {
@@ -28,6 +29,7 @@ public class GUICloudSave : MonoBehaviour
     void Load()
     {
         Close();
+        GameWrapper.RestoreFetchedSave();
         ProgressCokies.Reload();
         MANGameManager.LoadScene(MANGameManager.eScenes.CrossMenu, false);
     }

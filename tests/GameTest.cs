@@ -20,6 +20,7 @@ public abstract class GameTest : IDisposable
         dataDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        Environment.SetEnvironmentVariable("GAME_CLOUD_DIR", Path.Combine(dataDir, "cloud"));
         EngineLoop.Reset();
         ResetStatics();
         ProgressCokies.Reload();

@@ -1,5 +1,6 @@
-// Stand-in for the game-platform wrapper (Google Play / Game Center): the local player signs in; the cloud
-// save mark, achievements and leaderboards are kept in GameWrapper.json under Application.persistentDataPath.
+// Stand-in for the game-platform wrapper (Google Play / Game Center): the local player signs in; achievements
+// and leaderboards are kept in GameWrapper.json under Application.persistentDataPath; the cloud save is a copy
+// of the game's saved progress in the folder named by GAME_CLOUD_DIR, else ~/.local/share/cargame-cloud.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +13,11 @@ namespace GameWrapperPlatform
     {
         // The time of the last cloud save this install made or saw.
         private const string SeenSaveKey = "GameWrapper.SeenSave";
+        // The game's saved progress, as the platform is handed it.
+        private const string ProgressFile = "ProgressCokies.json";
+
+        // The cloud save fetched at the start, which Load puts in place.
+        private static string fetchedSave;
 
         public static event Action OnAvailableSaveFound;
         public static event Action<bool> onPlayerStateChanged;
@@ -20,7 +26,6 @@ namespace GameWrapperPlatform
 
         private class Store
         {
-            public string saveTime;
             public int highscore;
             public int kills;
             public Dictionary<string, int> achievements = new Dictionary<string, int>();
@@ -29,6 +34,26 @@ namespace GameWrapperPlatform
         private static string StorePath
         {
             get { return Path.Combine(Application.persistentDataPath, "GameWrapper.json"); }
+        }
+
+        private static string CloudPath
+        {
+            get
+            {
+                string dir = Environment.GetEnvironmentVariable("GAME_CLOUD_DIR");
+                if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "cargame-cloud");
+                return Path.Combine(dir, ProgressFile);
+            }
+        }
+
+        private static string LocalPath
+        {
+            get { return Path.Combine(Application.persistentDataPath, ProgressFile); }
+        }
+
+        private static string SaveTime
+        {
+            get { return File.GetLastWriteTimeUtc(CloudPath).ToString("o"); }
         }
 
         private static Store Load()
@@ -50,28 +75,53 @@ namespace GameWrapperPlatform
                 onPlayerStateChanged(true);
         }
 
+        /// <summary>
+        /// Copies the game's saved progress to the cloud, and again as the game quits, when it has
+        /// written its last progress.
+        /// </summary>
         public static void SaveGameSave()
         {
-            Store store = Load();
-            store.saveTime = DateTime.UtcNow.ToString("o");
-            Save(store);
-            PlayerPrefs.SetString(SeenSaveKey, store.saveTime);
+            Upload();
+            Application.quitting -= Upload;
+            Application.quitting += Upload;
+        }
+
+        private static void Upload()
+        {
+            if (!File.Exists(LocalPath))
+                return;
+            Directory.CreateDirectory(Path.GetDirectoryName(CloudPath));
+            File.Copy(LocalPath, CloudPath, true);
+            PlayerPrefs.SetString(SeenSaveKey, SaveTime);
         }
 
         /// <summary>
-        /// A cloud save that this install has not made or seen (its local data was lost or is
-        /// older) is reported as available.
+        /// Fetches the cloud save. One that this install has not made or seen and that differs from
+        /// the local progress is kept and reported as available.
         /// </summary>
         public static void LoadGameSaves()
         {
-            Store store = Load();
-            if (store.saveTime == null || PlayerPrefs.GetString(SeenSaveKey) == store.saveTime)
+            fetchedSave = null;
+            if (!File.Exists(CloudPath) || PlayerPrefs.GetString(SeenSaveKey) == SaveTime)
                 return;
-            PlayerPrefs.SetString(SeenSaveKey, store.saveTime);
+            PlayerPrefs.SetString(SeenSaveKey, SaveTime);
+            string save = File.ReadAllText(CloudPath);
+            if (File.Exists(LocalPath) && File.ReadAllText(LocalPath) == save)
+                return;
+            fetchedSave = save;
             // As the platform does, the answer comes later, on the next frame.
             GameObject go = new GameObject("GameWrapperAnswer");
             UnityEngine.Object.DontDestroyOnLoad(go);
             go.AddComponent<SaveAnswer>().StartCoroutine(Answer(go));
+        }
+
+        /// <summary>
+        /// Puts the cloud save fetched at the start in place of the local progress.
+        /// </summary>
+        public static void RestoreFetchedSave()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(LocalPath, fetchedSave);
         }
 
         private static System.Collections.IEnumerator Answer(GameObject go)
