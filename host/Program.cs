@@ -22,7 +22,7 @@ public static class Program
         Application.quitting += () => quit = true;
         SceneManager.LoadScene("Preloader");
         Run(1f);
-        Console.WriteLine("Commands: show, press PATH, hold PATH SECONDS, type PATH TEXT, back, back 2, wait SECONDS, quit");
+        Console.WriteLine("Commands: show, press PATH, hold PATH SECONDS, drag PATH DX DY, type PATH TEXT, back, back 2, wait SECONDS, quit");
         Show();
         string line;
         while (!quit && (line = Console.ReadLine()) != null)
@@ -56,6 +56,7 @@ public static class Program
                 return;
             case "press":
             case "hold":
+            case "drag":
                 GameObject target = Find(path);
                 if (target == null)
                 {
@@ -67,10 +68,16 @@ public static class Program
                     PointerInput.Press(target);
                     Run(1f);
                 }
+                else if (command == "drag")
+                {
+                    // "drag PATH DX DY": a finger dragged across the object (the garage's cars).
+                    PointerInput.Drag(target, new Vector2(Number(words.ElementAtOrDefault(2)), Number(words.ElementAtOrDefault(3))));
+                    Run(1f);
+                }
                 else
                 {
                     PointerInput.Down(target);
-                    Run(words.Length > 2 ? Seconds(words[2]) : 1f);
+                    Run(words.Length > 2 ? Number(words[2]) : 1f);
                     PointerInput.Up(target);
                     Run(FrameTime);
                 }
@@ -100,7 +107,7 @@ public static class Program
                 Run(1f);
                 break;
             case "wait":
-                Run(Seconds(path));
+                Run(Number(path));
                 break;
             case "quit":
                 Application.Quit();
@@ -113,10 +120,10 @@ public static class Program
         Console.WriteLine("> " + line);
     }
 
-    static float Seconds(string word)
+    static float Number(string word)
     {
-        float seconds;
-        return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) ? seconds : 1f;
+        float number;
+        return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? number : 1f;
     }
 
     static IEnumerable<Transform> ActiveObjects()
@@ -129,14 +136,15 @@ public static class Program
         return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
     }
 
-    // An object by its whole path, or by the end of its path.
+    // An object by its whole path, or by the end of its path. A name's trailing spaces, which a
+    // typed line loses ("disable avatars "), need not be typed.
     public static GameObject Find(string path)
     {
         var all = ActiveObjects().ToList();
-        var exact = all.FirstOrDefault(t => PathOf(t) == path);
+        var exact = all.FirstOrDefault(t => PathOf(t).TrimEnd() == path);
         if (exact != null)
             return exact.gameObject;
-        var end = all.FirstOrDefault(t => PathOf(t).EndsWith("/" + path));
+        var end = all.FirstOrDefault(t => PathOf(t).TrimEnd().EndsWith("/" + path));
         return end != null ? end.gameObject : null;
     }
 

@@ -99,10 +99,7 @@ public static partial class Scenes
         // The shop, then the top bar; made after the garage, which still calls the bar as it closes
         // (as the shop does).
         AddShop();
-        var upper = new GameObject("UpperPanel").AddComponent<GUIUpperPanel>();
-        // Opened when a rush wants more gold than the player has.
-        upper.CoinsWindow = GaragePart(upper.gameObject, "CoinsWindow").AddComponent<GUINotCoinsWindow>();
-        upper.CoinsWindow.gameObject.SetActive(false);
+        new GameObject("UpperPanel").AddComponent<GUIUpperPanel>();
     }
 
     static GameObject GaragePart(GameObject parent, string name)

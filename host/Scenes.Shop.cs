@@ -8,13 +8,16 @@ public static partial class Scenes
     // The roots a hub scene shows as its map and its saloon; they open each other.
     static GameObject mapRoot, saloonRoot;
 
-    // The shop and the old shop panel of the top bar, in every scene that shows them. Both start
-    // hidden; the top bar opens the shop on a tab.
+    // The shop, the old shop panel and the not-enough-gold window of the top bar, in every scene
+    // that shows them. All start hidden; the top bar opens the shop on a tab.
     static GUIShopMagazine AddShop()
     {
         GameObject panel = new GameObject("ShopPanel");
         panel.AddComponent<GUIShopPanel>();
         panel.SetActive(false);
+        GameObject coins = new GameObject("CoinsWindow");
+        coins.AddComponent<GUINotCoinsWindow>();
+        coins.SetActive(false);
 
         GameObject root = new GameObject("Shop");
         GUIShopMagazine shop = root.AddComponent<GUIShopMagazine>();
@@ -31,9 +34,19 @@ public static partial class Scenes
                 IcoMegaPack = ShopNode(tab, "New").gameObject
             });
         }
+        // The mega pack tab's "New" marker shows only while a mega pack on show is unseen.
+        shop.typeButton[(int)SCRShopMagazine.eTypePurchases.MegaPack].IcoMegaPack.SetActive(ConfigLoader.ShowMegapacksLevels.GetActiveMarkerShop());
         shop.ShopLayout = ShopNode(root.transform, "ShopLayout").gameObject;
         // The card the shop clones five times beside itself.
-        ShopSet(shop, "prototype", ShopNode(shop.ShopLayout.transform, "Card").gameObject.AddComponent<GUISlotMagazine>());
+        GUISlotMagazine card = ShopNode(shop.ShopLayout.transform, "Card").gameObject.AddComponent<GUISlotMagazine>();
+        ShopSet(shop, "prototype", card);
+        // The card's blueprint counters of cars 2 to 5.
+        card.bluePrints = new GUIShopItemBluePrint[4];
+        for (int i = 0; i < 4; i++)
+        {
+            card.bluePrints[i] = ShopNode(card.transform, "BluePrintsCar" + (i + 2)).gameObject.AddComponent<GUIShopItemBluePrint>();
+            ShopSet(card.bluePrints[i], "_indexBluePrint", i + 1);
+        }
         shop.BestOfferWindow = ShopNode(root.transform, "BestOffer").gameObject.AddComponent<GUISlotMagazine>();
         shop.BestOfferWindow.buyProduct = ShopNode(shop.BestOfferWindow.transform, "buyProduct").gameObject.AddComponent<Button>();
         shop.BestOfferBuyButton = shop.BestOfferWindow.buyProduct;
@@ -83,6 +96,10 @@ public static partial class Scenes
         map.PointMap = scroll.content.gameObject.AddComponent<MissionPointsList>();
         map.PointMap.ListNameScene = new List<SpamPosition>();
         map.Prototype = Resources.Load<GameObject>("Prefabs/UI/MissionCard");
+        // The card's marks start hidden in its description, which cannot wire them: wired here.
+        PrototypeScript card = map.Prototype.GetComponent<PrototypeScript>();
+        foreach (string mark in new[] { "BoxImage", "ActiveMission", "ClickMission" })
+            ShopSet(card, mark, card.transform.Find(mark).gameObject);
         SCRTasksRelations.TaskItem[] tasks = ConfigLoader.TaskRelations.tasks;
         for (int i = 0; i < tasks.Length; i++)
         {

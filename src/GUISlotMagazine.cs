@@ -13,6 +13,8 @@ public class GUISlotMagazine : MonoBehaviour
     public GameObject effect;
     public Text valueText;
     public Text priceText;
+    // The blueprint counters of cars 2 to 5; on the car blueprint tab card i shows car i + 1's.
+    public GUIShopItemBluePrint[] bluePrints;
 
     private bool fuelCard;
 
@@ -28,6 +30,7 @@ public class GUISlotMagazine : MonoBehaviour
         name = "FuelTank";
         Active = true;
         buyProduct.gameObject.SetActive(false);
+        ShowBluePrint(-1);
         UpdateFuel();
     }
 
@@ -36,6 +39,7 @@ public class GUISlotMagazine : MonoBehaviour
         // Named after its entry, so that each card can be told apart.
         name = "Card" + (index + 1);
         Show(typeBuy, value);
+        ShowBluePrint(typeBuy == SCRShopMagazine.eTypePurchases.CarsBluePrints ? index : -1);
     }
 
     public void InitBestOffer(SCRShopMagazine.eTypePurchases typeBuy, SCRShopMagazine.PurchasesBase value)
@@ -52,6 +56,12 @@ public class GUISlotMagazine : MonoBehaviour
         priceText.text = typeBuy == SCRShopMagazine.eTypePurchases.Prem
             ? InAppManager.instance.GetPrice(value.typePurchases)
             : value.Price.ToString();
+    }
+
+    void ShowBluePrint(int index)
+    {
+        for (int i = 0; i < bluePrints.Length; i++)
+            bluePrints[i].gameObject.SetActive(i == index);
     }
 
     void Update()

@@ -105,6 +105,11 @@ public class GarageTests : GameTest
         Assert.True(GUIUpperPanel.Instance.CoinsWindow.gameObject.activeSelf);
         Assert.False(Shop.upgrades[0].ready);
         Find("Timer1/_boostButton");
+
+        // Back closes the not-enough-gold window and leaves the garage open.
+        Program.Execute("back");
+        Assert.False(GUIUpperPanel.Instance.CoinsWindow.gameObject.activeSelf);
+        Find("Timer1/_boostButton");
     }
 
     [Fact]

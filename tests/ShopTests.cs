@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using HeroCraftSDK.API;
 using UnityEngine;
 using Xunit;
@@ -41,6 +43,24 @@ public class ShopTests : GameTest
         Press("Shop/ShopLayout/Card1/buyProduct");
         Assert.Equal(1, ProgressCokies.shop.cars[1].BluePrint);
         Assert.Equal(40, ProgressCokies.shop.premMoney);
+    }
+
+    [Fact]
+    public void FirstOpeningLogsTheTabAskedFor()
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            OpenShop(SCRShopMagazine.eTypePurchases.Coins, 0);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Contains("Shop visited {tab_id=Coins}", log.ToString());
+        Assert.DoesNotContain("tab_id=CarsBluePrints", log.ToString());
     }
 
     [Fact]
