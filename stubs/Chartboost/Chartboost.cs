@@ -6,8 +6,6 @@ namespace ChartboostSDK
 {
     public enum CBImpressionError
     {
-        Internal,
-        NoAdFound
     }
 
     public class CBLocation

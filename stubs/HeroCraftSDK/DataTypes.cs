@@ -5,7 +5,6 @@ namespace HeroCraftSDK.Extern.DataTypes
     {
         Success,
         Failed,
-        Cancelled,
         Restored
     }
 
@@ -32,8 +31,5 @@ namespace HeroCraftSDK.Extern.DataTypes.Exceptions
 {
     public class HCSDKException : System.Exception
     {
-        public HCSDKException(string message) : base(message)
-        {
-        }
     }
 }

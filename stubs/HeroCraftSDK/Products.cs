@@ -20,11 +20,9 @@ namespace HeroCraftSDK.API
 
         public delegate void PurchaseDelegate(int product, PurchaseStates state, Dictionary<string, string> additionalParams);
         public delegate void ProductInfoDelegate(Product[] products);
-        public delegate void RestoreDelegate(int[] products);
 
         private static PurchaseDelegate purchaseCB;
         private static ProductInfoDelegate productInfoCB;
-        private static RestoreDelegate restoreCB;
         private static readonly HashSet<int> paidForTest = new HashSet<int>();
 
         /// <summary>
@@ -45,11 +43,6 @@ namespace HeroCraftSDK.API
             productInfoCB = cb;
         }
 
-        public static void SetRestoreCB(RestoreDelegate cb)
-        {
-            restoreCB = cb;
-        }
-
         /// <summary>
         /// Answers at once through the purchase callback.
         /// </summary>
@@ -63,8 +56,7 @@ namespace HeroCraftSDK.API
         }
 
         /// <summary>
-        /// Each product found answers Restored through the purchase callback, then the restore
-        /// callback gets the list.
+        /// Each product found answers Restored through the purchase callback.
         /// </summary>
         public static void RestorePurchases()
         {
@@ -76,8 +68,6 @@ namespace HeroCraftSDK.API
                 if (purchaseCB != null)
                     purchaseCB(id, PurchaseStates.Restored, null);
             }
-            if (restoreCB != null)
-                restoreCB(found);
         }
 
         /// <summary>

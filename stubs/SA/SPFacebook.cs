@@ -1,5 +1,5 @@
 // Stand-in for Stan's Assets' SPFacebook: sign-in for the local player; login, the player's score and posts
-// are kept in Facebook.json under Application.persistentDataPath. Nobody else plays here: no friends.
+// are kept in Facebook.json under Application.persistentDataPath.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,13 +41,11 @@ public class SPFacebook : Singleton<SPFacebook>
     public static event Action OnInitCompleteAction;
     public static event Action<FB_Result> OnAuthCompleteAction;
     public static event Action OnLogOut;
-    public static event Action<FB_Result> OnFriendsDataRequestCompleteAction;
     public static event Action<FB_Result> OnAppScoresRequestCompleteAction;
     public static event Action<FB_Result> OnSubmitScoreRequestCompleteAction;
     public static event Action<FB_PostResult> OnPostingCompleteAction;
 
     public readonly FB_UserInfo userInfo = new FB_UserInfo { Id = "local", Name = "Player" };
-    public readonly List<FB_UserInfo> friendsList = new List<FB_UserInfo>();
     public readonly List<FB_Score> AppScores = new List<FB_Score>();
 
     public bool IsInited { get; private set; }
@@ -113,12 +111,6 @@ public class SPFacebook : Singleton<SPFacebook>
         Save(store);
         if (OnLogOut != null)
             OnLogOut();
-    }
-
-    public void LoadFriendsInfo()
-    {
-        if (OnFriendsDataRequestCompleteAction != null)
-            OnFriendsDataRequestCompleteAction(new FB_Result(IsLoggedIn));
     }
 
     /// <summary>

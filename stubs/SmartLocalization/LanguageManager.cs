@@ -40,11 +40,6 @@ namespace SmartLocalization
             }
         }
 
-        public bool IsLanguageSupported(string languageCode)
-        {
-            return Resources.Load<TextAsset>("Localization/" + languageCode) != null;
-        }
-
         /// <summary>
         /// Loads the language, remembers it for the next start and tells the listeners.
         /// </summary>

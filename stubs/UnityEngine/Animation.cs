@@ -5,10 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class RuntimeAnimatorController : Object
-    {
-    }
-
     public struct AnimatorStateInfo
     {
         internal string name;
@@ -17,7 +13,6 @@ namespace UnityEngine
 
         // Nothing is animated, so every state lasts one second.
         public float length { get { return 1f; } }
-        public float normalizedTime { get { return (Time.unscaledTime - start) * speed / length; } }
         public bool IsName(string name) { return this.name == name || "Base Layer." + this.name == name; }
     }
 
@@ -36,7 +31,6 @@ namespace UnityEngine
         // The controller's graph, which is not here, as "from>to" entries set by the scene: a
         // trigger's target state, or the state that follows a state once its length has passed.
         public string[] transitions = new string[0];
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         // A trigger moves to its target state (or to the state of its own name) in a quarter second.
         public void SetTrigger(string name)
@@ -44,16 +38,11 @@ namespace UnityEngine
             triggers.Add(name);
             CrossFade(Next(name) ?? name, 0.25f);
         }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
         public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
             state = stateName;
@@ -133,8 +122,6 @@ namespace UnityEngine
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public int length { get { return keys.Length; } }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {

@@ -6,9 +6,6 @@ namespace UnityEngine
     {
         // A placeholder clip (the sound itself is not here) lasts one second.
         public float length { get; internal set; } = 1f;
-        public int samples { get { return (int)(length * frequency); } }
-        public int frequency { get { return 44100; } }
-        public int channels { get { return 2; } }
     }
 
     public class AudioSource : Behaviour
@@ -17,10 +14,8 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         public float spatialBlend;
-        public int priority = 128;
         public float minDistance = 1f;
         public float maxDistance = 500f;
 
@@ -56,8 +51,6 @@ namespace UnityEngine
             paused = false;
             startTime = Time.unscaledTime + delay;
         }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Stop() { playing = false; paused = false; }
         public void Pause()
         {
@@ -71,11 +64,5 @@ namespace UnityEngine
             paused = false;
             startTime = Time.unscaledTime - pausedAt;
         }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

@@ -20,24 +20,13 @@ namespace UnityEngine
         public string tag { get { return gameObjectField.tag; } set { gameObjectField.tag = value; } }
         public bool CompareTag(string tag) { return gameObjectField.CompareTag(tag); }
 
-        public Component GetComponent(Type type) { return gameObjectField.GetComponent(type); }
         public T GetComponent<T>() { return gameObjectField.GetComponent<T>(); }
-        public Component[] GetComponents(Type type) { return gameObjectField.GetComponents(type); }
         public T[] GetComponents<T>() { return gameObjectField.GetComponents<T>(); }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return gameObjectField.GetComponentInChildren(type, includeInactive); }
         public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectField.GetComponentInChildren<T>(includeInactive); }
         public T GetComponentInChildren<T>() { return gameObjectField.GetComponentInChildren<T>(false); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return gameObjectField.GetComponentsInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectField.GetComponentsInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return gameObjectField.GetComponentsInChildren<T>(false); }
-        public Component GetComponentInParent(Type type) { return gameObjectField.GetComponentInParent(type); }
         public T GetComponentInParent<T>() { return gameObjectField.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObjectField.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObjectField.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { gameObjectField.SendMessage(methodName, options); }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObjectField.BroadcastMessage(methodName, parameter, options); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObjectField.BroadcastMessage(methodName, options); }
     }
 
     public class Behaviour : Component

@@ -10,16 +10,7 @@ namespace UnityEngine
 {
     public static class EngineLoop
     {
-        internal class InvokeEntry
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public float time;
-            public float repeat;
-        }
-
         internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        internal static List<InvokeEntry> invokes = new List<InvokeEntry>();
         static List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static List<Component> deferred = new List<Component>();
         static int deferDepth;
@@ -56,7 +47,6 @@ namespace UnityEngine
 
             CallAll("Update");
             Coroutines.Run(0);
-            RunInvokes();
             CallAll("LateUpdate");
             ProcessDestroys();
             Coroutines.Run(2);
@@ -79,7 +69,6 @@ namespace UnityEngine
             ScriptableObject.all.Clear();
             GameObject.all.Clear();
             behaviours.Clear();
-            invokes.Clear();
             destroyQueue.Clear();
             deferred.Clear();
             deferDepth = 0;
@@ -124,27 +113,6 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (mb.started && mb.isActiveAndEnabled && Find(mb.GetType(), message, false) != null) Call(mb, message);
-            }
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time, repeat = repeat });
-        }
-
-        static void RunInvokes()
-        {
-            foreach (InvokeEntry e in invokes.ToArray())
-            {
-                if (!invokes.Contains(e) || Time.time < e.time) continue;
-                if (Object.IsNull(e.owner))
-                {
-                    invokes.Remove(e);
-                    continue;
-                }
-                if (e.repeat > 0f) e.time = Math.Max(e.time + e.repeat, Time.time);
-                else invokes.Remove(e);
-                Call(e.owner, e.method);
             }
         }
 

@@ -50,7 +50,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public string tag { get { return tagField; } set { tagField = value ?? "Untagged"; } }
         public bool CompareTag(string tag) { return tagField == tag; }
-        public Scene scene { get { return new Scene(transformField.root.gameObject.sceneData); } }
         public bool activeSelf { get { return activeSelfField; } }
         public bool activeInHierarchy
         {
@@ -85,10 +84,7 @@ namespace UnityEngine
             foreach (object a in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 RequireComponent r = (RequireComponent)a;
-                foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                {
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
-                }
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.gameObjectField = this;
@@ -115,7 +111,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component[] GetComponents(Type type) { return components.Where(type.IsInstanceOfType).ToArray(); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
@@ -136,7 +131,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
@@ -156,15 +150,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = transformField; t != null; t = t.parentField)
-            {
-                if (includeInactive || t.gameObjectField.activeInHierarchy) list.AddRange(t.gameObjectField.components.OfType<T>());
-            }
-            return list.ToArray();
-        }
         // Messages go to the MonoBehaviours of active objects, disabled ones included (as Unity does)
         internal bool Message(string methodName, object value, bool hasValue)
         {
@@ -188,33 +173,7 @@ namespace UnityEngine
         {
             Require(Message(methodName, value, value != null), methodName, options);
         }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool found = false;
-            foreach (GameObject g in SelfAndDescendants(false).ToArray()) found |= g.Message(methodName, parameter, parameter != null);
-            Require(found, methodName, options);
-        }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 
-        public static GameObject Find(string name)
-        {
-            if (name == null) return null;
-            if (name.Contains("/"))
-            {
-                bool fromRoot = name.StartsWith("/");
-                string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (GameObject g in all.ToArray())
-                {
-                    if (g.name != parts[0] || !g.activeInHierarchy || (fromRoot && g.transform.parentField != null)) continue;
-                    if (parts.Length == 1) return g;
-                    Transform t = g.transform.Find(parts[1]);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
-            return all.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
         public static GameObject FindWithTag(string tag) { return all.FirstOrDefault(g => g.tagField == tag && g.activeInHierarchy); }
         public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return all.Where(g => g.tagField == tag && g.activeInHierarchy).ToArray(); }

@@ -17,9 +17,6 @@ namespace UnityEngine
         private bool paused;
         internal bool emissionEnabled = true;
 
-        public bool isPlaying { get { return playing && !paused; } }
-        public bool isPaused { get { return paused; } }
-        public bool isStopped { get { return !playing; } }
         public EmissionModule emission { get { return new EmissionModule { system = this }; } }
 
         private void Awake()
@@ -33,8 +30,6 @@ namespace UnityEngine
         public void Stop(bool withChildren) { Each(withChildren, p => { p.playing = false; p.paused = false; }); }
         public void Pause() { Pause(true); }
         public void Pause(bool withChildren) { Each(withChildren, p => { if (p.playing) p.paused = true; }); }
-        public void Clear() { }
-        public void Clear(bool withChildren) { }
         public void Simulate(float t, bool withChildren, bool restart) { }
 
         private void Each(bool withChildren, System.Action<ParticleSystem> action)

@@ -17,16 +17,9 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionX = 2,
         FreezePositionY = 4,
-        FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
+        FreezePositionZ = 8
     }
 
     public class Rigidbody : Component
@@ -36,20 +29,15 @@ namespace UnityEngine
         public float mass = 1f;
         public float drag;
         public float angularDrag = 0.05f;
-        public bool useGravity = true;
         public bool isKinematic;
         public RigidbodyConstraints constraints;
-        public Vector3 centerOfMass;
         private bool sleeping;
 
         public Rigidbody() { Physics.Hook(); }
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode) { velocity += Change(force, mode); }
-        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
         public void AddTorque(Vector3 torque, ForceMode mode) { angularVelocity += Change(torque, mode); }
 
         private Vector3 Change(Vector3 v, ForceMode mode)
@@ -65,11 +53,8 @@ namespace UnityEngine
             }
         }
 
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
         public void Sleep() { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
         public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
 
         internal void Step(float dt)
         {
@@ -91,7 +76,6 @@ namespace UnityEngine
 
         public Collider() { Physics.Hook(); }
 
-        public bool enabled { get { return enabledField; } set { enabledField = value; } }
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         public virtual Bounds bounds { get { return WorldBounds(Vector3.zero, Vector3.one); } }
 
@@ -106,8 +90,6 @@ namespace UnityEngine
                 Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y), Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
             return new Bounds(t.TransformPoint(center), ext * 2f);
         }
-
-        public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
 
         internal bool Active { get { return enabledField && !destroyed && gameObject != null && gameObject.activeInHierarchy; } }
     }
@@ -149,14 +131,11 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics
     {
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         public const int DefaultRaycastLayers = ~(1 << 2);
 
         // Overlapping pairs of the last step: true for a trigger pair, false for a collision.
@@ -177,12 +156,6 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)

@@ -37,14 +37,10 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) { JToken t = Get(key, JTokenType.Integer); return t != null ? (int)t : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { JToken t = Get(key, JTokenType.Float); return t != null ? (float)t : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { JToken t = Get(key, JTokenType.String); return t != null ? (string)t : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, new JValue((long)value)); }
-        public static void SetFloat(string key, float value) { Set(key, new JValue((double)value)); }
         public static void SetString(string key, string value) { Set(key, new JValue(value ?? "")); }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-        public static void DeleteAll() { Prefs.RemoveAll(); Save(); }
 
         public static void Save()
         {

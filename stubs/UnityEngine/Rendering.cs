@@ -10,22 +10,11 @@ namespace UnityEngine
     public enum RenderMode
     {
         ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
-        WorldSpace = 2
-    }
-
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
+        ScreenSpaceCamera = 1
     }
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        RGB24 = 3,
         RGBA32 = 4,
         ARGB32 = 5
     }
@@ -37,10 +26,6 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public float depth;
-        public int cullingMask = -1;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
         public RenderTexture targetTexture { get; set; }
 
@@ -90,12 +75,6 @@ namespace UnityEngine
             return new Vector3(0.5f + local.x / (2f * h * aspect), 0.5f + local.y / (2f * h), local.z);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
-        }
-
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             float h = orthographic ? HalfHeight : HalfHeight * position.z;
@@ -119,8 +98,6 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-        public int sortingOrder;
-        public float scaleFactor = 1f;
         public Camera worldCamera { get; set; }
     }
 
@@ -134,13 +111,9 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        private bool enabledField = true;
         private Material shared;
         private bool instanced;
 
-        public bool enabled { get { return enabledField; } set { enabledField = value; } }
-        public int sortingOrder { get; set; }
-        public bool isVisible { get { return enabledField && gameObject.activeInHierarchy; } }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
         public Material sharedMaterial { get { return shared; } set { shared = value; instanced = false; } }
@@ -159,9 +132,6 @@ namespace UnityEngine
             }
             set { shared = value; instanced = true; }
         }
-
-        public Material[] sharedMaterials { get { return shared != null ? new[] { shared } : new Material[0]; } set { sharedMaterial = value.FirstOrDefault(); } }
-        public Material[] materials { get { return new[] { material }; } set { material = value.FirstOrDefault(); } }
     }
 
     public class MeshRenderer : Renderer
@@ -170,25 +140,12 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite { get; set; }
-        public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
     }
 
     public class Shader : Object
     {
-        private static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
-
         public static Shader Find(string name) { return new Shader { name = name }; }
         public static void WarmupAllShaders() { }
-
-        public static int PropertyToID(string name)
-        {
-            int id;
-            if (!ids.TryGetValue(name, out id)) ids[name] = id = ids.Count + 1;
-            return id;
-        }
     }
 
     public class Material : Object
@@ -213,17 +170,11 @@ namespace UnityEngine
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public bool HasProperty(string name) { return name == "_Color" || name == "_MainTex" || floats.ContainsKey(name) || colors.ContainsKey(name) || textures.ContainsKey(name); }
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetInt(string name, int value) { SetFloat(name, value); }
-        public int GetInt(string name) { return (int)GetFloat(name); }
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.white; }
-        public void SetTexture(string name, Texture value) { textures[name] = value; }
-        public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
     }
 
     public class Texture : Object
@@ -253,8 +204,6 @@ namespace UnityEngine
 
         public Color GetPixel(int x, int y) { return pixels[Index(x, y)]; }
         public void SetPixel(int x, int y, Color color) { pixels[Index(x, y)] = color; }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-        public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
         public void Apply() { }
 
         // Nothing is rendered, so the active render texture reads as clear pixels.
@@ -277,26 +226,14 @@ namespace UnityEngine
 
         internal RenderTexture() { }
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-
-        public bool Create() { return true; }
-        public void Release() { }
-        public bool IsCreated() { return true; }
     }
 
     public class Sprite : Object
     {
         private Texture2D textureField;
 
-        public Rect rect { get; private set; } = new Rect(0, 0, 4, 4);
-        public Vector2 pivot { get; private set; }
-
         // A placeholder sprite gets a blank texture of its own on first use.
         public Texture2D texture { get { return textureField ?? (textureField = new Texture2D(4, 4) { name = name }); } }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return new Sprite { textureField = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
-        }
     }
 
     public class Font : Object
@@ -305,13 +242,7 @@ namespace UnityEngine
 
     public class Projector : Behaviour
     {
-        public float nearClipPlane = 0.1f;
-        public float farClipPlane = 100f;
-        public float fieldOfView = 60f;
-        public bool orthographic;
-        public float orthographicSize = 10f;
         public int ignoreLayers;
-        public Material material { get; set; }
     }
 
     public struct BoundingSphere
@@ -326,11 +257,6 @@ namespace UnityEngine
     {
         public int index { get; internal set; }
         public bool isVisible { get; internal set; }
-        public bool wasVisible { get; internal set; }
-        public bool hasBecomeVisible { get { return isVisible && !wasVisible; } }
-        public bool hasBecomeInvisible { get { return !isVisible && wasVisible; } }
-        public int currentDistance { get; internal set; }
-        public int previousDistance { get; internal set; }
     }
 
     // Nothing is culled here: every sphere counts as visible, so no state ever changes.
@@ -343,15 +269,10 @@ namespace UnityEngine
 
         public Camera targetCamera { get; set; }
         public StateChanged onStateChanged { get; set; }
-        public bool enabled { get; set; } = true;
 
         public void SetBoundingSpheres(BoundingSphere[] array) { spheres = array ?? new BoundingSphere[0]; count = spheres.Length; }
         public void SetBoundingSphereCount(int count) { this.count = count; }
-        public void SetBoundingDistances(float[] distances) { }
-        public void SetDistanceReferencePoint(Vector3 point) { }
-        public void SetDistanceReferencePoint(Transform transform) { }
         public bool IsVisible(int index) { return index >= 0 && index < count; }
-        public int GetDistance(int index) { return 0; }
         public void Dispose() { onStateChanged = null; targetCamera = null; }
     }
 

@@ -21,7 +21,6 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) { bytesField = bytes; }
 
         public string text { get { return textField ?? Encoding.UTF8.GetString(bytesField); } }
-        public byte[] bytes { get { return bytesField ?? Encoding.UTF8.GetBytes(textField); } }
         public override string ToString() { return text; }
     }
 
@@ -53,13 +52,6 @@ namespace UnityEngine
                 if (!cache.TryGetValue(key, out asset)) cache[key] = asset = Serializer.Placeholder(type, Path.GetFileName(path));
             }
             return asset;
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation op = new AsyncOperation();
-            op.Complete();
-            return op;
         }
 
         internal static void Reset() { cache.Clear(); }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: scenes registered by the host and loaded by name or build index.
+// Stand-in for Unity's engine: scenes registered by the host and loaded by name.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,8 +14,6 @@ namespace UnityEngine.SceneManagement
     internal class SceneData
     {
         public string name;
-        public int buildIndex;
-        public bool isLoaded;
     }
 
     public struct Scene
@@ -25,16 +23,11 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { this.data = data; }
 
         public string name { get { return data != null ? data.name : null; } }
-        public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
-        public bool isLoaded { get { return data != null && data.isLoaded; } }
-        public bool IsValid() { return data != null; }
         public GameObject[] GetRootGameObjects()
         {
             SceneData d = data;
             return GameObject.all.Where(g => g.sceneData == d && g.transform.parentField == null).ToArray();
         }
-        public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
-        public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
         public override bool Equals(object other) { return other is Scene && ((Scene)other).data == data; }
         public override int GetHashCode() { return data != null ? data.GetHashCode() : 0; }
     }
@@ -58,7 +51,7 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
 
-        // Host: a scene's build creates its root objects; the build index is the registration order
+        // Host: a scene's build creates its root objects
         public static void RegisterScene(string name, Action build)
         {
             registered.RemoveAll(r => r.Key == name);
@@ -68,16 +61,9 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() { return new Scene(Active()); }
         public static int sceneCount { get { return loaded.Count; } }
         public static Scene GetSceneAt(int index) { return new Scene(loaded[index]); }
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.data == null || !loaded.Contains(scene.data)) return false;
-            active = scene.data;
-            return true;
-        }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, mode); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { Queue(NameOf(sceneBuildIndex), mode); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(sceneName, mode); }
         public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(new Scene(loaded.FirstOrDefault(s => s.name == sceneName))); }
@@ -89,8 +75,6 @@ namespace UnityEngine.SceneManagement
             op.Complete();
             return op;
         }
-
-        static string NameOf(int index) { return index >= 0 && index < registered.Count ? registered[index].Key : null; }
 
         static AsyncOperation Queue(string name, LoadSceneMode mode)
         {
@@ -130,7 +114,7 @@ namespace UnityEngine.SceneManagement
                 foreach (SceneData s in loaded.ToArray()) Unload(s);
             }
             int index = registered.FindIndex(r => r.Key == name);
-            SceneData scene = new SceneData { name = name, buildIndex = index, isLoaded = true };
+            SceneData scene = new SceneData { name = name };
             loaded.Add(scene);
             if (mode == LoadSceneMode.Single || active == null) active = scene;
             SceneData before = building;
@@ -153,7 +137,6 @@ namespace UnityEngine.SceneManagement
             {
                 if (!go.destroyed) EngineLoop.DestroyNow(go);
             }
-            scene.isLoaded = false;
             loaded.Remove(scene);
             if (active == scene) active = loaded.FirstOrDefault();
             if (sceneUnloaded != null)
@@ -167,7 +150,7 @@ namespace UnityEngine.SceneManagement
         {
             if (active == null)
             {
-                active = new SceneData { name = "", buildIndex = -1, isLoaded = true };
+                active = new SceneData { name = "" };
                 loaded.Add(active);
             }
             return active;
@@ -177,7 +160,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void MoveToDontDestroy(GameObject root)
         {
-            if (dontDestroy == null) dontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, isLoaded = true };
+            if (dontDestroy == null) dontDestroy = new SceneData { name = "DontDestroyOnLoad" };
             root.sceneData = dontDestroy;
         }
 

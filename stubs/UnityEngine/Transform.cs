@@ -67,20 +67,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentField) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null, true); }
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (string part in n.Split('/'))
-            {
-                if (part.Length == 0) continue;
-                t = t.children.Find(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
-        public int GetSiblingIndex() { return parentField == null ? 0 : parentField.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parentField == null) return;
@@ -88,8 +74,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         public Vector3 localPosition { get { return localPositionField; } set { localPositionField = value; } }
         public Quaternion localRotation { get { return localRotationField; } set { localRotationField = Quaternion.Normalize(value); } }
@@ -108,7 +92,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return parentField == null ? localScaleField : Vector3.Scale(parentField.lossyScale, localScaleField); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
         public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
 
         public Vector3 TransformPoint(Vector3 p)
@@ -122,12 +105,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(localRotationField) * (local - localPositionField);
             return new Vector3(Div(v.x, localScaleField.x), Div(v.y, localScaleField.y), Div(v.z, localScaleField.z));
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             Quaternion q = Quaternion.Euler(eulers);
@@ -139,12 +116,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = localRotationField * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp = default(Vector3))
-        {
-            Vector3 d = worldPosition - position;
-            if (d.sqrMagnitude > 1E-10f) rotation = Quaternion.LookRotation(d, worldUp == Vector3.zero ? Vector3.up : worldUp);
-        }
-        public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
     }
 
     public sealed class RectTransform : Transform
@@ -164,9 +135,6 @@ namespace UnityEngine
             sizeDeltaField = r.sizeDeltaField;
         }
 
-        public Vector2 anchorMin { get { return anchorMinField; } set { Vector2 a = anchoredPosition; anchorMinField = value; anchoredPosition = a; } }
-        public Vector2 anchorMax { get { return anchorMaxField; } set { Vector2 a = anchoredPosition; anchorMaxField = value; anchoredPosition = a; } }
-        public Vector2 pivot { get { return pivotField; } set { pivotField = value; } }
         public Vector2 sizeDelta { get { return sizeDeltaField; } set { sizeDeltaField = value; } }
 
         Vector2 ParentSize()

@@ -6,7 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public abstract class UnityEventBase<TCall> where TCall : Delegate
@@ -16,7 +15,6 @@ namespace UnityEngine.Events
         public void AddListener(TCall call) { listeners.Add(call); }
         public void RemoveListener(TCall call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
-        public int GetListenerCount() { return listeners.Count; }
 
         // A copy, so a listener may add or remove listeners while the event runs.
         protected TCall[] Listeners() { return listeners.ToArray(); }
@@ -32,11 +30,5 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
     {
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Listeners()) a(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase<UnityAction<T0, T1>>
-    {
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Listeners()) a(arg0, arg1); }
     }
 }

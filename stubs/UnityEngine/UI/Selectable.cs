@@ -9,16 +9,11 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition { None = 0, ColorTint = 1, SpriteSwap = 2, Animation = 3 }
-
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private Transition m_Transition = Transition.ColorTint;
         private Graphic targetGraphicField;
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
         public Graphic targetGraphic { get { return targetGraphicField != null ? targetGraphicField : GetComponent<Graphic>(); } set { targetGraphicField = value; } }
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 
         // Pointer state, as Unity keeps it for the transitions.
         protected bool isPointerInside { get; private set; }
@@ -114,15 +109,7 @@ namespace UnityEngine.UI
         [SerializeField] private float m_Value;
         public SliderEvent onValueChanged = new SliderEvent();
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
         public float value { get { return m_Value; } set { Set(value); } }
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); }
-            set { Set(Mathf.Lerp(m_MinValue, m_MaxValue, value)); }
-        }
 
         private void Set(float v)
         {
@@ -142,10 +129,8 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private float m_Value;
-        [SerializeField] private float m_Size = 0.2f;
         public ScrollEvent onValueChanged = new ScrollEvent();
 
-        public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
         public float value
         {
             get { return m_Value; }
@@ -168,12 +153,10 @@ namespace UnityEngine.UI
 
         public bool horizontal = true;
         public bool vertical = true;
-        public bool inertia = true;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         private Vector2 position = new Vector2(0f, 1f);
 
         public RectTransform content { get; set; }
-        public RectTransform viewport { get; set; }
         public Scrollbar horizontalScrollbar { get; set; }
         public Scrollbar verticalScrollbar { get; set; }
         public Vector2 velocity { get; set; }
@@ -193,8 +176,6 @@ namespace UnityEngine.UI
         }
         public float horizontalNormalizedPosition { get { return position.x; } set { normalizedPosition = new Vector2(value, position.y); } }
         public float verticalNormalizedPosition { get { return position.y; } set { normalizedPosition = new Vector2(position.x, value); } }
-
-        public void StopMovement() { velocity = Vector2.zero; }
 
         public virtual void OnBeginDrag(PointerEventData eventData) { velocity = Vector2.zero; }
         public virtual void OnDrag(PointerEventData eventData)
@@ -232,8 +213,6 @@ namespace UnityEngine.UI
             get { return textComponentField != null ? textComponentField : GetComponentsInChildren<Text>(true).FirstOrDefault(); }
             set { textComponentField = value; }
         }
-        public Graphic placeholder { get; set; }
-        public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = value; text = m_Text; } }
         public bool isFocused { get; private set; }
         public int caretPosition { get; set; }
 
@@ -259,7 +238,6 @@ namespace UnityEngine.UI
             onEndEdit.Invoke(m_Text);
         }
         public void MoveTextStart(bool shift) { caretPosition = 0; }
-        public void MoveTextEnd(bool shift) { caretPosition = m_Text.Length; }
 
         public override void OnSelect(BaseEventData eventData)
         {
