@@ -38,7 +38,8 @@ public static partial class Scenes
         }
         else
         {
-            // The intro: its car stands in the scene and drives itself into the raiders.
+            // The intro: its car stands in the scene and drives itself into the heavy raiders,
+            // who destroy it.
             var car = Object.Instantiate(ConfigLoader.CarUpgrade.Cars[0].Car);
             car.name = "IntroCar";
             level.AddComponent<MANCinematicsManager>().playerControlls = car.GetComponent<CONPlayerControlls>();
@@ -67,7 +68,7 @@ public static partial class Scenes
         for (int i = 0; i < enemies; i++)
         {
             var act = RaceTrigger<TRGEnemyActivator>("Enemy " + i, 40 + i * 20);
-            act.typeCar = i % 2;
+            act.typeCar = task != null ? i % 2 : 2;
             act.offset = new Vector3(25, 0, 0);
         }
         if (task != null && task.id % 2 == 1)
@@ -118,30 +119,10 @@ public static partial class Scenes
     {
         var root = new GameObject("HUD");
         root.AddComponent<RectTransform>();
-        var logic = root.AddComponent<LogicHUDController>();
-        // Both layouts start hidden; the race shows the one of the chosen control scheme.
-        var controls = RaceHidden(RaceChild(root, "TypeControlsOne"));
-        logic.TypeControlsOne = controls;
-        logic.Gas = RaceChild<GUIButtonSelect>(controls, "Gas");
-        logic.Break = RaceChild<GUIButtonSelect>(controls, "Break");
-        logic.Turrel = RaceChild<GUIButtonSelect>(controls, "Turrel");
-        logic.rocket = RaceChild<GUIButtonSelect>(controls, "Rocket");
-        controls = RaceHidden(RaceChild(root, "TypeControlsTwo"));
-        logic.TypeControlsTwo = controls;
-        logic.Gas2 = RaceChild<GUIButtonSelect>(controls, "Gas");
-        logic.Break2 = RaceChild<GUIButtonSelect>(controls, "Break");
-        logic.Turrel2 = RaceChild<GUIButtonSelect>(controls, "Turrel");
-        logic.rocket2 = RaceChild<GUIButtonSelect>(controls, "Rocket");
-        logic.OptionWindow = RaceChild<Animator>(root, "OptionWindow").gameObject;
-        // Its back button returns to the pause menu.
-        RaceChild<Button>(logic.OptionWindow, "BackButton").onClick.AddListener(logic.ClickHandlerBackInOption);
-        logic.AreYouSureWindow = RaceHidden(RaceChild(root, "AreYouSureWindow"));
-        logic.AreYouYes = RaceChild<Button>(logic.AreYouSureWindow, "AreYouYes");
-        logic.AreYouNo = RaceChild<Button>(logic.AreYouSureWindow, "AreYouNo");
-        logic.AnimationFuel = RaceChild<Animator>(root, "AnimationFuel");
-
+        root.AddComponent<Canvas>();
+        // The parts come before the controller, whose Start hides the pause window: the pause's
+        // task line takes its words at the start, before the race writes the kill count in.
         var hud = RaceChild<VisibleHUDManager>(root, "HUD");
-        logic.HUD = hud;
         var go = hud.gameObject;
         go.AddComponent<RectTransform>();
         hud.groupHud = go.AddComponent<CanvasGroup>();
@@ -154,6 +135,9 @@ public static partial class Scenes
         hud.CountRockets = RaceChild<Text>(counters, "CountRockets");
         hud.textCount = RaceChild<Text>(counters, "Kills");
         hud.CountRocketFb = RaceChild<Text>(RaceHidden(RaceChild(go, "FriendRockets")), "CountRocketFb");
+        // The combo pop-up and its "{n}x".
+        hud.ComboKills = RaceChild<Animator>(go, "ComboKills");
+        RaceChild<Text>(hud.ComboKills.gameObject, "Count");
         hud.PauseObject = RaceChild<Animator>(go, "PauseObject").gameObject;
         hud.Resume = RaceChild<Button>(hud.PauseObject, "Resume");
         hud.Reset = RaceChild<Button>(hud.PauseObject, "Reset");
@@ -189,6 +173,29 @@ public static partial class Scenes
         hud.dialogue = RaceHidden(RaceChild<GUIDialogueController>(go, "dialogue").gameObject).GetComponent<GUIDialogueController>();
         hud.FinishResult = RaceFinish(go, hud);
 
+        var logic = root.AddComponent<LogicHUDController>();
+        logic.HUD = hud;
+        // Both layouts start hidden; the race shows the one of the chosen control scheme.
+        var controls = RaceHidden(RaceChild(root, "TypeControlsOne"));
+        logic.TypeControlsOne = controls;
+        logic.Gas = RaceChild<GUIButtonSelect>(controls, "Gas");
+        logic.Break = RaceChild<GUIButtonSelect>(controls, "Break");
+        logic.Turrel = RaceChild<GUIButtonSelect>(controls, "Turrel");
+        logic.rocket = RaceChild<GUIButtonSelect>(controls, "Rocket");
+        controls = RaceHidden(RaceChild(root, "TypeControlsTwo"));
+        logic.TypeControlsTwo = controls;
+        logic.Gas2 = RaceChild<GUIButtonSelect>(controls, "Gas");
+        logic.Break2 = RaceChild<GUIButtonSelect>(controls, "Break");
+        logic.Turrel2 = RaceChild<GUIButtonSelect>(controls, "Turrel");
+        logic.rocket2 = RaceChild<GUIButtonSelect>(controls, "Rocket");
+        // The options window holds the settings, shown whenever the window is.
+        logic.OptionWindow = RaceChild<Animator>(root, "OptionWindow").gameObject;
+        hubHidden.Remove(AddSettings(logic.OptionWindow.transform));
+        RaceHidden(logic.OptionWindow);
+        logic.AreYouSureWindow = RaceHidden(RaceChild(root, "AreYouSureWindow"));
+        logic.AreYouYes = RaceChild<Button>(logic.AreYouSureWindow, "AreYouYes");
+        logic.AreYouNo = RaceChild<Button>(logic.AreYouSureWindow, "AreYouNo");
+        logic.AnimationFuel = RaceChild<Animator>(root, "AnimationFuel");
         logic.brifWindows = RaceHidden(RaceChild<GUIBriefingGame>(root, "Briefing").gameObject).GetComponent<GUIBriefingGame>();
         var revive = RaceHidden(RaceChild<ReviveHUDWindow>(root, "Revive").gameObject).GetComponent<ReviveHUDWindow>();
         RaceSet(logic, "revive", revive);
@@ -198,7 +205,7 @@ public static partial class Scenes
         revive.novideo = RaceHidden(RaceChild<GUINoVideoAvailable>(revive.gameObject, "novideo").gameObject).GetComponent<GUINoVideoAvailable>();
         logic.bossHpBar = RaceHidden(RaceChild<GUIBossPbr>(root, "BossBar").gameObject).GetComponent<GUIBossPbr>();
         logic.bossHpBar.bossesPortraits = RaceChildren(logic.bossHpBar.gameObject, "Boss", 3);
-        logic.bossHpBar.KillBoss = RaceChild<GUIDeadAnimationBoss>(root, "BossDead");
+        logic.bossHpBar.KillBoss = RaceHidden(RaceChild<GUIDeadAnimationBoss>(root, "BossDead").gameObject).GetComponent<GUIDeadAnimationBoss>();
         logic.bossHpBar.KillBoss.bossesPortraits = RaceChildren(logic.bossHpBar.KillBoss.gameObject, "Boss", 3);
     }
 
@@ -245,6 +252,14 @@ public static partial class Scenes
             box.AnimatorBox[i].transitions = new[] { "ChestAppear>ChestJiggle", "if_opened>ChestOpen", "ChestOpen>CardActivated" };
             box.buttonBox[i] = chest.AddComponent<Button>();
             box.contextReward[i] = RaceChild<CardRewardInfo>(chest, "Card");
+            // The card's count and a picture of each reward type, the chest's own one shown.
+            box.contextReward[i].TextReward = RaceChild<Text>(box.contextReward[i].gameObject, "TextReward");
+            foreach (var reward in ConfigLoader.TypeReward.RewardList)
+            {
+                var image = RaceChild<RawImage>(box.contextReward[i].gameObject, reward.TypeReward);
+                image.texture = reward.Image;
+                box.contextReward[i].rewardImages.Add(new CardRewardInfo.CardAndType { card = image.gameObject, Type = reward.TypeReward });
+            }
         }
         hud.RewardInFinishNew = box.gameObject;
         return finish;

@@ -192,6 +192,23 @@ public class RaceTests : GameTest
         Assert.Equal("CrossMenu", SceneManager.GetActiveScene().name);
     }
 
+    // The race's options hold the settings: the next control scheme shows its layout at once and
+    // is kept.
+    [Fact]
+    public void OptionsInARaceChangeTheControlScheme()
+    {
+        StartMission(1);
+        Press("HUD/Pause");
+        Press("PauseObject/ButtonOption", 2f);
+        Press("OptionWindow/Settings/ControlsPanel/NextControls");
+        Find("TypeControlsTwo/Gas");
+        Assert.Null(Program.Find("TypeControlsOne/Gas"));
+        Assert.Equal(2, ProgressCokies.progressGame.controls);
+        Press("Settings/BackButton", 2f);
+        Press("PauseObject/Resume");
+        Find("TypeControlsTwo/Gas");
+    }
+
     [Fact]
     public void BriefingBoostersGoOnTheCar()
     {
@@ -215,8 +232,8 @@ public class RaceTests : GameTest
     {
         Load("Preloader", 1f);
         MANLevelBuilder.LoadTutorial();
+        // The raiders destroy the intro's car and the garage opens by itself.
         Program.Run(20f);
-        Press("HUD/SkipCinematics", 4f);
         Assert.Equal("GarageScene", SceneManager.GetActiveScene().name);
 
         StartMission(0);
