@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -99,7 +100,7 @@ public static partial class Scenes
         // The card's marks start hidden in its description, which cannot wire them: wired here.
         PrototypeScript card = map.Prototype.GetComponent<PrototypeScript>();
         foreach (string mark in new[] { "BoxImage", "ActiveMission", "ClickMission" })
-            ShopSet(card, mark, card.transform.Find(mark).gameObject);
+            ShopSet(card, mark, card.GetComponentsInChildren<Transform>(true).First(t => t.name == mark).gameObject);
         SCRTasksRelations.TaskItem[] tasks = ConfigLoader.TaskRelations.tasks;
         for (int i = 0; i < tasks.Length; i++)
         {
