@@ -57,6 +57,8 @@ public static class Program
             case "press":
             case "hold":
             case "drag":
+                // A frame passes before the finger lands, so what appeared last has started.
+                Run(FrameTime);
                 GameObject target = Find(path);
                 if (target == null)
                 {

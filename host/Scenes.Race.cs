@@ -65,9 +65,10 @@ public static partial class Scenes
             RaceTrigger<TRGTutorial>("Tip Rocket", 90, 20).type = TRGTutorial.eTypeTutorialTip.Rocket;
             RaceTrigger<TRGTutorial>("Tip BrakeSpeed", 120, 20).type = TRGTutorial.eTypeTutorialTip.BrakeSpeed;
         }
+        // The intro's raiders come after the camera's pan, once Skip shows.
         for (int i = 0; i < enemies; i++)
         {
-            var act = RaceTrigger<TRGEnemyActivator>("Enemy " + i, 40 + i * 20);
+            var act = RaceTrigger<TRGEnemyActivator>("Enemy " + i, (task != null ? 40 : 160) + i * 20);
             act.typeCar = task != null ? i % 2 : 2;
             act.offset = new Vector3(25, 0, 0);
         }
