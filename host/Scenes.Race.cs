@@ -123,7 +123,7 @@ public static partial class Scenes
         root.AddComponent<Canvas>();
         // The parts come before the controller, whose Start hides the pause window: the pause's
         // task line takes its words at the start, before the race writes the kill count in.
-        var hud = RaceChild<VisibleHUDManager>(root, "HUD");
+        var hud = SceneChild<VisibleHUDManager>(root, "HUD");
         var go = hud.gameObject;
         go.AddComponent<RectTransform>();
         hud.groupHud = go.AddComponent<CanvasGroup>();
@@ -131,133 +131,133 @@ public static partial class Scenes
         hud.HpEnemyBar = RaceBar(go, "HpEnemyBar");
         hud.SupportHpBar = RaceBar(go, "SupportHpBar");
         hud.ProgressBar = RaceBar(go, "ProgressBar");
-        hud.FuelImage = RaceBar(RaceChild(go, "FuelPanel"), "FuelBar");
-        var counters = RaceChild(go, "Counters");
-        hud.CountRockets = RaceChild<Text>(counters, "CountRockets");
-        hud.textCount = RaceChild<Text>(counters, "Kills");
-        hud.CountRocketFb = RaceChild<Text>(RaceHidden(RaceChild(go, "FriendRockets")), "CountRocketFb");
+        hud.FuelImage = RaceBar(SceneChild(go, "FuelPanel"), "FuelBar");
+        var counters = SceneChild(go, "Counters");
+        hud.CountRockets = SceneChild<Text>(counters, "CountRockets");
+        hud.textCount = SceneChild<Text>(counters, "Kills");
+        hud.CountRocketFb = SceneChild<Text>(RaceHidden(SceneChild(go, "FriendRockets")), "CountRocketFb");
         // The combo pop-up and its "{n}x".
-        hud.ComboKills = RaceChild<Animator>(go, "ComboKills");
-        RaceChild<Text>(hud.ComboKills.gameObject, "Count");
-        hud.PauseObject = RaceChild<Animator>(go, "PauseObject").gameObject;
-        hud.Resume = RaceChild<Button>(hud.PauseObject, "Resume");
-        hud.Reset = RaceChild<Button>(hud.PauseObject, "Reset");
-        hud.Exit = RaceChild<Button>(hud.PauseObject, "Exit");
-        hud.ButtonOption = RaceChild<Button>(hud.PauseObject, "ButtonOption");
-        hud.TextCountFuel = RaceChild<Text>(hud.PauseObject, "TextCountFuel");
-        hud.AreYouSure = RaceHidden(RaceChild(go, "AreYouSureRestart"));
-        hud.ButtonYesRestart = RaceChild<Button>(hud.AreYouSure, "ButtonYesRestart");
-        hud.ButtonNoRestart = RaceChild<Button>(hud.AreYouSure, "ButtonNoRestart");
-        var tasks = RaceChild(go, "Tasks");
+        hud.ComboKills = SceneChild<Animator>(go, "ComboKills");
+        SceneChild<Text>(hud.ComboKills.gameObject, "Count");
+        hud.PauseObject = SceneChild<Animator>(go, "PauseObject").gameObject;
+        hud.Resume = SceneChild<Button>(hud.PauseObject, "Resume");
+        hud.Reset = SceneChild<Button>(hud.PauseObject, "Reset");
+        hud.Exit = SceneChild<Button>(hud.PauseObject, "Exit");
+        hud.ButtonOption = SceneChild<Button>(hud.PauseObject, "ButtonOption");
+        hud.TextCountFuel = SceneChild<Text>(hud.PauseObject, "TextCountFuel");
+        hud.AreYouSure = RaceHidden(SceneChild(go, "AreYouSureRestart"));
+        hud.ButtonYesRestart = SceneChild<Button>(hud.AreYouSure, "ButtonYesRestart");
+        hud.ButtonNoRestart = SceneChild<Button>(hud.AreYouSure, "ButtonNoRestart");
+        var tasks = SceneChild(go, "Tasks");
         hud.TaskParent = RaceTasks(tasks, "TaskParent");
         hud.TaskParentPause = RaceTasks(hud.PauseObject, "TaskParentPause");
-        hud.AllyBar = RaceHidden(RaceChild<Scrollbar>(go, "AllyBar").gameObject).GetComponent<Scrollbar>();
-        hud.TheftAuto = RaceHidden(RaceChild<Scrollbar>(go, "TheftAuto").gameObject).GetComponent<Scrollbar>();
-        hud.SkipCinematics = RaceHidden(RaceChild<Button>(go, "SkipCinematics").gameObject).GetComponent<Button>();
+        hud.AllyBar = RaceHidden(SceneChild<Scrollbar>(go, "AllyBar").gameObject).GetComponent<Scrollbar>();
+        hud.TheftAuto = RaceHidden(SceneChild<Scrollbar>(go, "TheftAuto").gameObject).GetComponent<Scrollbar>();
+        hud.SkipCinematics = RaceHidden(SceneChild<Button>(go, "SkipCinematics").gameObject).GetComponent<Button>();
         hud.Boosters = new GameObject[3];
-        var boosters = RaceChild(go, "Boosters");
+        var boosters = SceneChild(go, "Boosters");
         for (int i = 0; i < 3; i++)
-            hud.Boosters[i] = RaceHidden(RaceChild(boosters, "Booster" + i));
-        hud.friendHp = RaceHidden(RaceChild<HUDFriendHpBar>(go, "friendHp").gameObject).GetComponent<HUDFriendHpBar>();
-        hud.damageParent = RaceHidden(RaceChild(go, "damageParent"));
+            hud.Boosters[i] = RaceHidden(SceneChild(boosters, "Booster" + i));
+        hud.friendHp = RaceHidden(SceneChild<HUDFriendHpBar>(go, "friendHp").gameObject).GetComponent<HUDFriendHpBar>();
+        hud.damageParent = RaceHidden(SceneChild(go, "damageParent"));
         // The control tips of the tutorial level, each with its words.
         foreach (var name in new[] { "tutorialGas=Drive", "tutorialTurret=Shoot", "tutorialBrake=Drive", "tutorialRocket=Rocket" })
         {
             var kv = name.Split('=');
-            var tip = RaceHidden(RaceChild<Text>(go, kv[0]).gameObject);
+            var tip = RaceHidden(SceneChild<Text>(go, kv[0]).gameObject);
             tip.AddComponent<LocalizedText>().localizedKey = "dlg_Tutorial" + kv[1] + "_1";
-            RaceSet(hud, kv[0], tip);
+            SceneSet(hud, kv[0], tip);
         }
-        hud.ParentHpBar = RaceChild<RectTransform>(go, "ParentHpBar").gameObject;
-        hud.StatPlayer = RaceChild<RectTransform>(go, "StatPlayer").gameObject;
-        hud.StatFbUser = RaceChild<RectTransform>(go, "StatFbUser").gameObject;
-        hud.dialogue = RaceHidden(RaceChild<GUIDialogueController>(go, "dialogue").gameObject).GetComponent<GUIDialogueController>();
+        hud.ParentHpBar = SceneChild<RectTransform>(go, "ParentHpBar").gameObject;
+        hud.StatPlayer = SceneChild<RectTransform>(go, "StatPlayer").gameObject;
+        hud.StatFbUser = SceneChild<RectTransform>(go, "StatFbUser").gameObject;
+        hud.dialogue = RaceHidden(SceneChild<GUIDialogueController>(go, "dialogue").gameObject).GetComponent<GUIDialogueController>();
         hud.FinishResult = RaceFinish(go, hud);
 
         var logic = root.AddComponent<LogicHUDController>();
         logic.HUD = hud;
         // Both layouts start hidden; the race shows the one of the chosen control scheme.
-        var controls = RaceHidden(RaceChild(root, "TypeControlsOne"));
+        var controls = RaceHidden(SceneChild(root, "TypeControlsOne"));
         logic.TypeControlsOne = controls;
-        logic.Gas = RaceChild<GUIButtonSelect>(controls, "Gas");
-        logic.Break = RaceChild<GUIButtonSelect>(controls, "Break");
-        logic.Turrel = RaceChild<GUIButtonSelect>(controls, "Turrel");
-        logic.rocket = RaceChild<GUIButtonSelect>(controls, "Rocket");
-        controls = RaceHidden(RaceChild(root, "TypeControlsTwo"));
+        logic.Gas = SceneChild<GUIButtonSelect>(controls, "Gas");
+        logic.Break = SceneChild<GUIButtonSelect>(controls, "Break");
+        logic.Turrel = SceneChild<GUIButtonSelect>(controls, "Turrel");
+        logic.rocket = SceneChild<GUIButtonSelect>(controls, "Rocket");
+        controls = RaceHidden(SceneChild(root, "TypeControlsTwo"));
         logic.TypeControlsTwo = controls;
-        logic.Gas2 = RaceChild<GUIButtonSelect>(controls, "Gas");
-        logic.Break2 = RaceChild<GUIButtonSelect>(controls, "Break");
-        logic.Turrel2 = RaceChild<GUIButtonSelect>(controls, "Turrel");
-        logic.rocket2 = RaceChild<GUIButtonSelect>(controls, "Rocket");
+        logic.Gas2 = SceneChild<GUIButtonSelect>(controls, "Gas");
+        logic.Break2 = SceneChild<GUIButtonSelect>(controls, "Break");
+        logic.Turrel2 = SceneChild<GUIButtonSelect>(controls, "Turrel");
+        logic.rocket2 = SceneChild<GUIButtonSelect>(controls, "Rocket");
         // The options window holds the settings, shown whenever the window is.
-        logic.OptionWindow = RaceChild<Animator>(root, "OptionWindow").gameObject;
+        logic.OptionWindow = SceneChild<Animator>(root, "OptionWindow").gameObject;
         hubHidden.Remove(AddSettings(logic.OptionWindow.transform));
         RaceHidden(logic.OptionWindow);
-        logic.AreYouSureWindow = RaceHidden(RaceChild(root, "AreYouSureWindow"));
-        logic.AreYouYes = RaceChild<Button>(logic.AreYouSureWindow, "AreYouYes");
-        logic.AreYouNo = RaceChild<Button>(logic.AreYouSureWindow, "AreYouNo");
-        logic.AnimationFuel = RaceChild<Animator>(root, "AnimationFuel");
-        logic.brifWindows = RaceHidden(RaceChild<GUIBriefingGame>(root, "Briefing").gameObject).GetComponent<GUIBriefingGame>();
-        var revive = RaceHidden(RaceChild<ReviveHUDWindow>(root, "Revive").gameObject).GetComponent<ReviveHUDWindow>();
-        RaceSet(logic, "revive", revive);
-        revive.upperBarGame = RaceChild<GUIUpperBarBriefing>(revive.gameObject, "upperBarGame");
-        revive.upperBarGame.shop = RaceHidden(RaceChild<GUIShopMagazine>(revive.upperBarGame.gameObject, "shop").gameObject).GetComponent<GUIShopMagazine>();
-        revive.upperBarGame.UpperBar = RaceHidden(RaceChild(revive.upperBarGame.gameObject, "UpperBar"));
-        revive.novideo = RaceHidden(RaceChild<GUINoVideoAvailable>(revive.gameObject, "novideo").gameObject).GetComponent<GUINoVideoAvailable>();
-        logic.bossHpBar = RaceHidden(RaceChild<GUIBossPbr>(root, "BossBar").gameObject).GetComponent<GUIBossPbr>();
+        logic.AreYouSureWindow = RaceHidden(SceneChild(root, "AreYouSureWindow"));
+        logic.AreYouYes = SceneChild<Button>(logic.AreYouSureWindow, "AreYouYes");
+        logic.AreYouNo = SceneChild<Button>(logic.AreYouSureWindow, "AreYouNo");
+        logic.AnimationFuel = SceneChild<Animator>(root, "AnimationFuel");
+        logic.brifWindows = RaceHidden(SceneChild<GUIBriefingGame>(root, "Briefing").gameObject).GetComponent<GUIBriefingGame>();
+        var revive = RaceHidden(SceneChild<ReviveHUDWindow>(root, "Revive").gameObject).GetComponent<ReviveHUDWindow>();
+        SceneSet(logic, "revive", revive);
+        revive.upperBarGame = SceneChild<GUIUpperBarBriefing>(revive.gameObject, "upperBarGame");
+        revive.upperBarGame.shop = RaceHidden(SceneChild<GUIShopMagazine>(revive.upperBarGame.gameObject, "shop").gameObject).GetComponent<GUIShopMagazine>();
+        revive.upperBarGame.UpperBar = RaceHidden(SceneChild(revive.upperBarGame.gameObject, "UpperBar"));
+        revive.novideo = RaceHidden(SceneChild<GUINoVideoAvailable>(revive.gameObject, "novideo").gameObject).GetComponent<GUINoVideoAvailable>();
+        logic.bossHpBar = RaceHidden(SceneChild<GUIBossPbr>(root, "BossBar").gameObject).GetComponent<GUIBossPbr>();
         logic.bossHpBar.bossesPortraits = RaceChildren(logic.bossHpBar.gameObject, "Boss", 3);
-        logic.bossHpBar.KillBoss = RaceHidden(RaceChild<GUIDeadAnimationBoss>(root, "BossDead").gameObject).GetComponent<GUIDeadAnimationBoss>();
+        logic.bossHpBar.KillBoss = RaceHidden(SceneChild<GUIDeadAnimationBoss>(root, "BossDead").gameObject).GetComponent<GUIDeadAnimationBoss>();
         logic.bossHpBar.KillBoss.bossesPortraits = RaceChildren(logic.bossHpBar.KillBoss.gameObject, "Boss", 3);
     }
 
     // The results window with its reward chests, and the animator graph its coroutines wait on.
     static FinishWindow RaceFinish(GameObject parent, VisibleHUDManager hud)
     {
-        var finish = RaceChild<FinishWindow>(parent, "FinishResult");
+        var finish = SceneChild<FinishWindow>(parent, "FinishResult");
         var go = RaceHidden(finish.gameObject);
         finish.GlobalAnimator = go.AddComponent<Animator>();
         finish.GlobalAnimator.transitions = new[] { "WinRace>MiniChests", "MiniChests>OpenBox", "LoseRace>ButtonsLose" };
         foreach (var pair in new[] { "ShowButtonLose=ButtonsLose", "ShowButtonWin=ButtonsWin", "StartOpenBox=OpenBox", "StartOpenMiniChest=MiniChests" })
         {
             var kv = pair.Split('=');
-            RaceSet(finish, kv[0], kv[1]);
+            SceneSet(finish, kv[0], kv[1]);
         }
         finish.rewardGo = RaceChildren(go, "RewardImage", 6);
-        RaceSet(finish, "TutorialButton", RaceHidden(RaceChild<Button>(go, "TutorialButton").gameObject).GetComponent<Button>());
+        SceneSet(finish, "TutorialButton", RaceHidden(SceneChild<Button>(go, "TutorialButton").gameObject).GetComponent<Button>());
         finish.miniChestOpen = new Animator[3];
         for (int i = 0; i < 3; i++)
-            finish.miniChestOpen[i] = RaceHidden(RaceChild<Animator>(go, "MiniChest" + i).gameObject).GetComponent<Animator>();
+            finish.miniChestOpen[i] = RaceHidden(SceneChild<Animator>(go, "MiniChest" + i).gameObject).GetComponent<Animator>();
         foreach (MANTaskManager.eTypeOver type in System.Enum.GetValues(typeof(MANTaskManager.eTypeOver)))
-            finish.results.Add(new FinishWindow.ResultStruct { resultgo = RaceChild(go, "Result" + type), type = type });
-        var buttons = RaceHidden(RaceChild(go, "Buttons"));
-        hud.ResultText = RaceChild<ListText>(go, "ResultText");
-        hud.ResultText.TextCountFuelRestart = finish.TextCountFuelRestart = RaceChild<Text>(buttons, "RestartFuel");
-        hud.ExitFinich = RaceChild<Button>(buttons, "ExitFinich");
-        hud.ResetFinich = RaceChild<Button>(buttons, "ResetFinich");
-        var records = RaceChild(go, "Records");
-        finish.RecordObject = new ListText.RecordStruct { TimeRecord = RaceHidden(RaceChild(records, "TimeRecord")), KillRecord = RaceHidden(RaceChild(records, "KillRecord")), ComboRecord = RaceHidden(RaceChild(records, "ComboRecord")) };
-        finish.keyLocalizionNumberMission = RaceChild<LocalizedText>(go, "NumberMissionKey");
+            finish.results.Add(new FinishWindow.ResultStruct { resultgo = SceneChild(go, "Result" + type), type = type });
+        var buttons = RaceHidden(SceneChild(go, "Buttons"));
+        hud.ResultText = SceneChild<ListText>(go, "ResultText");
+        hud.ResultText.TextCountFuelRestart = finish.TextCountFuelRestart = SceneChild<Text>(buttons, "RestartFuel");
+        hud.ExitFinich = SceneChild<Button>(buttons, "ExitFinich");
+        hud.ResetFinich = SceneChild<Button>(buttons, "ResetFinich");
+        var records = SceneChild(go, "Records");
+        finish.RecordObject = new ListText.RecordStruct { TimeRecord = RaceHidden(SceneChild(records, "TimeRecord")), KillRecord = RaceHidden(SceneChild(records, "KillRecord")), ComboRecord = RaceHidden(SceneChild(records, "ComboRecord")) };
+        finish.keyLocalizionNumberMission = SceneChild<LocalizedText>(go, "NumberMissionKey");
         finish.keyLocalizionNumberMission.localizedKey = "mission_number";
 
-        var box = RaceHidden(RaceChild<RewardWinBox>(go, "RewardBox").gameObject).GetComponent<RewardWinBox>();
+        var box = RaceHidden(SceneChild<RewardWinBox>(go, "RewardBox").gameObject).GetComponent<RewardWinBox>();
         finish.finishBoxReward = box;
         box.finishWindows = finish;
-        RaceSet(box, "FinishWindowAnimator", finish.GlobalAnimator);
+        SceneSet(box, "FinishWindowAnimator", finish.GlobalAnimator);
         box.AnimatorBox = new Animator[3];
         box.buttonBox = new Button[3];
         box.contextReward = new CardRewardInfo[3];
         for (int i = 0; i < 3; i++)
         {
-            var chest = RaceHidden(RaceChild<Animator>(box.gameObject, "Chest" + i).gameObject);
+            var chest = RaceHidden(SceneChild<Animator>(box.gameObject, "Chest" + i).gameObject);
             box.AnimatorBox[i] = chest.GetComponent<Animator>();
             box.AnimatorBox[i].transitions = new[] { "ChestAppear>ChestJiggle", "if_opened>ChestOpen", "ChestOpen>CardActivated" };
             box.buttonBox[i] = chest.AddComponent<Button>();
-            box.contextReward[i] = RaceChild<CardRewardInfo>(chest, "Card");
+            box.contextReward[i] = SceneChild<CardRewardInfo>(chest, "Card");
             // The card's count and a picture of each reward type, the chest's own one shown.
-            box.contextReward[i].TextReward = RaceChild<Text>(box.contextReward[i].gameObject, "TextReward");
+            box.contextReward[i].TextReward = SceneChild<Text>(box.contextReward[i].gameObject, "TextReward");
             foreach (var reward in ConfigLoader.TypeReward.RewardList)
             {
-                var image = RaceChild<RawImage>(box.contextReward[i].gameObject, reward.TypeReward);
+                var image = SceneChild<RawImage>(box.contextReward[i].gameObject, reward.TypeReward);
                 image.texture = reward.Image;
                 box.contextReward[i].rewardImages.Add(new CardRewardInfo.CardAndType { card = image.gameObject, Type = reward.TypeReward });
             }
@@ -270,11 +270,11 @@ public static partial class Scenes
     // lines name the count left with "*".
     static GameObject RaceTasks(GameObject parent, string name)
     {
-        var tasks = RaceChild(parent, name);
+        var tasks = SceneChild(parent, name);
         var lines = new[] { "Reach the finish", "Kill * enemies", "Kill the boss", "Bring the convoy through", "Reach the finish in time", "Kill * enemies in time" };
         for (int i = 0; i < lines.Length; i++)
         {
-            var text = RaceChild<Text>(tasks, "Task" + i);
+            var text = SceneChild<Text>(tasks, "Task" + i);
             text.text = lines[i];
             if (i == 1 || i == 5)
                 text.gameObject.AddComponent<LocalizedText>().localizedKey = "week_KillEnemis";
@@ -285,35 +285,17 @@ public static partial class Scenes
     // A bar frame holding its fill; the fill is returned.
     static Image RaceBar(GameObject parent, string name)
     {
-        var frame = RaceChild<Image>(parent, name + "Frame");
+        var frame = SceneChild<Image>(parent, name + "Frame");
         frame.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(100, 10);
-        return RaceChild<Image>(frame.gameObject, name);
+        return SceneChild<Image>(frame.gameObject, name);
     }
 
     static GameObject[] RaceChildren(GameObject parent, string name, int count)
     {
         var list = new GameObject[count];
         for (int i = 0; i < count; i++)
-            list[i] = RaceChild(parent, name + i);
+            list[i] = SceneChild(parent, name + i);
         return list;
-    }
-
-    static GameObject RaceChild(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
-    static T RaceChild<T>(GameObject parent, string name) where T : Component
-    {
-        return RaceChild(parent, name).AddComponent<T>();
-    }
-
-    // A serialized field the scene wires, private ones included.
-    static void RaceSet(object target, string field, object value)
-    {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
     }
 
     static GameObject RaceHidden(GameObject go)

@@ -11,11 +11,8 @@ public static partial class Scenes
     public static void Register()
     {
         SceneManager.RegisterScene("Preloader", BuildPreloader);
-        SceneManager.RegisterScene("Menu", BuildMenu);
         SceneManager.RegisterScene("CrossMenu", BuildCrossMenu);
         SceneManager.RegisterScene("GarageScene", BuildGarage);
-        SceneManager.RegisterScene("AchievementScene", BuildAchievementScene);
-        SceneManager.RegisterScene("Achievements", BuildAchievements);
         SceneManager.RegisterScene("HUD", BuildHUD);
         RegisterLevels();
     }
@@ -26,11 +23,6 @@ public static partial class Scenes
         splash.fbScreen = HubHidden("fbScreen", splash.transform).AddComponent<FBWindowNice>();
         splash.FbFail = HubHidden("FbFail", splash.transform);
         HubHideAll();
-    }
-
-    // Nothing in the code loads the Menu scene.
-    static void BuildMenu()
-    {
     }
 
     // The hub: the tappable hub objects, its windows, the settings, and the shop, map and saloon.
@@ -60,7 +52,7 @@ public static partial class Scenes
 
         logic.dialogue = HubHidden("Dialogue", hub.transform).AddComponent<GUIDialogueController>();
         logic.crossmenuTutorial = HubHidden("TutorialPointers", hub.transform).AddComponent<GUITutorialCrossmenu>();
-        logic.crossmenuTutorial.steps = Enumerable.Range(0, 4).Select(i => HubChild("Step" + i, logic.crossmenuTutorial.transform)).ToArray();
+        logic.crossmenuTutorial.steps = Enumerable.Range(0, 4).Select(i => SceneChild(logic.crossmenuTutorial.gameObject, "Step" + i)).ToArray();
         logic.FbNice = HubHidden("FbNice", hub.transform).AddComponent<FBWindowNice>();
         logic.FbConfirm = HubHidden("FbConfirm", hub.transform).AddComponent<FBWindowNice>();
         logic.dailyRewardNew = HubHidden("DailyReward", hub.transform).AddComponent<GUIDailyRewards>();
@@ -68,12 +60,12 @@ public static partial class Scenes
         logic.FamilyPortrait = HubHidden("FamilyPortrait", hub.transform);
         logic.FamilyPortrait.AddComponent<Animator>();
         var rate = HubHidden("RateUs", hub.transform).AddComponent<GUIRateUs>();
-        rate.toggles = Enumerable.Range(1, 5).Select(i => HubChild("Star" + i, rate.transform).AddComponent<Toggle>()).ToArray();
+        rate.toggles = Enumerable.Range(1, 5).Select(i => SceneChild<Toggle>(rate.gameObject, "Star" + i)).ToArray();
         logic.RateUsWindows = rate.gameObject;
 
         view.AreYouSure = HubHidden("AreYouSure", hub.transform);
-        view.OKExitButton = HubChild("OKExitButton", view.AreYouSure.transform).AddComponent<Button>();
-        view.CancelExitButton = HubChild("CancelExitButton", view.AreYouSure.transform).AddComponent<Button>();
+        view.OKExitButton = SceneChild<Button>(view.AreYouSure, "OKExitButton");
+        view.CancelExitButton = SceneChild<Button>(view.AreYouSure, "CancelExitButton");
         view.connectionFailed = HubHidden("connectionFailed", hub.transform);
         view.connectionSuccess = HubHidden("connectionSuccess", hub.transform);
         view.TintSallon = HubHidden("TintSallon", hub.transform);
@@ -97,34 +89,34 @@ public static partial class Scenes
         var controls = settings.ControlsPanel.AddComponent<ContolsCrossMenu>();
         for (int i = 0; i < 3; i++)
         {
-            var scheme = HubChild("Controls" + i, settings.ControlsPanel.transform);
+            var scheme = SceneChild(settings.ControlsPanel, "Controls" + i);
             scheme.AddComponent<Text>().text = "Scheme " + (i + 1);
             settings.ListControls.Add(scheme);
             controls.ListControls.Add(scheme);
         }
-        settings.NextControls = HubChild("NextControls", settings.ControlsPanel.transform).AddComponent<Button>();
+        settings.NextControls = SceneChild<Button>(settings.ControlsPanel, "NextControls");
         // The Facebook button's labels, one shown at a time.
-        settings.FaceBookLogout = HubChild("FaceBookLogout", go.transform).AddComponent<Button>();
+        settings.FaceBookLogout = SceneChild<Button>(go, "FaceBookLogout");
         foreach (string label in new[] { "SingIn", "Logout" })
         {
-            var text = HubChild(label, settings.FaceBookLogout.transform).AddComponent<Text>();
+            var text = SceneChild<Text>(settings.FaceBookLogout.gameObject, label);
             text.text = label == "SingIn" ? "Log in to Facebook" : "Log out of Facebook";
-            ShopSet(settings, label, text);
+            SceneSet(settings, label, text);
         }
         settings.LanguagePanel = HubPanel("LanguagePanel", go);
         foreach (string code in new[] { "en", "ru" })
         {
-            var button = HubChild(code, settings.LanguagePanel.transform);
+            var button = SceneChild(settings.LanguagePanel, code);
             button.AddComponent<Button>();
             button.AddComponent<GUIButtonLanguage>().language = code;
         }
         settings.TutorialPanel = HubPanel("TutorialPanel", go);
         settings.CreditsPanel = HubPanel("CreditsPanel", go);
-        var logo = HubChild("Logo", settings.CreditsPanel.transform);
+        var logo = SceneChild(settings.CreditsPanel, "Logo");
         logo.AddComponent<Button>();
         logo.AddComponent<CheatActivator>();
         // The credits' link to the game's store page.
-        var link = HubChild("StoreLink", settings.CreditsPanel.transform);
+        var link = SceneChild(settings.CreditsPanel, "StoreLink");
         link.AddComponent<Button>();
         link.AddComponent<LinkButton>().url = SCRLinkSettings.Instance.androidLink;
         settings.AudioPanel = HubPanel("AudioPanel", go);
@@ -133,20 +125,10 @@ public static partial class Scenes
         return go;
     }
 
-    // Nothing in the code loads the achievement scenes: achievements show through the game
-    // service (GameWrapper.AchievementsShow) from the hub's button.
-    static void BuildAchievementScene()
-    {
-    }
-
-    static void BuildAchievements()
-    {
-    }
-
     // A hub object the player taps: its EventTrigger calls ClickObjectCrossmenu as the scene wires it.
     static GameObject HubObject(LogicCrossMenu logic, string name, LogicCrossMenu.EventWork work)
     {
-        var go = HubChild(name, logic.transform);
+        var go = SceneChild(logic.gameObject, name);
         go.AddComponent<BoxCollider>();
         var click = go.AddComponent<ClickObjectCrossmenu>();
         click._object = go;
@@ -165,11 +147,24 @@ public static partial class Scenes
         trigger.triggers.Add(entry);
     }
 
-    static GameObject HubChild(string name, Transform parent)
+    // A child UI object of the scene's object.
+    static GameObject SceneChild(GameObject parent, string name)
     {
         var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
+        go.AddComponent<RectTransform>();
+        go.transform.SetParent(parent.transform, false);
         return go;
+    }
+
+    static T SceneChild<T>(GameObject parent, string name) where T : Component
+    {
+        return SceneChild(parent, name).AddComponent<T>();
+    }
+
+    // A serialized field the scene wires, private ones included.
+    static void SceneSet(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
     }
 
     static readonly System.Collections.Generic.List<GameObject> hubHidden = new System.Collections.Generic.List<GameObject>();
@@ -178,7 +173,7 @@ public static partial class Scenes
     // that the engine fills their references.
     static GameObject HubHidden(string name, Transform parent)
     {
-        var go = HubChild(name, parent);
+        var go = SceneChild(parent.gameObject, name);
         hubHidden.Add(go);
         return go;
     }
@@ -192,7 +187,7 @@ public static partial class Scenes
 
     static GameObject HubPanel(string name, GameObject parent)
     {
-        var go = HubChild(name, parent.transform);
+        var go = SceneChild(parent, name);
         go.AddComponent<CanvasGroup>();
         return go;
     }

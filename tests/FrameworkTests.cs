@@ -47,7 +47,7 @@ public class FrameworkTests : GameTest
 
         // a scene load saves too
         ProgressCokies.shop.SetMoney(100, "test", "test");
-        Load("Menu", 0.5f);
+        Load("Preloader", 0.5f);
         StartAgain();
         Assert.Equal(1600, ProgressCokies.shop.Money);
     }
