@@ -81,13 +81,6 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
 
-        // Sends OnApplicationPause(paused) and OnApplicationFocus(!paused) to every active behaviour
-        public static void SetPaused(bool paused)
-        {
-            Broadcast("OnApplicationPause", paused);
-            Broadcast("OnApplicationFocus", !paused);
-        }
-
         internal static void Broadcast(string message, object value)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
