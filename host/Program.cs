@@ -22,7 +22,7 @@ public static class Program
         Application.quitting += () => quit = true;
         SceneManager.LoadScene("Preloader");
         Run(1f);
-        Console.WriteLine("Commands: show, press PATH, hold PATH SECONDS, drag PATH DX DY, type PATH TEXT, back, back 2, wait SECONDS, quit");
+        Console.WriteLine("Commands: show, press PATH, hold PATH SECONDS, drag PATH DX DY, type PATH TEXT, touch X Y SECONDS, swipe up|down, back, back 2, wait SECONDS, quit");
         Show();
         string line;
         while (!quit && (line = Console.ReadLine()) != null)
@@ -84,6 +84,30 @@ public static class Program
                     Run(FrameTime);
                 }
                 break;
+            case "touch":
+                // "touch X Y SECONDS": a finger held at a point of the 1280 x 720 screen, counted
+                // from its bottom left (the swipe scheme's gas is the right half, its brake the left).
+                Input.SetFinger(0, new Vector2(Number(words.ElementAtOrDefault(1)), Number(words.ElementAtOrDefault(2))));
+                Run(words.Length > 3 ? Number(words[3]) : 1f);
+                Input.SetFinger(0, null);
+                Run(FrameTime);
+                break;
+            case "swipe":
+                // "swipe up" or "swipe down": a finger drawn from the screen's middle, 30 pixels a
+                // frame for six frames, then lifted.
+                if (path != "up" && path != "down")
+                {
+                    Console.WriteLine("Swipe up or down");
+                    return;
+                }
+                for (int i = 0; i <= 6; i++)
+                {
+                    Input.SetFinger(0, new Vector2(Screen.width / 2f, Screen.height / 2f + (path == "up" ? 30f : -30f) * i));
+                    Run(FrameTime);
+                }
+                Input.SetFinger(0, null);
+                Run(1f);
+                break;
             case "type":
                 // "type PATH TEXT": the text typed into an input field, then the keyboard closed.
                 InputField field = Find(path) != null ? Find(path).GetComponent<InputField>() : null;
@@ -128,9 +152,22 @@ public static class Program
         return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? number : 1f;
     }
 
+    // What the screen holds: the active objects, less those under a switched-off Canvas, which
+    // draws nothing and takes no touch.
     static IEnumerable<Transform> ActiveObjects()
     {
-        return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy);
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy && Drawn(t));
+    }
+
+    static bool Drawn(Transform t)
+    {
+        for (; t != null; t = t.parent)
+        {
+            var canvas = t.GetComponent<Canvas>();
+            if (canvas != null && !canvas.enabled)
+                return false;
+        }
+        return true;
     }
 
     public static string PathOf(Transform t)

@@ -92,6 +92,12 @@ public class RaceTests : GameTest
     public void RocketsKillsOnTheHudDropsAndAKillsTaskWon()
     {
         StartMission(2);
+        // The HUD's task line has no count; the pause's, and at a kill the briefing's name, have
+        // the kills left.
+        Assert.Equal("Kill the enemies", Find("Tasks/TaskParent/Task1/Label").GetComponent<UnityEngine.UI.Text>().text);
+        Press("HUD/Pause");
+        Assert.Matches(@"^Kill \d+ enemies$", Find("TaskParentPause/Task1").GetComponent<UnityEngine.UI.Text>().text);
+        Press("PauseObject/Resume");
         var pool = Object.FindObjectOfType<Pool>();
         bool dropped = false;
         int rockets = 0;
@@ -110,6 +116,7 @@ public class RaceTests : GameTest
         Assert.Equal(ProgressCokies.progressGame.countKills.ToString(), Find("Counters/Kills").GetComponent<UnityEngine.UI.Text>().text);
         Assert.True(dropped);
         Assert.True(rockets > 0);
+        Assert.Equal("Kill 0 enemies", LogicHUDController.Instance.brifWindows.MissionName.text);
     }
 
     [Fact]
@@ -207,6 +214,45 @@ public class RaceTests : GameTest
         Press("Settings/BackButton", 2f);
         Press("PauseObject/Resume");
         Find("TypeControlsTwo/Gas");
+    }
+
+    // The swipe scheme has no buttons: a finger held on the screen's right half drives, a swipe
+    // up launches a rocket.
+    [Fact]
+    public void SwipeSchemeIsPlayedWithTheHostsFingers()
+    {
+        StartMission(2);
+        Press("HUD/Pause");
+        Press("PauseObject/ButtonOption", 2f);
+        Press("OptionWindow/Settings/ControlsPanel/NextControls");
+        Press("OptionWindow/Settings/ControlsPanel/NextControls");
+        Press("Settings/BackButton", 2f);
+        Press("PauseObject/Resume");
+        Assert.Equal(0, ProgressCokies.progressGame.controls);
+        Assert.Null(Program.Find("TypeControlsOne/Gas"));
+        Assert.Null(Program.Find("TypeControlsTwo/Gas"));
+        int rockets = 0;
+        Player.onRocketLaunch += fired => rockets += fired ? 1 : 0;
+        float x = Player.transform.position.x;
+        Program.Execute("touch 1000 360 6");
+        Assert.True(Player.transform.position.x > x + 10f);
+        Program.Execute("swipe up");
+        Assert.Equal(1, rockets);
+    }
+
+    // The cheat switches the HUD's Canvas off: nothing of the HUD is on screen or can be pressed,
+    // until the cheat is pressed again.
+    [Fact]
+    public void HudCheatHidesTheHud()
+    {
+        StartMission(1);
+        GlobalGame.EnableCheats();
+        Press("DebugModule/Debug");
+        Press("DP Game Cheats/Disable/Enable HUD");
+        Assert.Null(Program.Find("HUD/HUD/Pause"));
+        Press("DP Game Cheats/Disable/Enable HUD");
+        Press("HUD/HUD/Pause");
+        Find("PauseObject/Resume");
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: Input, whose keys and mouse button are set by the host; no touches.
+// Stand-in for Unity's engine: Input, whose keys, mouse button and fingers on the screen are set by the host.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -14,6 +14,8 @@ namespace UnityEngine
     public enum TouchPhase
     {
         Began = 0,
+        Moved = 1,
+        Stationary = 2,
         Ended = 3,
         Canceled = 4
     }
@@ -33,6 +35,8 @@ namespace UnityEngine
         static HashSet<KeyCode> down = new HashSet<KeyCode>();
         static HashSet<KeyCode> up = new HashSet<KeyCode>();
         static Touch[] frameTouches = new Touch[0];
+        static Dictionary<int, Vector2> nextFingers = new Dictionary<int, Vector2>();
+        static Dictionary<int, Vector2> heldFingers = new Dictionary<int, Vector2>();
 
         public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 mousePosition { get; private set; }
@@ -50,6 +54,13 @@ namespace UnityEngine
             if (isDown) next.Add(key);
             else next.Remove(key);
         }
+        // Host: a finger on the screen at a point (pixels from the bottom left) from the next frame
+        // on, or lifted when the point is null
+        public static void SetFinger(int fingerId, Vector2? position)
+        {
+            if (position.HasValue) nextFingers[fingerId] = position.Value;
+            else nextFingers.Remove(fingerId);
+        }
         // A pointer's finger: held in this frame already, and from the next frame on
         internal static void HoldNow(KeyCode key, bool isDown)
         {
@@ -63,6 +74,20 @@ namespace UnityEngine
             down = new HashSet<KeyCode>(next.Except(held));
             up = new HashSet<KeyCode>(held.Except(next));
             held = new HashSet<KeyCode>(next);
+            // A finger begins, moves or stays, and ends in the frame after it is lifted.
+            var touches = new List<Touch>();
+            foreach (var finger in nextFingers)
+            {
+                Vector2 last;
+                bool wasDown = heldFingers.TryGetValue(finger.Key, out last);
+                Vector2 delta = wasDown ? finger.Value - last : Vector2.zero;
+                TouchPhase phase = !wasDown ? TouchPhase.Began : delta == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
+                touches.Add(new Touch { fingerId = finger.Key, position = finger.Value, deltaPosition = delta, phase = phase });
+            }
+            foreach (var finger in heldFingers.Where(f => !nextFingers.ContainsKey(f.Key)))
+                touches.Add(new Touch { fingerId = finger.Key, position = finger.Value, phase = TouchPhase.Ended });
+            frameTouches = touches.ToArray();
+            heldFingers = new Dictionary<int, Vector2>(nextFingers);
         }
 
         internal static void Reset()
@@ -71,6 +96,9 @@ namespace UnityEngine
             held.Clear();
             down.Clear();
             up.Clear();
+            nextFingers.Clear();
+            heldFingers.Clear();
+            frameTouches = new Touch[0];
             mousePosition = Vector3.zero;
         }
     }
