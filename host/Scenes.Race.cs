@@ -149,8 +149,8 @@ public static partial class Scenes
         hud.ButtonYesRestart = SceneChild<Button>(hud.AreYouSure, "ButtonYesRestart");
         hud.ButtonNoRestart = SceneChild<Button>(hud.AreYouSure, "ButtonNoRestart");
         var tasks = SceneChild(go, "Tasks");
-        hud.TaskParent = RaceTasks(tasks, "TaskParent", false);
-        hud.TaskParentPause = RaceTasks(hud.PauseObject, "TaskParentPause", true);
+        hud.TaskParent = RaceTasks(tasks, "TaskParent");
+        hud.TaskParentPause = RaceTasks(hud.PauseObject, "TaskParentPause");
         hud.AllyBar = RaceHidden(SceneChild<Scrollbar>(go, "AllyBar").gameObject).GetComponent<Scrollbar>();
         hud.TheftAuto = RaceHidden(SceneChild<Scrollbar>(go, "TheftAuto").gameObject).GetComponent<Scrollbar>();
         hud.SkipCinematics = RaceHidden(SceneChild<Button>(go, "SkipCinematics").gameObject).GetComponent<Button>();
@@ -266,23 +266,18 @@ public static partial class Scenes
         return finish;
     }
 
-    // Six task lines (finish, kills, boss, support, time, kills by time), each a text. The race
-    // writes the kills left into the words of a kill line's key ("*"): the pause's kill lines show
-    // them, the HUD's show the task uncounted, in a label of their own.
-    static GameObject RaceTasks(GameObject parent, string name, bool counted)
+    // Six task lines (finish, kills, boss, support, time, kills by time), each a text; the kill
+    // lines name the count left with "*".
+    static GameObject RaceTasks(GameObject parent, string name)
     {
         var tasks = SceneChild(parent, name);
         var lines = new[] { "Reach the finish", "Kill * enemies", "Kill the boss", "Bring the convoy through", "Reach the finish in time", "Kill * enemies in time" };
         for (int i = 0; i < lines.Length; i++)
         {
-            var line = SceneChild(tasks, "Task" + i);
-            bool kills = i == 1 || i == 5;
-            var text = kills && !counted ? SceneChild<Text>(line, "Label") : line.AddComponent<Text>();
+            var text = SceneChild<Text>(tasks, "Task" + i);
             text.text = lines[i];
-            if (kills)
-                line.AddComponent<LocalizedText>().localizedKey = "week_KillEnemis";
-            if (kills && !counted)
-                text.gameObject.AddComponent<LocalizedText>().localizedKey = i == 1 ? "task_KillEnemies" : "task_KillEnemiesByTime";
+            if (i == 1 || i == 5)
+                text.gameObject.AddComponent<LocalizedText>().localizedKey = "week_KillEnemis";
         }
         return tasks;
     }

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 /// Turns pointer presses on the turbo or brake button into NewUp events; the button is recognised
 /// only by its GameObject name.
 /// </summary>
-public class ButtonEvents : MonoBehaviour
+public class ButtonEvents : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
     /// <summary>
     /// message names the control and value is true on press and false on release.
@@ -55,9 +55,7 @@ public class ButtonEvents : MonoBehaviour
             case "btn_brake":
                 if (NewUp != null)
                 {
-                    // The release message here is lowercase while the press message is "Brake", so
-                    // listeners comparing strings see the two differently.
-                    NewUp("brake", false);
+                    NewUp("Brake", false);
                 }
                 break;
         }

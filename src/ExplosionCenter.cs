@@ -77,8 +77,6 @@ public class ExplosionCenter : MonoBehaviour , IInit
 
 
         Vector3 ver = transform.position;
-        // The query is centred on transformation, but the falloff below is measured from
-        // transform.position.
         Collider[] selectedByBounds = UnityEngine.Physics.OverlapSphere(transformation, radius ,LayerMask.GetMask("Obs","Player","Enemy","Support"));
         List<IDamageItem> usedUIDmgItem = new List<IDamageItem>();
 
@@ -96,13 +94,13 @@ public class ExplosionCenter : MonoBehaviour , IInit
             
 
             Rigidbody currentTarget = selectedByBounds[i].attachedRigidbody;
-            // Colliders without a rigidbody all share the null key, so only the first such
-            // collider in the list is processed.
-            if (inpectedSource.IndexOf(currentTarget) != -1)
+            // A body reached through several colliders is processed once; colliders without a
+            // rigidbody are each processed.
+            if (currentTarget != null && inpectedSource.IndexOf(currentTarget) != -1)
                 continue;
 
             inpectedSource.Add(currentTarget);
-            float mag = (ver - selectedByBounds[i].transform.position).magnitude;
+            float mag = (transformation - selectedByBounds[i].transform.position).magnitude;
             // Falloff from 1 at the centre to 0 at the radius or beyond; e.g. distance 2, radius
             // 4: RangeExp 1 gives 0.5 and RangeExp 2 gives 0.75.
             float blObj = 1 - Mathf.Pow(Mathf.Clamp01(mag / radius), RangeExp);

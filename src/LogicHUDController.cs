@@ -200,7 +200,10 @@ public class LogicHUDController : MonoBehaviour
 
     public void SetEvantSetValue(string value)
     {
-        cvs(value);
+        if (cvs != null)
+        {
+            cvs(value);
+        }
     }
 
     public void DisableHud()
@@ -1207,7 +1210,7 @@ public class LogicHUDController : MonoBehaviour
         IsSupport = true;
         SupportCar.progressTransform = HpBarSupport.Img.transform;
         SupportCar.RectPosition = HpBarSupport.Img.GetComponent<RectTransform>();
-        SetWidthProgressBar(car, SupportCar.RectPosition.parent as RectTransform);
+        SetWidthProgressBar(car, SupportCar.RectPosition);
         HpBarSupport.Img.gameObject.SetActive(true);
         if (issupportcar != null)
         {
@@ -1377,6 +1380,7 @@ public class LogicHUDController : MonoBehaviour
         {
             scroll = Instantiate(HUD.EnemyPosition, HUD.EnemyPosition.transform.parent);
             scroll.transform.localScale = HUD.EnemyPosition.transform.localScale;
+            enemiesScrolls.Add(scroll);
         }
         scroll.gameObject.SetActive(true);
         scroll.value = pos;

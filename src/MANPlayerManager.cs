@@ -421,6 +421,7 @@ public class MANPlayerManager : MonoBehaviour
 
     public void AddEnemyToWishList(Transform enemy)
     {
+        _targets.Add(enemy);
         AddTargets(_playerWeapon, enemy);
         if (support != null && support.weapons != null)
         {
@@ -435,6 +436,7 @@ public class MANPlayerManager : MonoBehaviour
 
     public void RemoveEnemyFromWishList(Transform enemy)
     {
+        _targets.Remove(enemy);
         RemoveTargets(_playerWeapon, enemy);
         if (support != null && support.weapons != null)
         {
@@ -447,22 +449,16 @@ public class MANPlayerManager : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Each call also appends the enemy to the shared target list, so one enemy registered through
-    /// several weapon sets appears in that list several times.
-    /// </summary>
     private void AddTargets(ACTWeapon[] weapons, Transform enemy)
     {
         foreach (var v in weapons)
             v.targets.Add(enemy);
-        _targets.Add(enemy);
     }
 
     private void RemoveTargets(ACTWeapon[] weapons, Transform enemy)
     {
         foreach (var v in weapons)
             v.targets.Remove(enemy);
-        _targets.Remove(enemy);
     }
 
     public GameObject Player => _player;

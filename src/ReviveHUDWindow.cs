@@ -65,8 +65,6 @@ public class ReviveHUDWindow : MonoBehaviour
         }
         else
         {            
-            // Colours are restored only here; SetRevive sets the disabled colours but never clears
-            // them.
             moneyText.color = goldCount.color = Color.yellow;
         }       
     }
@@ -129,7 +127,12 @@ public class ReviveHUDWindow : MonoBehaviour
             goldCount.color = disabledColorText;
             moneyText.color = disabledColorPrem;
         }
+        else
+        {
+            moneyText.color = goldCount.color = Color.yellow;
+        }
         time = needTime;
+        pauseTimer = false;
     }
 
     public void BoosterHpEndRevive()

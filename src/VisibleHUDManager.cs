@@ -262,9 +262,8 @@ public class VisibleHUDManager : MonoBehaviour
 
         this.DeathMatchTimer.text = timer;
 
-        // Toggles the object only on a change. isActiveAndEnabled also reflects the parent, so
-        // SetActive may be called again while a parent is inactive.
-        if (this.DeathMatchTimer.isActiveAndEnabled != visible)
+        // Toggles the object only on a change of its own active state.
+        if (this.DeathMatchTimer.gameObject.activeSelf != visible)
         {
             this.DeathMatchTimer.gameObject.SetActive(visible);
         }
@@ -280,8 +279,10 @@ public class VisibleHUDManager : MonoBehaviour
 
     public void Update()
     {
-        // Throws if ProgressBar is unassigned, even though SetProgressBar allows it to be null.
-        MyPos.value = ProgressBar.fillAmount;
+        if (ProgressBar != null)
+        {
+            MyPos.value = ProgressBar.fillAmount;
+        }
     }
 
     /// <summary>
@@ -389,7 +390,7 @@ public class VisibleHUDManager : MonoBehaviour
         TaskParent.transform.GetChild(child).gameObject.SetActive(true);
         TaskParentPause.transform.GetChild(child).gameObject.SetActive(true);
 
-        needText = LogicHUDController.Instance.brifWindows.MissionName;
+        needText = TaskParent.transform.GetChild(child).gameObject.GetComponent<Text>();
         needTextPause = TaskParentPause.transform.GetChild(child).gameObject.GetComponent<Text>();
 
         CountKills = ConfigLoader.TaskRelations.Task(MANBaseManager.taskId).needValue;

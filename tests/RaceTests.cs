@@ -92,9 +92,10 @@ public class RaceTests : GameTest
     public void RocketsKillsOnTheHudDropsAndAKillsTaskWon()
     {
         StartMission(2);
-        // The HUD's task line has no count; the pause's, and at a kill the briefing's name, have
-        // the kills left.
-        Assert.Equal("Kill the enemies", Find("Tasks/TaskParent/Task1/Label").GetComponent<UnityEngine.UI.Text>().text);
+        // The HUD's and the pause's task lines have the kills left; the briefing keeps its name.
+        var line = Find("Tasks/TaskParent/Task1").GetComponent<UnityEngine.UI.Text>();
+        Assert.Matches(@"^Kill \d+ enemies$", line.text);
+        string title = LogicHUDController.Instance.brifWindows.MissionName.text;
         Press("HUD/Pause");
         Assert.Matches(@"^Kill \d+ enemies$", Find("TaskParentPause/Task1").GetComponent<UnityEngine.UI.Text>().text);
         Press("PauseObject/Resume");
@@ -116,7 +117,77 @@ public class RaceTests : GameTest
         Assert.Equal(ProgressCokies.progressGame.countKills.ToString(), Find("Counters/Kills").GetComponent<UnityEngine.UI.Text>().text);
         Assert.True(dropped);
         Assert.True(rockets > 0);
-        Assert.Equal("Kill 0 enemies", LogicHUDController.Instance.brifWindows.MissionName.text);
+        Assert.Equal("Kill 0 enemies", line.text);
+        Assert.Equal(title, LogicHUDController.Instance.brifWindows.MissionName.text);
+    }
+
+    // The support bar's frame takes the support car's width.
+    [Fact]
+    public void SupportBarTakesTheSupportCarsWidth()
+    {
+        StartMission(4);
+        Assert.Equal(100f * LogicHUDController.MINPROGRESBARCOOF, Find("SupportHpBarFrame").GetComponent<RectTransform>().sizeDelta.x, 2);
+    }
+
+    // With the friend's car along, a changed car's weapons drop an enemy once it dies.
+    [Fact]
+    public void ChangedCarDropsDeadEnemiesFromItsTargets()
+    {
+        StartMission(8);
+        for (int i = 0; i < 20 && Player.Weapons[0].targets.Count == 0; i++)
+            Drive(2.5f, 0.5f);
+        var enemy = Player.Weapons[0].targets[0];
+        var car = Object.Instantiate(ConfigLoader.CarUpgrade.Cars[0].Car).GetComponent<CONPlayerControlls>();
+        Object.FindObjectOfType<MANPlayerManager>().ChangePlayer(car);
+        enemy.GetComponent<CONDamageActor>().SetDamage(1e6f);
+        Program.Run(1f);
+        Assert.All(car.GetComponentsInChildren<ACTWeapon>(), w => Assert.DoesNotContain(enemy, w.targets));
+    }
+
+    // A blast set away from its object is measured from its set centre, and every body and plain
+    // collider near it takes its share.
+    [Fact]
+    public void ExplosionHurtsAndPushesFromItsSetCentre()
+    {
+        var targets = new CONDamageActor[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var go = new GameObject("Target" + i);
+            go.layer = LayerMask.NameToLayer("Enemy");
+            go.transform.position = new Vector3(20 + i, 0, 0);
+            go.AddComponent<BoxCollider>();
+            targets[i] = go.AddComponent<CONDamageActor>();
+        }
+        var body = targets[2].gameObject.AddComponent<Rigidbody>();
+        var blast = new GameObject("Blast");
+        blast.SetActive(false);
+        var explosion = blast.AddComponent<ExplosionCenter>();
+        explosion.radius = 6;
+        explosion.power = 5;
+        explosion.damage = 50;
+        explosion.lifeTime = 1;
+        explosion.useCustomTransform = true;
+        explosion.transformation = new Vector3(21, 0, 0);
+        blast.SetActive(true);
+        Program.Run(0.2f);
+
+        Assert.All(targets, t => Assert.True(t.Health < t.MaxHealth));
+        Assert.True(body.velocity.x > 0);
+    }
+
+    // The brake and turbo buttons report press and release under one name.
+    [Fact]
+    public void BrakeAndTurboButtonsReportPressAndRelease()
+    {
+        var events = new System.Collections.Generic.List<string>();
+        foreach (var name in new[] { "btn_brake", "btn_turbo" })
+        {
+            var button = new GameObject(name).AddComponent<ButtonEvents>();
+            button.NewUp += (control, down) => events.Add(control + (down ? " down" : " up"));
+            PointerInput.Down(button.gameObject);
+            PointerInput.Up(button.gameObject);
+        }
+        Assert.Equal(new[] { "Brake down", "Brake up", "Turbo down", "Turbo up" }, events);
     }
 
     [Fact]
@@ -166,6 +237,25 @@ public class RaceTests : GameTest
         Assert.True(Over);
         Assert.False(ProgressCokies.progressGame.lastResult);
         Find("FinishResult/ResultDead");
+    }
+
+    // An HP booster taken during the free offer ends it; the next offer's clock runs although the
+    // free one had stopped it.
+    [Fact]
+    public void ReviveOfferAfterAnHpBoosterCountsDown()
+    {
+        StartMission(1);
+        Player.SetDamage(1000, ACTDamageObject.eTypeDamage.None);
+        Program.Run(8f);
+        MANBaseManager.Instance.Booster(ACTBooster.eTypeBooster.Health, 500, Player);
+        Program.Run(2f);
+        Player.SetDamage(1000, ACTDamageObject.eTypeDamage.None);
+        Program.Run(3f);
+        var clock = Find("Revive/timeText").GetComponent<UnityEngine.UI.Text>();
+        string shown = clock.text;
+        Program.Run(1f);
+
+        Assert.NotEqual(shown, clock.text);
     }
 
     [Fact]
