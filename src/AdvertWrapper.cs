@@ -282,11 +282,11 @@ public class AdvertWrapper : MonoBehaviour
                 videoComplete(ad.Message == FYBERFINISHEDAD);
             }
 
-            MinusAd(currentType);
             if (currentType == eRewardVideoType.Revive)
             {
                 reviveDate = DateTime.UtcNow;
             }
+            MinusAd(currentType);
 
             // The next interstitial is allowed once 6 minutes have passed since
             // loadedAdvertisement. If fewer than 3 of those minutes remain, the mark is moved back
@@ -517,11 +517,11 @@ public class AdvertWrapper : MonoBehaviour
         {
             videoComplete(true);
         }
-        MinusAd(type);
         if (type == eRewardVideoType.Revive)
         {
             reviveDate = DateTime.UtcNow;
         }
+        MinusAd(type);
 
         advertWindow.DisableTint();
     }

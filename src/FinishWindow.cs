@@ -293,7 +293,7 @@ public class FinishWindow : MonoBehaviour
 
         // A kills record is set only for a non-zero count above the old one; if nothing was stored
         // yet the current count is saved silently.
-        if (save.RecordKill < countKill && countKill != 0)
+        if (save.RecordKill != -1 && save.RecordKill < countKill && countKill != 0)
         {
             save.RecordKill = countKill;
             RecordObject.KillRecord.gameObject.SetActive(true);

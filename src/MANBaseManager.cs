@@ -373,8 +373,8 @@ public abstract class MANBaseManager : MonoBehaviour
 
     void FindPoints()
     {
-        _startPoint = GameObject.FindGameObjectWithTag("Start").transform;
-        _finishPoint = GameObject.FindGameObjectWithTag("Finish").transform;
+        _startPoint = GameObject.FindGameObjectWithTag("Start")?.transform;
+        _finishPoint = GameObject.FindGameObjectWithTag("Finish")?.transform;
 
         if (_startPoint == null)
         {

@@ -65,7 +65,7 @@ public class MANDeathMatchManager
 					(enemy as CONEnemyVehicle).Vehicle.DirVectored = Vector3.back;
 					(enemy as CONEnemyVehicle).Vehicle.rigid.rotation *= Quaternion.Euler (0, 180, 0);
 				}
-				_cars.RemoveAt(i);
+				_cars.RemoveAt(i--);
 			}
 		}
 

@@ -157,6 +157,7 @@ public class MANEnemyManager : MonoBehaviour
         _allEnemies = new List<CONEnemyControllerBase>();
         _player = player;
         _targets = new List<IControllsVehicle> { _player };
+        _vehicles.Clear();
         _vehicles.Add(_player);
 
         var tLevel = ProgressCokies.levels.GetLevelByID(idtask);

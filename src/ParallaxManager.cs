@@ -116,7 +116,7 @@ public class ParallaxManager : MonoBehaviour {
     #region Init
     public static GameObject Init(Camera cam, GameObject deco)
     {
-        MainCam = Camera.main;
+        MainCam = cam;
         GameObject parallaxParent = new GameObject("Parallax");
         // Five units inside the far plane so the layers stay behind everything and are not
         // clipped.

@@ -217,10 +217,11 @@ public class TestDPCheats : MonoBehaviour {
                     map = FindObjectOfType<MissionLoadMultiTasks>();
                 }
                 // Each press hides the next ten missions and moves lastcloseindex on by ten, so
-                // presses 1 and 2 cover 0-9 and 10-19. There is no bounds check, so the list needs
-                // at least lastcloseindex+10 entries.
+                // presses 1 and 2 cover 0-9 and 10-19; it stops at the end of the list.
                 for (int i = lastcloseindex; i < lastcloseindex+10;i++)
                 {
+                    if (i == map.ListPrototype.Count)
+                    return;
                     map.ListPrototype[i].gameObject.SetActive(false);
                 }
                 lastcloseindex+=10;
@@ -277,6 +278,8 @@ public class TestDPCheats : MonoBehaviour {
 
             new ButtonInfo("Set immortals", () =>
             {
+                if (MANBaseManager.Instance == null)
+                    return;
                 // Both flags are toggled on their own, so pressing again turns immortality and
                 // infinite fuel off together.
                 MANBaseManager.Instance._playerManager.Immortal = !MANBaseManager.Instance._playerManager.Immortal;

@@ -19,6 +19,11 @@ public class TestExplosions : MonoBehaviour {
         while(true)
         {
             GameObject go = FreeExp;
+            if (go == null)
+            {
+                yield return new WaitForSeconds(0.03f);
+                continue;
+            }
             go.gameObject.SetActive(true);
             // Integer Random.Range excludes the max, so the offsets are -3..2 on x and y and 2..5
             // on z.
