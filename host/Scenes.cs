@@ -34,6 +34,8 @@ public static partial class Scenes
         AddSaloon();
         GameObject realMap = HubRootWith<MissionLoadMultiTasks>(), bar = HubRootWith<SaloonMan>();
 
+        // The UI's event system, which the hub asks whether a finger is over its windows.
+        new GameObject("EventSystem").AddComponent<EventSystem>();
         var camera = new GameObject("HubCamera");
         camera.tag = "MainCamera";
         var mainCamera = camera.AddComponent<Camera>();

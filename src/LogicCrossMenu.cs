@@ -1058,9 +1058,9 @@ public class LogicCrossMenu : MonoBehaviour {
         }
         UpdateMarkerBox();
         valueTouch = Input.touchCount;
-        // With no touch, or with the first touch over UI, scene input is skipped unless a touch is
-        // already being tracked.
-        if (valueTouch == 0 || (valueTouch > 0 && UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))) {
+        // With the first touch over UI, scene input is skipped unless a touch is already being
+        // tracked. With no touch, the mouse still turns the camera.
+        if (valueTouch > 0 && UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId)) {
             if (TouchScreen == false)
                 return;
         }
@@ -1155,7 +1155,7 @@ public class LogicCrossMenu : MonoBehaviour {
             }
             switch (goTo) {
                 case GUIUpperPanel.eTypePanel.Map:
-                    ClickHandlerMap(true);
+                    ClickHandlerMap(true, false);
                     break;
                 case GUIUpperPanel.eTypePanel.Saloon:
                     ClickHandlerBar(true);
@@ -1191,8 +1191,8 @@ public class LogicCrossMenu : MonoBehaviour {
 
     /// <summary>
     /// Turns the camera by touch drag and tells apart a swipe from a tap. The swipe state is sent
-    /// to SetTypeTouch listeners when a touch starts, when it becomes a swipe, and when it ends as
-    /// a click.
+    /// to SetTypeTouch listeners when a touch starts, when it becomes a swipe, and as a click when
+    /// the finger is lifted with the camera at rest (after a swipe, once its ease-out ends).
     /// </summary>
     void ClickHandlerObject() {
         if (!blocking || !blockMouse) {
@@ -1254,8 +1254,8 @@ public class LogicCrossMenu : MonoBehaviour {
                 // angles. z is zeroed so the camera gets no roll.
                 deltaObj = new Quaternion(Mathf.Clamp(deltaObj.x, DownBorder, UpBorder), Mathf.Clamp(deltaObj.y, leftBorder, rightBorder), 0, deltaObj.w);
                 MyCamera.transform.rotation = deltaObj;
-                LastPosition = NowPosition;
             }
+            LastPosition = NowPosition;
         }
     }
 

@@ -112,15 +112,15 @@ public class MANGameManager : GameBase
     }
 
     /// <summary>
-    /// Matches the saved car array to the configured car count. Existing entries are copied, and
-    /// extra slots get new Car objects.
+    /// Matches the saved car array to the configured car count. Existing entries are copied as far
+    /// as they fit, and extra slots get new Car objects.
     /// </summary>
     public static void SetSizeCarSave()
     {
         if (ProgressCokies.shop.cars.Length != ConfigLoader.CarUpgrade.Cars.Count)
         {
             var nc = new ProgressCokies.Shop.Car[ConfigLoader.CarUpgrade.Cars.Count];
-            System.Array.Copy(ProgressCokies.shop.cars, nc, ProgressCokies.shop.cars.Length);
+            System.Array.Copy(ProgressCokies.shop.cars, nc, Mathf.Min(ProgressCokies.shop.cars.Length, nc.Length));
 
             for (int i = ProgressCokies.shop.cars.Length; i < nc.Length; i++)
                 nc[i] = new ProgressCokies.Shop.Car();
@@ -139,6 +139,9 @@ public class MANGameManager : GameBase
     {
         Debug.Log("Stopped all transitions");
         instance.StopAllCoroutines();
+        // A stopped transition no longer gives back the back input that it blocked.
+        if (transiting)
+            MANInputBackManager.Instance.blockBacks = false;
     }
 
 

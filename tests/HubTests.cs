@@ -60,6 +60,61 @@ public class HubTests : GameTest
     }
 
     [Fact]
+    public void BackFromTheMapThatTheSaloonOpenedForTheMapObjectReachesTheHub()
+    {
+        ProgressCokies.progressGame.TutorialSaloonMission = true;
+        ProgressCokies.progressGame.TutorialMapStart = true;
+        ProgressCokies.levels.GetLevelByID(1).activatedLevel = true;
+        var view = Hub();
+        // No mission taken yet: the map object opens the saloon, and taking a mission the map.
+        Press("MapObject", 2f);
+        Press("Saloon/Givers/Giver2");
+        Press("Saloon/Dialog/Skip");
+        Press("Saloon/Dialog/Accept", 3f);
+        Assert.True(view.RealMap.activeSelf);
+        Escape(2f);
+        Escape(2f);
+        Assert.False(view.RealMap.activeSelf);
+        Assert.Equal(MANGameManager.eStates.CrossMenu, MANGameManager.CurrentState);
+    }
+
+    [Fact]
+    public void AHubReloadThatCutsATransitionShortLeavesBackWorking()
+    {
+        Hub();
+        // The settings' transition is still running when the hub reloads, as the cloud save's Load does.
+        Press("UpperPanel/settingsButton", 0.1f);
+        MANGameManager.LoadScene(MANGameManager.eScenes.CrossMenu, false);
+        Program.Run(3f);
+        Escape(0.1f);
+        Escape(0.1f);
+        Assert.True(LogicCrossMenu.Instance.ViewObjectCrossmenu.AreYouSure.activeSelf);
+    }
+
+    [Fact]
+    public void ATapAfterASwipeOnTheHubEndsAsAClick()
+    {
+        Hub();
+        Program.Execute("swipe up");
+        var touches = new System.Collections.Generic.List<LogicCrossMenu.EventTouchAction>();
+        LogicCrossMenu.Instance.SetTypeTouch += t => touches.Add(t);
+        Program.Execute("touch 640 200 0.2");
+        Program.Run(0.1f);
+        Assert.Equal(new[] { LogicCrossMenu.EventTouchAction.none, LogicCrossMenu.EventTouchAction.clicked }, touches);
+    }
+
+    [Fact]
+    public void ASaveWithMoreCarsThanTheGameKeepsItsCarsAndDropsTheRest()
+    {
+        int count = ConfigLoader.CarUpgrade.Cars.Count;
+        ProgressCokies.shop.cars[1].bought = true;
+        ProgressCokies.shop.cars = ProgressCokies.shop.cars.Concat(new[] { new ProgressCokies.Shop.Car() }).ToArray();
+        Hub();
+        Assert.Equal(count, ProgressCokies.shop.cars.Length);
+        Assert.True(ProgressCokies.shop.cars[1].bought);
+    }
+
+    [Fact]
     public void HubTutorialLeadsToTheSaloonAndDoubleBackAsksToQuit()
     {
         var view = Hub(false);
