@@ -33,6 +33,9 @@ public static partial class Scenes
         AddMap();
         AddSaloon();
         GameObject realMap = HubRootWith<MissionLoadMultiTasks>(), bar = HubRootWith<SaloonMan>();
+        // The mission card's task line for kill missions, whose "*" the map fills with the count.
+        PrototypeScript card = realMap.GetComponentInChildren<MissionLoadMultiTasks>(true).Prototype.GetComponent<PrototypeScript>();
+        card.tasks = new[] { new PrototypeScript.TaskText { typeTask = MANTaskManager.eTypeTask.KillEnemies, textTask = card.GetComponentsInChildren<Text>(true).First(t => t.name == "KillTask") } };
 
         // The UI's event system, which the hub asks whether a finger is over its windows.
         new GameObject("EventSystem").AddComponent<EventSystem>();

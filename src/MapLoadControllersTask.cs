@@ -47,9 +47,11 @@ public class MapLoadControllersTask:MonoBehaviour {
         PrototypeScript obj = null;
 
         if (stackPrototype.Count != 0) {
-            // A pooled entry keeps its parent, scale and stars from last time. Everything shown is
-            // set again below.
+            // A pooled entry keeps its parent, scale and stars from last time. A click may have
+            // hidden it and marked it, so it is shown again unmarked; the rest is set again below.
             obj = stackPrototype.Pop();
+            obj.gameObject.SetActive(true);
+            obj.ClickMission.SetActive(false);
            
         } else {
 
@@ -117,9 +119,9 @@ public class MapLoadControllersTask:MonoBehaviour {
 
         RawImage obj = null;
 
-        // Slots run over typeReward.Length, not rewards.Count. Existing child images are reused
-        // and extra ones are created only when children run out.
-        for (int i = 0; i < prot.typeReward.Length; i++) {
+        // Slots run over typeReward.Length, as far as the task has rewards. Existing child images
+        // are reused and extra ones are created only when children run out.
+        for (int i = 0; i < prot.typeReward.Length && i < task.rewards.Length; i++) {
 
             if (prot.Rewars.transform.childCount > i) {
                 obj = prot.Rewars.transform.GetChild(i).GetComponent<RawImage>();

@@ -98,7 +98,8 @@ public class MissionLoadMultiTasks : MonoBehaviour
             RewardListRewards = ConfigLoader.TypeReward;
             ConfigTask = ConfigLoader.TaskRelations;
             cnfMarker = ConfigLoader.MarkerMission;
-            MapButton.onClick.AddListener(delegate () { ClickMapClearMission(); });
+            MapButton.onClick.RemoveListener(ClickMapClearMission);
+            MapButton.onClick.AddListener(ClickMapClearMission);
             if (PointMap.ListNameScene.Count == 0)
             {
                 Debug.Log("Point map list multitasks == 0");
@@ -295,7 +296,8 @@ public class MissionLoadMultiTasks : MonoBehaviour
                 {
                     Debug.Log("adadad");
                 }
-                SetImage(sp, allLevels[i].id);
+                if (sp != null)
+                    SetImage(sp, allLevels[i].id);
                 MusicManager.SetPlayMarkerInMap();
             }
         }
@@ -356,7 +358,8 @@ public class MissionLoadMultiTasks : MonoBehaviour
                 }
                 int id = taskList[taskList.Count - 1];
                 SpamPosition sp = PointMap.FindSpam(ConfigTask.Task(id).name);
-                TransformMapToPoint(sp.gameObject);
+                if (sp != null)
+                    TransformMapToPoint(sp.gameObject);
                 // A single active mission opens its briefing at once. With several, each gets its
                 // active mark instead.
                 if (taskList.Count == 1)
@@ -427,7 +430,8 @@ public class MissionLoadMultiTasks : MonoBehaviour
             if (level != null)
             {
                 sp = PointMap.FindSpam(allTasks[i].name);
-                sp.SetWon(ProgressCokies.levels.GetLevelByID(allTasks[i].id).countWon);
+                if (sp != null)
+                    sp.SetWon(ProgressCokies.levels.GetLevelByID(allTasks[i].id).countWon);
             }
         }
     }
@@ -563,12 +567,13 @@ public class MissionLoadMultiTasks : MonoBehaviour
                     for (int j = 0; j < prot.tasks.Length; j++)
                     {
                         // Only the task line whose typeTask matches the config task stays visible.
-                        // For KillEnemies, "*" in that line is replaced by needValue; for example,
-                        // needValue 15 turns "Kill *" into "Kill 15".
+                        // For KillEnemies, "*" in that line as the card prefab holds it is replaced
+                        // by needValue; for example, needValue 15 turns "Kill *" into "Kill 15". A
+                        // reused entry so drops the count of its last mission.
                         prot.tasks[j].textTask.gameObject.SetActive(prot.tasks[j].typeTask == task.task);
                         if (task.task == MANTaskManager.eTypeTask.KillEnemies && prot.tasks[j].typeTask == task.task)
                         {
-                            prot.tasks[j].textTask.text = prot.tasks[j].textTask.text.Replace("*", task.needValue.ToString());
+                            prot.tasks[j].textTask.text = Prototype.GetComponent<PrototypeScript>().tasks[j].textTask.text.Replace("*", task.needValue.ToString());
                         }
                     }
                     string mis = string.Empty;
@@ -1123,8 +1128,8 @@ public class MissionLoadMultiTasks : MonoBehaviour
                 prot.Stars[i].gameObject.SetActive(i < lc.rewardBluePrint);
             }
 
-            // Exactly three reward slots. CopyTo throws if the config has more than three rewards.
-            Reward[] rewards = new Reward[3];
+            // One slot per reward. The card has three, so more than three rewards throw below.
+            Reward[] rewards = new Reward[cnfTasks.rewards.Length];
             cnfTasks.rewards.CopyTo(rewards, 0);
             RewardWinBox.ComparerReward comparer = new RewardWinBox.ComparerReward();
             Array.Sort(rewards, comparer);
@@ -1158,10 +1163,7 @@ public class MissionLoadMultiTasks : MonoBehaviour
                 getImage.transform.localPosition = new Vector3(getImage.transform.localPosition.x, getImage.transform.localPosition.y, 0f);
             }
             // The box is shown once all three rewards are collected.
-            if (lc.rewardBluePrint >= 3)
-            {
-                prot.BoxImage.SetActive(true);
-            }
+            prot.BoxImage.SetActive(lc.rewardBluePrint >= 3);
             if (prot.AvatarsGanters != null)
             {
                 prot.AvatarsGanters.GetComponent<RawImage>().texture = ConfigLoader.AvatarsMap.FindTexture(ConfigLoader.TaskRelations.Task(idMission).taskGiver);
@@ -1205,6 +1207,8 @@ public class MissionLoadMultiTasks : MonoBehaviour
             }
             for (int i = 0; i < protos.Length; i++)
             {
+                // A closed mission on the marker has no entry.
+                if (protos[i] == null) { continue; }
                 for (int j = 0; j < protos[i].typeReward.Length; j++)
                 {
                     if (protos[i].typeReward[j] == isFindBl)
@@ -1217,6 +1221,7 @@ public class MissionLoadMultiTasks : MonoBehaviour
             {
                 for (int i = 0; i < protos.Length; i++)
                 {
+                    if (protos[i] == null) { continue; }
                     protos[i].gameObject.SetActive(false);
                     for (int j = 0; j < protos[i].typeReward.Length; j++)
                     {
@@ -1420,10 +1425,6 @@ public class MissionLoadMultiTasks : MonoBehaviour
             transform.GetChild(1).position = StartPosition;
         }
         isFindBl = string.Empty;
-        for (int i = 0; i < PointMap.ListNameScene.Count; i++)
-        {
-            PointMap.ListNameScene[i].MorduChuvaki.Clear();
-        }
 
         PointMap.ListNameScene.ForEach(delegate (SpamPosition item)
         {
@@ -1441,6 +1442,10 @@ public class MissionLoadMultiTasks : MonoBehaviour
                 PointMap.ListNameScene[i].imageGiver.color = Color.white;
                 PointMap.ListNameScene[i].imageGiverOne.color = Color.white;
             }
+        }
+        for (int i = 0; i < PointMap.ListNameScene.Count; i++)
+        {
+            PointMap.ListNameScene[i].MorduChuvaki.Clear();
         }
         initMission.Clear();
         // StartPosition is static, so resetting it here affects every instance.

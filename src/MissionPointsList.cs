@@ -25,6 +25,6 @@ public class MissionPointsList : MonoBehaviour
         }
 
         // Reached only when the loops found no match, so the result is null here.
-        return ListNameScene.Find(w => w.ListMission.Find(p => p == nameMission) == nameMission);
+        return ListNameScene.Find(w => w.ListMission.Contains(nameMission));
     }
 }

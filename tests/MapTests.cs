@@ -111,6 +111,22 @@ public class MapTests : GameTest
     }
 
     [Fact]
+    public void AReopenedMapShowsEachCardsOwnKillCountAndBox()
+    {
+        OpenLevels(2, 9);
+        ProgressCokies.levels.GetLevelByID(2).rewardBluePrint = 3;
+        OpenMap();
+        // The whole list, lowest first: closing pools the cards so that they swap missions.
+        Press("Map/Missions/MapButton");
+        Press("UpperPanel/backButton", 2f);
+        TapHub(LogicCrossMenu.EventWork.LoadMap);
+
+        PrototypeScript[] cards = Cards();
+        Assert.Equal(new[] { "Kill 20 enemies", "Kill 10 enemies" }, cards.Select(c => c.tasks[0].textTask.text));
+        Assert.Equal(new[] { false, true }, cards.Select(c => c.BoxImage.activeSelf));
+    }
+
+    [Fact]
     public void BlueprintSearchShowsOnlyMissionsStillGivingIt()
     {
         OpenLevels(0, 1, 2);
