@@ -74,8 +74,9 @@ public static partial class Scenes
         // button, and the success note that stays after the window closes.
         var photo = new GameObject("Photo");
         var snapshot = photo.AddComponent<GUIGarageSnapshotManager>();
-        // The photo camera renders into one render texture, which the window's picture shows.
-        var shot = new RenderTexture(512, 512, 24);
+        // The photo camera renders into one render texture of the screen's shape, which the
+        // window's picture shows.
+        var shot = new RenderTexture(Screen.width, Screen.height, 24);
         snapshot.photoCam = SceneChild<Camera>(photo, "PhotoCamera");
         snapshot.photoCam.gameObject.AddComponent<GUIGarageRenderTexture>().texture = shot;
         snapshot.photoCam.gameObject.SetActive(false);

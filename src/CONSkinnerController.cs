@@ -209,6 +209,11 @@ public class CONSkinnerController : MonoBehaviour
 		MeshRenderer[] array = allMeshes;
 		foreach (MeshRenderer mesh in array)
 		{
+			// Renderers tagged "NoGameShader" were left as they are by SetAllCarHolographic.
+			if (mesh.tag == "NoGameShader")
+			{
+				continue;
+			}
 			mesh.material.shader = _skinSettings.normalShader;
 			mesh.material.color = Color.white;
 			Vector3 curScale = mesh.transform.localScale;
@@ -585,9 +590,9 @@ public class CONSkinnerController : MonoBehaviour
 				{
 					if (!(allMeshes[i].tag == "NoGameShader"))
 					{
-						allMeshes[i].material.shader = _skinSettings.normalShader;
-						allMeshes[i].material.color = Color.white;
-						allMeshes[i].material.SetFloat("_Glossiness", 0.1f);
+						allMeshes[i].sharedMaterial.shader = _skinSettings.normalShader;
+						allMeshes[i].sharedMaterial.color = Color.white;
+						allMeshes[i].sharedMaterial.SetFloat("_Glossiness", 0.1f);
 					}
 				}
 			}
@@ -597,8 +602,8 @@ public class CONSkinnerController : MonoBehaviour
 				{
 					if (!(allMeshes[j].tag == "NoGameShader"))
 					{
-						allMeshes[j].material.shader = _skinSettings.gameShader;
-						allMeshes[j].material.color = Color.white;
+						allMeshes[j].sharedMaterial.shader = _skinSettings.gameShader;
+						allMeshes[j].sharedMaterial.color = Color.white;
 					}
 				}
 			}

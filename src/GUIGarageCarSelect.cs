@@ -94,9 +94,9 @@ public class GUIGarageCarSelect : MonoBehaviour
             // the speed between frames.
             currentPosition = Mathf.SmoothDamp(currentPosition, currentZoom, ref velOfCam, timeDampingZoom);
         }
-        else
+        else if (cam != null)
         {
-            // Without zoom, the current camera z is mirrored, so cam must be set in that case.
+            // Without zoom, the current camera z is mirrored when a camera is set.
             currentPosition = cam.transform.position.z;
         }
     }

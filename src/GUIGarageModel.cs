@@ -535,6 +535,8 @@ public class GUIGarageModel : MonoBehaviour
             TimeInfo info = new TimeInfo();
             info.currentCar = timers[i].car;
             info.name = timers[i].key;
+            // A timer saved as ready was already granted; Update grants only the ones not ready.
+            info.ready = timers[i].ready;
             float pricePerMin = DPPrices.GetPriceForMinute();
             info.beginTime = timers[i].timerStart;
             // UtcNow is used because the saved start time is UTC; local time would break across
@@ -715,13 +717,14 @@ public class GUIGarageModel : MonoBehaviour
     string _choosenUp = string.Empty;
 
     /// <summary>
-    /// Switches the shown car and refreshes every panel. currentCar is assigned early, so the later
-    /// check against index is never true.
+    /// Switches the shown car and refreshes every panel; the change-car sound plays only when the
+    /// shown car was another one.
     /// </summary>
     public void ChangedCar(int index, bool showUpg = true)
     {
         // Cleared first, so the selected-upgrade block below never runs from this method.
         _choosenUp = string.Empty;
+        int prevCar = currentCar;
         currentCar = index;
         if (view.SwipeObject.activeSelf)
             view.SwipeObject.SetActive(false);
@@ -778,7 +781,7 @@ public class GUIGarageModel : MonoBehaviour
             view.NameCars.transform.GetChild(i).gameObject.SetActive(i == index);
         }
         MusicManager.StopGarageMotor();
-        if (currentCar != index)
+        if (prevCar != index)
         {
             if(playerCar.bought)
                 MusicManager.SetChangeCar(index);
@@ -1355,8 +1358,7 @@ public class GUIGarageModel : MonoBehaviour
             timer = ProgressCokies.shop.upgrades.Find(w => w.car == indexCar && w.key == "Speed");
             if(timer !=null)
                 speed++;
-            // The speed limit is checked against the armor list length, unlike the outer check.
-            if (speed < ce_upgrade.CarHp.Count - 1 && timer == null &&
+            if (speed < ce_upgrade.CarSpeed.Count - 1 && timer == null &&
                 ProgressCokies.shop.bluePrintSpeed >=
                 DPPrices.GetCarUpgrade(indexCar + 1, speed + 1, "engine")[1].prices[0].value)
                 MarkerUpgrade[2].SetActive(true);

@@ -6,7 +6,9 @@ public class GUIGarageRenderTexture : MonoBehaviour
 
 	private void OnRenderImage(RenderTexture source, RenderTexture destination)
 	{
-		// Keeps the camera's source image without blitting it to destination.
-		texture = source;
+		// The camera's source image is temporary: it is copied into texture, which the photo shows,
+		// and passed on to destination.
+		Graphics.Blit(source, texture);
+		Graphics.Blit(source, destination);
 	}
 }

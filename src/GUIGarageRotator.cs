@@ -33,6 +33,7 @@ public class GUIGarageRotator : MonoBehaviour, IBeginDragHandler,
 	bool _stabilizing;
 
 	IEnumerator stabilizeRoutine;
+	IEnumerator carRoutine;
 	Vector3 velCamRotation;
 
 	void Awake()
@@ -92,9 +93,9 @@ public class GUIGarageRotator : MonoBehaviour, IBeginDragHandler,
 
 	void DragObjects()
 	{
-		// Only rightward momentum with x above 0.05 carries on after release, and it halves every
+		// Momentum with x beyond 0.05 either way carries on after release, and it halves every
 		// frame until it falls below that.
-		if (!drags && velocity.x > 0.05f)
+		if (!drags && Mathf.Abs(velocity.x) > 0.05f)
 		{
 			snap.ScreenContainer.transform.position += Vector3.right * velocity.x;
 			velocity *= 0.5f;
@@ -213,14 +214,15 @@ public class GUIGarageRotator : MonoBehaviour, IBeginDragHandler,
 		set
 		{
 			// Leaving preview eases the tilt and the car's yaw back, each at a lerp rate of 5 per
-			// second; entering preview stops only the tilt routine.
+			// second; entering preview stops both routines.
 			_previewMode = value;
 
 			if (!_previewMode)
 			{
 				stabilizeRoutine = SetToDefault();
 				StartCoroutine(stabilizeRoutine);
-				StartCoroutine(SetToDefaultCar(snap.CurrentScreen()));
+				carRoutine = SetToDefaultCar(snap.CurrentScreen());
+				StartCoroutine(carRoutine);
 			}
 			else
 			{
@@ -228,6 +230,10 @@ public class GUIGarageRotator : MonoBehaviour, IBeginDragHandler,
 				{
 					StopCoroutine(stabilizeRoutine);
 					_stabilizing = false;
+				}
+				if (carRoutine != null)
+				{
+					StopCoroutine(carRoutine);
 				}
 			}
 		}

@@ -263,8 +263,11 @@ public class GUIGarageView : MonoBehaviour {
 	}
 
 	public void SetProgress(float damage, float armor, float speed, float fuel, float time) {
-		// A time of zero sets the bars at once. Otherwise the bars animate, and the running
-		// animation is stopped first so two routines never write the same bars.
+		// A time of zero sets the bars at once. Otherwise the bars animate. The running animation
+		// is stopped first either way, so two writers never set the same bars.
+		if (progressBarRoutine != null) {
+			StopCoroutine (progressBarRoutine);
+		}
 		if (time == 0) {
 			upItems ["Damage"].progressBar.fillAmount = damage;
 			upItems ["Armor"].progressBar.fillAmount = armor;
@@ -273,10 +276,6 @@ public class GUIGarageView : MonoBehaviour {
 
 
 		} else {
-			if (progressBarRoutine != null) {
-				StopCoroutine (progressBarRoutine);
-			}
-
 			progressBarRoutine = ProgressTime(damage, armor, speed, fuel, time);
 			StartCoroutine(progressBarRoutine);
 		}
@@ -286,16 +285,15 @@ public class GUIGarageView : MonoBehaviour {
 	/// Same rule as SetProgress, applied to the border sliders with their own routine.
 	/// </summary>
 	public void SetBordersProgress(float damage, float armor, float speed, float fuel, float time) {
+		if (progressBarGetRoutine != null) {
+			StopCoroutine (progressBarGetRoutine);
+		}
 		if (time == 0) {
 			upItems ["Damage"].border.value = damage;
 			upItems ["Armor"].border.value = armor;
 			upItems ["Speed"].border.value = speed;
 			upItems ["Fuel"].border.value = fuel;
 		} else {
-			if (progressBarGetRoutine != null) {
-				StopCoroutine (progressBarGetRoutine);
-			}
-
 			progressBarGetRoutine = ProgressBorderTime(damage, armor, speed, fuel, time);
 			StartCoroutine(progressBarGetRoutine);
 		}

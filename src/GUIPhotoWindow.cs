@@ -137,6 +137,8 @@ public class GUIPhotoWindow : MonoBehaviour
 
         Debug.Log(localPosition + "  " + rectOverlay.rect.width);
 
+        // The previous capture is released; Destroy runs at the frame's end, after the read below.
+        Destroy(newTexture);
         newTexture = new Texture2D((int)renderTexture.texture.width, (int)renderTexture.texture.height, TextureFormat.ARGB32, false);
         CombineTextures(newTexture, renderTexture.texture as RenderTexture, icoTexture.sprite.texture, new Vector2(localPosition.x / rectOverlay.rect.width, localPosition.y / rectOverlay.rect.height));
         renderTexture.texture = newTexture;
@@ -150,9 +152,9 @@ public class GUIPhotoWindow : MonoBehaviour
     /// </summary>
     private void CombineTextures(Texture2D newTexture, RenderTexture Background, Texture2D Overlay, Vector2 coofs)
     {
-        // Both axes scale by the height difference, so with a 1024x768 capture, a 128-pixel logo
-        // and coofs (0.5, 0.5) the logo lands at (320, 320).
-        Vector2 coof = new Vector2(coofs.x * (newTexture.height - Overlay.height), coofs.y * (newTexture.height - Overlay.height));
+        // Each axis scales by its own size difference, so with a 1024x768 capture, a 128-pixel
+        // logo and coofs (0.5, 0.5) the logo lands at (448, 320).
+        Vector2 coof = new Vector2(coofs.x * (newTexture.width - Overlay.width), coofs.y * (newTexture.height - Overlay.height));
 
         // ReadPixels copies from whatever RenderTexture is active, so it must be set before the
         // read and cleared afterwards.
@@ -171,7 +173,7 @@ public class GUIPhotoWindow : MonoBehaviour
                 // Premultiplied blend: result = background * (1 - a) + overlay * a, so a fully
                 // transparent logo pixel leaves the background unchanged.
                 Color overlayPixel = Overlay.GetPixel(x, y) * Overlay.GetPixel(x, y).a;
-                Color newPixel = newTexture.GetPixel((int)(x + coof.x), (int)(y + coof.y)) * (1 - overlayPixel.a);
+                Color newPixel = newTexture.GetPixel((int)(x + coof.x), (int)(y + coof.y)) * (1 - Overlay.GetPixel(x, y).a);
 
 
                 newTexture.SetPixel((int)(x + coof.x), (int)(y + coof.y), newPixel + overlayPixel);

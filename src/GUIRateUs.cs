@@ -59,6 +59,7 @@ public class GUIRateUs : MonoBehaviour {
 	}
 	void RateClick() {
 		ProgressCokies.progressGame.rated = true;
+		MANInputBackManager.Instance.DestroyLast(Later);
 		// Ratings 1 to 3 open the feedback mail; 4 and up open the store page.
 		if(rate <= 3) {
 			MessagePls();
@@ -69,6 +70,7 @@ public class GUIRateUs : MonoBehaviour {
 	}
 	void NeverAsk() {
 		ProgressCokies.progressGame.rated = true;
+		MANInputBackManager.Instance.DestroyLast(Later);
 		gameObject.SetActive(false);
 	}
 	void Later() {

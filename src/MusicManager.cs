@@ -204,9 +204,8 @@ public class MusicManager : MonoBehaviour
     /// </summary>
     public static void TextSaloonDial()
     {
-        // The handle is not cleared when the one-shot ends by itself, so after it finishes nothing
-        // plays again until StopTextDial runs.
-        if (DialText == null)
+        // A one-shot that ended by itself keeps its handle, so one no longer playing starts again.
+        if (DialText == null || !DialText.isPlaying)
             DialText = Audio.PlayAction(Audio.Action.SoundTextDial, false);
     }
 

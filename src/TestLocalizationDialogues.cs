@@ -50,8 +50,8 @@ public class TestLocalizationDialogues : MonoBehaviour {
     private string SetText(ref string text, bool change)
     {
         // A key with no translation shows "ERROR". Partial matches then try the first half, a
-        // slice of the second half shortened by 4, the first quarter, then a quarter from the
-        // middle. For a 20-char key: 0..9, 10..15, 0..4, 10..14.
+        // slice of the second half shortened by 4 (for a key of ten chars or more), the first
+        // quarter, then a quarter from the middle. For a 20-char key: 0..9, 10..15, 0..4, 10..14.
         string outText = MANLocalizationManager.Instance.GetWord(text);
         string needText = text;
 
@@ -65,7 +65,7 @@ public class TestLocalizationDialogues : MonoBehaviour {
                 {
                     return w.Contains(needText.Substring(0, needText.Length / 2));
                 });
-                if(string.IsNullOrEmpty(foundPhrase))
+                if(string.IsNullOrEmpty(foundPhrase) && needText.Length / 2 - 4 > 0)
                 {
                     foundPhrase = LanguageManager.Instance.GetAllKeys().Find((w) =>
                     {

@@ -180,6 +180,26 @@ public class GarageTests : GameTest
     }
 
     [Fact]
+    public void TheNewCarsRevealLeavesPartsTaggedNoGameShaderAsTheyAre()
+    {
+        Garage(0, 200, 0);
+        for (int i = 0; i < 3; i++)
+            Press("Cars/NextButton");
+        // A part with a shader and color of its own, such as the car's lights.
+        MeshRenderer lights = new GameObject("Lights").AddComponent<MeshRenderer>();
+        lights.tag = "NoGameShader";
+        lights.transform.SetParent(UnityEngine.Object.FindObjectOfType<GUIGarageCarSelect>().carSkinners[3].transform, false);
+        lights.material.shader = Shader.Find("Lights");
+        lights.material.color = Color.red;
+
+        Press("GoldCard/PremiumCar/buyBtn", 10f);
+
+        Assert.True(Shop.cars[3].bought);
+        Assert.Equal("Lights", lights.material.shader.name);
+        Assert.Equal(Color.red, lights.material.color);
+    }
+
+    [Fact]
     public void PhotoOfTheCarIsSharedOnFacebook()
     {
         Garage(0, 0, 0);
@@ -191,5 +211,22 @@ public class GarageTests : GameTest
         Assert.Contains("My war car", File.ReadAllText(Path.Combine(dataDir, "Facebook.json")));
         Find("Photo/Success/OkSuccesBtn");
         Assert.Null(Program.Find("Photo/PhotoWindow"));
+    }
+
+    [Fact]
+    public void ThePhotosLogoIsStampedWhereItStandsOnTheLandscapePicture()
+    {
+        Garage(0, 0, 0);
+        GUIPhotoWindow window = Find("Photo").GetComponent<GUIGarageSnapshotManager>().photoWindow;
+        // An opaque 4 x 4 logo, its centre on the picture's right edge (half way across) and top.
+        for (int y = 0; y < 4; y++)
+            for (int x = 0; x < 4; x++)
+                window.icoTexture.sprite.texture.SetPixel(x, y, Color.red);
+        window.icoTexture.GetComponent<RectTransform>().anchoredPosition = new Vector2(50f, 0f);
+        Press("View/previewButton");
+        Press("Photo/captureButton");
+
+        Assert.Equal(1280, window.newTexture.width);
+        Assert.Equal(Color.red, window.newTexture.GetPixel((1280 - 4) / 2, 720 - 4));
     }
 }

@@ -228,6 +228,12 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
     }
 
+    // Nothing is drawn: a blit copies no pixels.
+    public static class Graphics
+    {
+        public static void Blit(Texture source, RenderTexture dest) { }
+    }
+
     public class Sprite : Object
     {
         private Texture2D textureField;

@@ -170,7 +170,7 @@ namespace RENSAFEN.Example
 		public void SubmitScoresCB(ErrorCodes error, int global, int month, int week, byte[] tag)
 		{
 			HCSDKGUI.ShowPopUp("SubmitScoresCB: result = " + error + " global = " + global + " month = " + month
-			                   + " week = " + week + " tag = " + tag);
+			                   + " week = " + week + " tag = " + HeroCraftSDK.Tools.Convert.ByteArrayToString(tag));
 		}
 
 		public void SubmitScores()
