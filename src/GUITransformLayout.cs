@@ -170,11 +170,11 @@ public class GUITransformLayout : MonoBehaviour
             if (ProgressCokies.levels.GetLevelByID(ConfigLoader.TaskRelations.tasks[i].id).winRewardSalon == true && ProgressCokies.levels.GetLevelByID(ConfigLoader.TaskRelations.tasks[i].id).tookThePrize == false)
             {
                 blocking = true;
-                // Only the first reward task that passes this check animates. After that isScale
-                // is true and later tasks are skipped unless reverse is set.
+                // Only the first reward task that passes this check animates; the loop then ends.
                 if (isScale == false || reverse == true)
                 {
                 setting = !setting;
+                animating = true;
                 if (reverse == true)
                 {
                     Debug.Log("rev");
@@ -255,6 +255,8 @@ public class GUITransformLayout : MonoBehaviour
                 isScale = !isScale;
 
                 animating = false;
+                // One reward task animates the item; the next would move another child.
+                break;
                 }
             }
 
@@ -401,20 +403,21 @@ public class GUITransformLayout : MonoBehaviour
                             Transform child = transform.GetChild(i);
 
 
+                            // The final frame: forward centres and enlarges the item and hides
+                            // the others; reverse returns the item and shows them again.
                             if (i == needIndex)
                             {
-                                child.transform.position = new Vector3(transform.position.x, needPosition.y, needPosition.z);
-                                child.transform.localScale = Vector3.one * 1.1f;
+                                child.transform.position = isScale ? needPosition : new Vector3(transform.position.x, needPosition.y, needPosition.z);
+                                child.transform.localScale = isScale ? Vector3.one : Vector3.one * 1.1f;
                             }
                             else
                             {
-                                // Alpha is only ever driven to 0 here. Bringing it back is left to
-                                // SetToAllFbInstantly or SetToAllInstantly.
-                                child.GetComponent<CanvasGroup>().alpha = 0;
+                                child.GetComponent<CanvasGroup>().alpha = isScale ? 1 : 0;
                             }
                         }
                         isScale = !isScale;
                         animating = false;
+                        break;
                     }
                 }
             }
@@ -462,13 +465,13 @@ public class GUITransformLayout : MonoBehaviour
 
                 if (i == needIndex)
                 {
-                    child.transform.position = new Vector3(transform.position.x, needPosition.y, needPosition.z);
+                    child.transform.position = reverse ? needPosition : new Vector3(transform.position.x, needPosition.y, needPosition.z);
 
-                    child.transform.localScale = Vector3.one * 1.1f;
+                    child.transform.localScale = reverse ? Vector3.one : Vector3.one * 1.1f;
                 }
                 else
                 {
-                    child.GetComponent<CanvasGroup>().alpha = 0;
+                    child.GetComponent<CanvasGroup>().alpha = reverse ? 1 : 0;
                 }
             }
 
@@ -546,6 +549,11 @@ public class GUITransformLayout : MonoBehaviour
             return;
         }
         setting = false;
+        // A normal choose hid the item's marker; the reward path hides its second child instead.
+        if (!isScale)
+        {
+            transform.GetChild(transform.childCount - 1).GetChild(0).gameObject.SetActive(isMarkerActine);
+        }
         isScale = false;
         transform.GetChild(transform.childCount - 1).SetSiblingIndex(lastIndex);
         if (!setting)

@@ -515,9 +515,12 @@ public class SaloonMan : MonoBehaviour
                 int index = allTask[i].taskGiver;
                 int id = allTask[i].id;
                 // The listener's position in listAction lets the reward handler remove this exact
-                // delegate later. listAction only ever grows, so stored positions stay valid.
+                // delegate later. listAction only ever grows, so stored positions stay valid. A
+                // giver keeps one reward listener: the one an earlier pass added is removed.
                 int positionAction = listAction.Count;
                 var ev = new UnityAction(() => ClickHandlerRewardClick(index, id, positionAction));
+                foreach (UnityAction action in listAction)
+                    parentGO.transform.GetChild(allTask[i].taskGiver).GetComponent<Button>().onClick.RemoveListener(action);
                 listAction.Add(ev);
                 parentGO.transform.GetChild(allTask[i].taskGiver).GetComponent<Button>().onClick.AddListener(ev);
                 int count = parentGO.transform.GetChild(allTask[i].taskGiver).childCount;
@@ -691,7 +694,9 @@ public class SaloonMan : MonoBehaviour
         GUIUpperPanel.Instance.SpecialButton = ConfigLoader.ShowMegapacksLevels.GetActiveUpperMarker();
         dialogWindow.SetActive(false);
         // positionAction indexes listAction, which holds the delegate added in SetRewardInMission.
-        parentGO.transform.GetChild(parentGO.transform.childCount -1).GetComponent<Button>().onClick.RemoveListener(listAction[positionAction]);
+        // It leaves whichever giver holds it, wherever the layout has moved that giver.
+        for (int i = 0; i < parentGO.childCount; i++)
+            parentGO.GetChild(i).GetComponent<Button>().onClick.RemoveListener(listAction[positionAction]);
         ActiveDialog_ = false;
         // Layout is reset instantly before OnEnableNew rebuilds givers and transforms.
         transformLayout.SetToAllInstantly();
@@ -1012,12 +1017,14 @@ public class SaloonMan : MonoBehaviour
             }
             else
             {
-                // On close, restores the Accept label if Take or Continue had replaced it.
-                if (TakeTxt.gameObject.activeSelf || ContinueTxt.gameObject.activeSelf)
+                // On close, restores the Accept label if Take, Continue or, outside the prize
+                // givers' turn, Reward had replaced it.
+                if (TakeTxt.gameObject.activeSelf || ContinueTxt.gameObject.activeSelf || (RewardTxt.gameObject.activeSelf && !BlockReward))
                 {
                     AcceptTxt.gameObject.SetActive(true);
                     TakeTxt.gameObject.SetActive(false);
                     ContinueTxt.gameObject.SetActive(false);
+                    RewardTxt.gameObject.SetActive(BlockReward);
                 }
             }
         }

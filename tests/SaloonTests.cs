@@ -73,4 +73,37 @@ public class SaloonTests : GameTest
         Assert.Equal(coins + 300, ProgressCokies.shop.money);
         Assert.Equal(1, ProgressCokies.gamesMission.dayMissionExactor);
     }
+
+    [Fact]
+    public void EachPrizeIsPaidOnceAndAGiversNextPrizeIsItsOwn()
+    {
+        foreach (int id in new[] { 2, 3 })
+        {
+            ProgressCokies.Levels.LevelsItem level = ProgressCokies.levels.GetLevelByID(id);
+            level.isOpen = level.won = level.winRewardSalon = level.activatedLevel = true;
+        }
+        OpenSaloon();
+        Press("Saloon/Givers/Giver3");
+        // Giver4 is tapped while Giver3 still goes back to the row.
+        Press("Saloon/Dialog/Close", 0.05f);
+        Press("Saloon/Givers/Giver4");
+        Answer();
+        Press("Saloon/Givers/Giver3");
+        Answer();
+        Assert.True(ProgressCokies.levels.GetLevelByID(2).tookThePrize);
+        Assert.True(ProgressCokies.levels.GetLevelByID(3).tookThePrize);
+        int coins = ProgressCokies.shop.money;
+        Press("Saloon/Givers/Giver4");
+        Answer();
+        Assert.Equal(coins, ProgressCokies.shop.money);
+
+        // Mission 6 has the same giver as mission 2; its prize is the one offered next.
+        ProgressCokies.Levels.LevelsItem next = ProgressCokies.levels.GetLevelByID(6);
+        next.isOpen = next.won = next.winRewardSalon = true;
+        LogicCrossMenu.Instance.ClickGoHome();
+        Program.Run(2f);
+        MapTests.TapHub(LogicCrossMenu.EventWork.Bar);
+        Press("Saloon/Givers/Giver3");
+        Assert.Equal("6. Bounty", Find("Saloon/Dialog/MissionName").GetComponent<Text>().text);
+    }
 }
