@@ -260,7 +260,7 @@ public class GlobalGame : MonoBehaviour
             //Если res меньше 1, то на нет и суда нет)
 			ProgressCokies.progressGame.CountFuel = val;
             //Если помимо запасов ещё и остаток времени остался!
-            ProgressCokies.progressGame.prevTimeDecrease = DateTime.UtcNow.AddSeconds(-_time);
+            ProgressCokies.progressGame.prevTimeDecrease = ProgressCokies.progressGame.prevTimeDecrease.AddSeconds(cooldown * (int) res);
         }
 
         {

@@ -15,12 +15,14 @@ public class MANAchievementsManager : MonoBehaviour
     {
         get
         {
-            // Creates its own host object lazily, so no scene has to contain this manager.
+            // Creates its own host object lazily and fills the list once, so no scene has to
+            // contain this manager.
             // DontDestroyOnLoad keeps the list across scenes.
             if (_instance == null)
             {
                 var obj = new GameObject("__AchievementsManager");
                 _instance = obj.AddComponent<MANAchievementsManager>();
+                _instance.Init();
                 DontDestroyOnLoad(obj);
             }
 

@@ -467,7 +467,7 @@ public class ProgressCokies : Lorvizo.Progress.ProgressBase<ProgressCokies>
         /// </summary>
         public void CheckDate()
         {
-            if ((DateTime.UtcNow - beginDate).Days >= 1)
+            if ((DateTime.Now - beginDate).Days >= 1)
             {
                 Refresh();
             }
@@ -523,8 +523,8 @@ public class ProgressCokies : Lorvizo.Progress.ProgressBase<ProgressCokies>
 
             for (int i = 0; i < allRewards.Length; i++)
             {
-                // Random.value can return 1.0, which would give an index equal to Count.
-                SCRDailyRewards.RewardType reward = rewards[(int)(UnityEngine.Random.value * rewards.Count)];
+                // The integer Random.Range excludes its upper bound, so the index stays below Count.
+                SCRDailyRewards.RewardType reward = rewards[UnityEngine.Random.Range(0, rewards.Count)];
                 allRewards[i] = Array.IndexOf(ConfigLoader.DailyRewards.rewards, reward);
                 rewards.Remove(reward);
             }
@@ -999,14 +999,17 @@ public class ProgressCokies : Lorvizo.Progress.ProgressBase<ProgressCokies>
             public string name;
             public int currentCount = 0;
             public bool activated = false;
+            // Saved with the item, so a loaded item keeps the count it was made with.
+            [SerializeField]
             float _needCount;
             public AchievementItem()
             {
 
             }
-            public AchievementItem(string name)
+            public AchievementItem(string name, float needCount)
             {
                 this.name = name;
+                _needCount = needCount;
             }
             public void IncreaseValue(int count)
             {
@@ -1022,22 +1025,22 @@ public class ProgressCokies : Lorvizo.Progress.ProgressBase<ProgressCokies>
                 }
             }
         }
-        public AchievementItem Mech1 = new AchievementItem("JuniorMechanic");
-        public AchievementItem Mech2 = new AchievementItem("TraineeMechanic");
-        public AchievementItem Mech3 = new AchievementItem("SeniorMechanic");
-        public AchievementItem RoadRoller = new AchievementItem("RoadRoller");
-        public AchievementItem Rocket1 = new AchievementItem("Rocketeer");
-        public AchievementItem Rocket2 = new AchievementItem("Hunter");
-        public AchievementItem Champion = new AchievementItem("Champion");
-        public AchievementItem Magnat = new AchievementItem("Magnat");
-        public AchievementItem Defend1 = new AchievementItem("Defend1");
-        public AchievementItem Defend2 = new AchievementItem("Defend2");
-        public AchievementItem Defend3 = new AchievementItem("Defend3");
-        public AchievementItem Boss1 = new AchievementItem("Strongman");
-        public AchievementItem Boss2 = new AchievementItem("Fireman");
-        public AchievementItem Boss3 = new AchievementItem("Unstoppable");
-        public AchievementItem Boss4 = new AchievementItem("Decuman");
-        public AchievementItem Boss5 = new AchievementItem("Juggernaut");
+        public AchievementItem Mech1 = new AchievementItem("JuniorMechanic", 5);
+        public AchievementItem Mech2 = new AchievementItem("TraineeMechanic", 15);
+        public AchievementItem Mech3 = new AchievementItem("SeniorMechanic", 35);
+        public AchievementItem RoadRoller = new AchievementItem("RoadRoller", 10);
+        public AchievementItem Rocket1 = new AchievementItem("Rocketeer", 100);
+        public AchievementItem Rocket2 = new AchievementItem("Hunter", 1000);
+        public AchievementItem Champion = new AchievementItem("Champion", 1);
+        public AchievementItem Magnat = new AchievementItem("Magnat", 10000);
+        public AchievementItem Defend1 = new AchievementItem("Defend1", 5);
+        public AchievementItem Defend2 = new AchievementItem("Defend2", 10);
+        public AchievementItem Defend3 = new AchievementItem("Defend3", 20);
+        public AchievementItem Boss1 = new AchievementItem("Strongman", 1);
+        public AchievementItem Boss2 = new AchievementItem("Fireman", 1);
+        public AchievementItem Boss3 = new AchievementItem("Unstoppable", 1);
+        public AchievementItem Boss4 = new AchievementItem("Decuman", 1);
+        public AchievementItem Boss5 = new AchievementItem("Juggernaut", 1);
 
     }
 

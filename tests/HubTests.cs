@@ -268,6 +268,22 @@ public class HubTests : GameTest
         Assert.Equal((int)GlobalGame.Instance.maxCapacity, ProgressCokies.progressGame.CountFuel);
     }
 
+    [Fact]
+    public void TheRestOfACooldownAwayStillCountsAfterTheNextStart()
+    {
+        ProgressCokies.progressGame.CountFuel = 0;
+        ProgressCokies.progressGame.prevTimeDecrease = DateTime.UtcNow.AddSeconds(-2.5 * GlobalGame.Instance.Cooldown);
+        Restart();
+        GlobalGame.Init();
+        Assert.Equal(2, ProgressCokies.progressGame.CountFuel);
+
+        // Quit at once: half a cooldown is still owed on the next start.
+        Restart();
+        GlobalGame.Init();
+        Program.Run(GlobalGame.Instance.Cooldown / 2 + 1f);
+        Assert.Equal(3, ProgressCokies.progressGame.CountFuel);
+    }
+
     static T Part<T>(GameObject parent) where T : Component
     {
         var go = new GameObject(typeof(T).Name);

@@ -70,4 +70,37 @@ public class ProgressTests : GameTest
         Assert.Empty(week.AllGameMission);
         Assert.False(week.AllMissionComplite);
     }
+
+    [Fact]
+    public void DailyTasksStartAfreshByTheLocalDayWestOfUtc()
+    {
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Etc/GMT+5");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            GlobalGame.Instance.SetFuel(-3, "test", "test");
+            ProgressCokies.Daily.beginDate = DateTime.Now.AddHours(-23);
+            Restart();
+            Assert.Equal(3, ProgressCokies.Daily.fuelUsed.count);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+    }
+
+    [Fact]
+    public void AnAchievementIsListedAndDoneAtItsCountAfterARestart()
+    {
+        Assert.Contains(ProgressCokies.achivs.Magnat, MANAchievementsManager.Instance.achievements);
+        ProgressCokies.shop.SetMoney(9000, "test", "test");
+        Assert.False(ProgressCokies.achivs.Magnat.activated);
+        Restart();
+        ProgressCokies.shop.SetMoney(999, "test", "test");
+        Assert.False(ProgressCokies.achivs.Magnat.activated);
+        ProgressCokies.shop.SetMoney(1, "test", "test");
+        Assert.True(ProgressCokies.achivs.Magnat.activated);
+    }
 }
