@@ -34,8 +34,9 @@ public class GUIShopItemBluePrint : MonoBehaviour
 
     public void SetRes(int count, int max)
     {
-        // Count 3, max 10 shows "3/10".
+        // Count 3, max 10 shows "3/10" and fills the bar to 0.3.
         _counter.text = string.Format("{0}/{1}", count, max);
+        _progressBar.fillAmount = (float)count / max;
     }
 
     // Update is called once per frame

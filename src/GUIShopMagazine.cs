@@ -141,6 +141,11 @@ public class GUIShopMagazine : MonoBehaviour
         SetPanel(ActiveBuyWindow.typeBuy);
     }
 
+    private void OnDestroy()
+    {
+        GameWrapper.onPlayerStateChanged -= PlayerStateChange;
+    }
+
     private void UpdateStatistics()
     {
         var showMegapacksIndex = ConfigLoader.ShowMegapacksLevels.GetShowMegapack(ProgressCokies.levels.CountWonLevels);
@@ -441,13 +446,13 @@ public class GUIShopMagazine : MonoBehaviour
 
     public void ClickHadler(int index)
     {
-        var type = ActiveBuyWindow.typeBuy == SCRShopMagazine.eTypePurchases.Fuel;
+        var type = ActiveBuyWindow != null && ActiveBuyWindow.typeBuy == SCRShopMagazine.eTypePurchases.Fuel;
         if (ActiveBuyWindow != null)
         {
             // On the fuel tab the clicked slot index is one higher than the config entry index,
             // matching how InitShopProduct laid the slots out. The shift is applied to price,
-            // reward and the bounds check alike.
-            if (ActiveBuyWindow.values.Count > (type ? index -1 : index))
+            // reward and the bounds check alike; slot 0 there is the fuel tank, with no entry.
+            if ((type ? index -1 : index) >= 0 && ActiveBuyWindow.values.Count > (type ? index -1 : index))
             {
                 int price = ActiveBuyWindow.values[type ? index -1 : index].Price;
                 bool isprem = ActiveBuyWindow.values[type ? index -1 : index].isPrem;

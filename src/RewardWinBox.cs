@@ -82,7 +82,8 @@ public class RewardWinBox : MonoBehaviour
         ProgressCokies.GameMission gameMission = ProgressCokies.gamesMission;
 
         SCRTasksRelations.TaskItem taskItem = ConfigLoader.TaskRelations.Task(MANBaseManager.taskId);
-
+        // Called before this window's Start has run, so the rewards are put in Start's order.
+        System.Array.Sort(taskItem.rewards, new ComparerReward());
 
         if (levelItem.rewardBluePrint >= taskItem.rewards.Length)
         {
@@ -385,8 +386,10 @@ public class RewardWinBox : MonoBehaviour
         }
         LogicHUDController.Instance.HUD.ExitFinich.gameObject.SetActive(true);
         LogicHUDController.Instance.HUD.ExitFinich.transform.parent.gameObject.SetActive(true);
-        // AddListener is called on every run and never removed, so each run of Deactivate adds
-        // another handler.
+        // Each run first drops the earlier handlers (the HUD's own from its Start too), so a tap
+        // runs its handler once.
+        LogicHUDController.Instance.HUD.ResetFinich.onClick.RemoveAllListeners();
+        LogicHUDController.Instance.HUD.ExitFinich.onClick.RemoveAllListeners();
         LogicHUDController.Instance.HUD.ResetFinich.onClick.AddListener(() =>
         {
             LogicHUDController.Instance.ClickHandlerReset();
@@ -463,6 +466,8 @@ public class RewardWinBox : MonoBehaviour
         else
         {
             var config = ConfigLoader.TaskRelations.Task(MANBaseManager.taskId);
+            // The first enable runs before Start, so the rewards are put in Start's order here.
+            System.Array.Sort(config.rewards, new ComparerReward());
             finishWindows.SetImageRewardBox(config.rewards[openBox].TypeReward);
             AnimatorBox[openBox].gameObject.SetActive(true);
             AnimatorBox[openBox].enabled = true;

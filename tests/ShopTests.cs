@@ -21,7 +21,7 @@ public class ShopTests : GameTest
     [Fact]
     public void TabsSwitchAndGoldBuysCoinsFuelAndBlueprints()
     {
-        OpenShop(SCRShopMagazine.eTypePurchases.Coins, 100);
+        GUIShopMagazine shop = OpenShop(SCRShopMagazine.eTypePurchases.Coins, 100);
         int coins = ProgressCokies.shop.money;
         Press("Shop/ShopLayout/Card1/buyProduct");
         Assert.Equal(90, ProgressCokies.shop.premMoney);
@@ -32,6 +32,11 @@ public class ShopTests : GameTest
         Find("Shop/ShopLayout/FuelTank");
         int fuel = ProgressCokies.progressGame.CountFuel;
         Press("Shop/ShopLayout/Card1/buyProduct");
+        Assert.Equal(fuel + 10, ProgressCokies.progressGame.CountFuel);
+        Assert.Equal(80, ProgressCokies.shop.premMoney);
+
+        // The fuel tank's slot buys nothing.
+        shop.ClickHadler(0);
         Assert.Equal(fuel + 10, ProgressCokies.progressGame.CountFuel);
         Assert.Equal(80, ProgressCokies.shop.premMoney);
 
