@@ -221,7 +221,7 @@ public class TestDPCheats : MonoBehaviour {
                 for (int i = lastcloseindex; i < lastcloseindex+10;i++)
                 {
                     if (i == map.ListPrototype.Count)
-                    return;
+                        return;
                     map.ListPrototype[i].gameObject.SetActive(false);
                 }
                 lastcloseindex+=10;

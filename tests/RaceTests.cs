@@ -58,7 +58,11 @@ public class RaceTests : GameTest
         Assert.True(ProgressCokies.shop.money > money + 150);
         Find("FinishResult/ResultFinish");
         Press("FinishResult/RewardBox/Chest0", 6f);
+        // One tap on exit sends the race one Exit.
+        int exits = 0;
+        LogicHUDController.Instance.SetValue += message => exits += message == "Exit" ? 1 : 0;
         Press("FinishResult/Buttons/ExitFinich", 3f);
+        Assert.Equal(1, exits);
         Assert.Equal("CrossMenu", SceneManager.GetActiveScene().name);
 
         Restart();
