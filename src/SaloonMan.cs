@@ -693,6 +693,8 @@ public class SaloonMan : MonoBehaviour
         // Recomputed after payout because the prize may change which upper marker applies.
         GUIUpperPanel.Instance.SpecialButton = ConfigLoader.ShowMegapacksLevels.GetActiveUpperMarker();
         dialogWindow.SetActive(false);
+        // The closed dialog's back action, registered when its giver was tapped, goes with it.
+        MANInputBackManager.Instance.DestroyLast(CloseDialogWindow);
         // positionAction indexes listAction, which holds the delegate added in SetRewardInMission.
         // It leaves whichever giver holds it, wherever the layout has moved that giver.
         for (int i = 0; i < parentGO.childCount; i++)

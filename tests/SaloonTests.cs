@@ -51,6 +51,9 @@ public class SaloonTests : GameTest
         Assert.Equal(coins + 300, ProgressCokies.shop.money);
         Assert.Null(Program.Find("Saloon/Givers/Giver1/Prize"));
         Assert.Null(Program.Find("Saloon/Dialog"));
+        // Back then leaves the saloon.
+        Program.Execute("back");
+        Assert.Null(Program.Find("Saloon"));
     }
 
     [Fact]
