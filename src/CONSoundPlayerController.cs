@@ -68,9 +68,9 @@ public class CONSoundPlayerController : MonoBehaviour
 	private void AttachSound(Audio.Action action, out AudioSource source, bool loop)
 	{
 		source = base.gameObject.AddComponent<AudioSource>();
-		AudioAction action2 = Audio.GetAction(action);
-		source.clip = action2.clips[0].clip;
-		source.volume = action2.clips[0].volume;
+		AudioAction audioAction = Audio.GetAction(action);
+		source.clip = audioAction.clips[0].clip;
+		source.volume = audioAction.clips[0].volume;
 		source.loop = loop;
 		source.enabled = false;
 		source.playOnAwake = true;
@@ -105,7 +105,7 @@ public class CONSoundPlayerController : MonoBehaviour
 	private void Update()
 	{
 		// Engine pitch is left untouched while the game is paused.
-		if (!(Time.timeScale == 0f))
+		if (Time.timeScale != 0f)
 		{
 			int currentAcceleration = _playerControlls.CurrentAcceleration;
 			CheckPitch(currentAcceleration);
@@ -127,21 +127,20 @@ public class CONSoundPlayerController : MonoBehaviour
 		float target = 1f;
 		if (acceleration < 0)
 		{
-			target = 0.6f;
+			target = PITCHBACK;
 		}
 		else if (acceleration == 0)
 		{
-			target = 0.5f;
+			target = PITCHPASSIVE;
 		}
 		// Scales pitch with time scale while keeping a 10% floor, e.g. timeScale 0.5 gives 0.55.
-		float num = 0.1f + Time.timeScale * 0.9f;
-		pitchSound = Mathf.SmoothDamp(pitchSound, target * num, ref _pitchVelocity, (acceleration <= 0) ? 1.2f : 0.7f);
-		AudioSource audioSource = _start;
+		float timeScaleFactor = 0.1f + Time.timeScale * 0.9f;
+		pitchSound = Mathf.SmoothDamp(pitchSound, target * timeScaleFactor, ref _pitchVelocity, (acceleration <= 0) ? SPEEDPITCHINGDOWN : SPEEDPITCHINGUP);
 		// The scale factor is applied both inside the target and again here, so slow motion lowers
 		// pitch by about its square.
-		float num2 = pitchSound * num;
-		_loop.pitch = num2;
-		_break.pitch = num2;
-		audioSource.pitch = num2;
+		float scaledPitch = pitchSound * timeScaleFactor;
+		_loop.pitch = scaledPitch;
+		_break.pitch = scaledPitch;
+		_start.pitch = scaledPitch;
 	}
 }
