@@ -71,9 +71,8 @@ public class CONSupportController : CONDamageActor, IControllsVehicle
 			vehicle = GetComponent<CONVehicleController>();
 			Debug.LogError(base.name + ": Vehicle is not assigned");
 		}
-		float num;
-		_defaultDirection = (num = base.transform.position.z);
-		Direction = num;
+		_defaultDirection = base.transform.position.z;
+		Direction = _defaultDirection;
 		MaxSpeed = player.MaxSpeed * _coofSpeedCar;
 	}
 
