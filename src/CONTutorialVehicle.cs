@@ -20,7 +20,7 @@ public class CONTutorialVehicle : MonoBehaviour
 	/// </summary>
 	private void OnTriggerEnter(Collider other)
 	{
-		if (!(other.tag != collideWithTag))
+		if (other.tag == collideWithTag)
 		{
 			GenerateTrigger();
 		}
