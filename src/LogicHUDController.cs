@@ -23,39 +23,7 @@ public class LogicHUDController : MonoBehaviour
     /// </summary>
     public const float HEIGHTPROGRESSBARS = 2.3f;
 
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private SetValueData cvs;
-
-    /// <summary>
-    /// Lock-free add/remove. Read the current delegate, build the combined one, and swap it in only
-    /// if the field still holds what was read. Otherwise retry with the newer value, so a
-    /// concurrent subscriber is never lost.
-    /// </summary>
-    public event SetValueData SetValue
-    {
-        add
-        {
-            SetValueData setValueData = this.cvs;
-            SetValueData setValueData2;
-            do
-            {
-                setValueData2 = setValueData;
-                setValueData = System.Threading.Interlocked.CompareExchange<SetValueData>(ref this.cvs, (SetValueData)Delegate.Combine(setValueData2, value), setValueData);
-            }
-            while (setValueData != setValueData2);
-        }
-        remove
-        {
-            SetValueData setValueData = this.cvs;
-            SetValueData setValueData2;
-            do
-            {
-                setValueData2 = setValueData;
-                setValueData = System.Threading.Interlocked.CompareExchange<SetValueData>(ref this.cvs, (SetValueData)Delegate.Remove(setValueData2, value), setValueData);
-            }
-            while (setValueData != setValueData2);
-        }
-    }
+    public event SetValueData SetValue;
 
     public delegate void SetValueData(string message);
     public List<ProgressItemPos> progressItems = new List<ProgressItemPos>();
@@ -154,7 +122,7 @@ public class LogicHUDController : MonoBehaviour
         TimeSpan ts = stopwatch.Elapsed;
         string elapsedTime = String.Format("{0:00}:{1:00}:{2}", ts.Minutes, ts.Seconds, ts.Milliseconds);
 
-        CanvasRect = (RectTransform)transform.GetComponent<RectTransform>();
+        CanvasRect = transform.GetComponent<RectTransform>();
 
         enemiesScrolls.Add(HUD.EnemyPosition);
 
@@ -200,9 +168,9 @@ public class LogicHUDController : MonoBehaviour
 
     public void SetEvantSetValue(string value)
     {
-        if (cvs != null)
+        if (SetValue != null)
         {
-            cvs(value);
+            SetValue(value);
         }
     }
 
@@ -278,9 +246,9 @@ public class LogicHUDController : MonoBehaviour
             currectTime += Time.unscaledDeltaTime;
             yield return new WaitForEndOfFrame();
         }
-        if (cvs != null)
+        if (SetValue != null)
         {
-            cvs("Reset");
+            SetValue("Reset");
         }
     }
 
@@ -459,9 +427,9 @@ public class LogicHUDController : MonoBehaviour
 
     void ClickedEvent(string e)
     {
-        if (cvs != null)
+        if (SetValue != null)
         {
-            cvs(e);
+            SetValue(e);
         }
     }
 
@@ -668,9 +636,9 @@ public class LogicHUDController : MonoBehaviour
 
     public void ClickHandlerTurel()
     {
-        if (cvs != null)
+        if (SetValue != null)
         {
-            cvs("Turel");
+            SetValue("Turel");
         }
     }
 
@@ -681,9 +649,9 @@ public class LogicHUDController : MonoBehaviour
 
     public void ClickHandlerRocket()
     {
-        if (cvs != null)
+        if (SetValue != null)
         {
-            cvs("Rocket");
+            SetValue("Rocket");
         }
     }
 
@@ -708,9 +676,9 @@ public class LogicHUDController : MonoBehaviour
         MANGameManager.StateChange(MANGameManager.eStates.Game, true);
         Animator optionAnim = HUD.PauseObject.GetComponent<Animator>();
         StartCoroutine(AnimationPlayBack(optionAnim, "Resume"));
-        if (cvs != null)
+        if (SetValue != null)
         {
-            cvs("Resume");
+            SetValue("Resume");
         }
     }
 
@@ -812,9 +780,9 @@ public class LogicHUDController : MonoBehaviour
         blockFinichWindow = false;
         PauseAndExit = true;
         pauseActive = false;
-        if (cvs != null)
+        if (SetValue != null)
         {
-            cvs("Exit");
+            SetValue("Exit");
         }
     }
 
@@ -839,9 +807,9 @@ public class LogicHUDController : MonoBehaviour
         }
         else
         {
-            if (cvs != null)
+            if (SetValue != null)
             {
-                cvs("Reset");
+                SetValue("Reset");
             }
         }
         MusicManager.SetButtonMusic();
@@ -873,20 +841,20 @@ public class LogicHUDController : MonoBehaviour
 
         Instance.HUD.TutorialParent.SetActive(false);
 
-        // b tells whether this task consumes fuel and c is the cost for the chosen car. The cost
-        // is shown as "-c" or "0", and when the stored fuel is below c, the restart texts turn
-        // ColorNotFuel.
-        var b = MANGameManager.IsNeedFuel(ConfigLoader.TaskRelations.Task(MANBaseManager.taskId).task);
-        var c = DPGameConfig.GetNeedFuel(ProgressCokies.progressGame.choosenCar);
-        HUD.TextCountFuel.text = !b ? "0" : string.Format("-{0}", c);
-        if (b && ProgressCokies.progressGame.CountFuel < c)
+        // needFuel tells whether this task consumes fuel and fuelCost is the cost for the chosen
+        // car. The cost is shown as "-fuelCost" or "0", and when the stored fuel is below it, the
+        // restart texts turn ColorNotFuel.
+        var needFuel = MANGameManager.IsNeedFuel(ConfigLoader.TaskRelations.Task(MANBaseManager.taskId).task);
+        var fuelCost = DPGameConfig.GetNeedFuel(ProgressCokies.progressGame.choosenCar);
+        HUD.TextCountFuel.text = !needFuel ? "0" : string.Format("-{0}", fuelCost);
+        if (needFuel && ProgressCokies.progressGame.CountFuel < fuelCost)
         {
-            var d = HUD.Reset.GetComponentsInChildren<Text>();
-            if (d != null)
+            var resetTexts = HUD.Reset.GetComponentsInChildren<Text>();
+            if (resetTexts != null)
             {
-                for (int i = 0; i < d.Length; i++)
+                for (int i = 0; i < resetTexts.Length; i++)
                 {
-                    d[i].color = HUD.ColorNotFuel;
+                    resetTexts[i].color = HUD.ColorNotFuel;
                 }
             }
             HUD.TextCountFuel.color = HUD.ColorNotFuel;
@@ -900,9 +868,9 @@ public class LogicHUDController : MonoBehaviour
             pauseActive = true;
             HUD.PauseObject.SetActive(true);
             Animator pauseAnimator = HUD.PauseObject.GetComponent<Animator>();
-            if (cvs != null)
+            if (SetValue != null)
             {
-                cvs("Pause");
+                SetValue("Pause");
             }
             if (MANBaseManager.taskId != -1)
             {
@@ -1240,8 +1208,8 @@ public class LogicHUDController : MonoBehaviour
         bool isEndedIteration = false;
 
         // Reuse the first pooled bar not yet appointed. When every bar is taken, the pool grows by
-        // one and the new bar is the last entry, hence Count - 1. The shown code never clears
-        // appointed, so a bar stays bound to its car.
+        // one and the new bar is the last entry, hence Count - 1. Nothing clears appointed, so a
+        // bar stays bound to its car.
         int item = imageHpEnemy.FindIndex(w => w.appointed == false);
 
         if (item != -1)
@@ -1433,18 +1401,18 @@ public class LogicHUDController : MonoBehaviour
 
         SetCountRocket(player.Rockets);
 
-        // Casts keep the division in float. benzineCapacity 30 of startCapacity 120 gives 0.25.
-        // Booster fuel uses the same startCapacity as denominator.
-        fuelvalue = (float)player.benzineCapacity / (float)player.startCapacity;
+        // benzineCapacity 30 of startCapacity 120 gives 0.25. Booster fuel uses the same
+        // startCapacity as denominator.
+        fuelvalue = player.benzineCapacity / player.startCapacity;
 
         SetFuelBar(fuelvalue);
 
         //set booster hp bar
-        SetBoosterHpBar((float)player.boosterHp / (float)player.health);
-        var fuel = ((float)player.boosterFuel / (float)player.startCapacity);
+        SetBoosterHpBar(player.boosterHp / player.health);
+        var fuel = (player.boosterFuel / player.startCapacity);
         SetBoosterFuelBar(fuel);
 
-        SetHpBar((float)player.Health / (float)player.health);
+        SetHpBar(player.Health / player.health);
     }
     float fuelvalue = 0f;
 
