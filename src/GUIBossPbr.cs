@@ -20,8 +20,6 @@ public class GUIBossPbr : MonoBehaviour
     {
         if (actor != null)
         {
-            // If Health and MaxHealth are integers, this division yields only 0 or 1 instead of a
-            // fraction.
             pbr.fillAmount = actor.Health / actor.MaxHealth;
         }
 
