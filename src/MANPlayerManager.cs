@@ -201,9 +201,9 @@ public class MANPlayerManager : MonoBehaviour
         // average is 2 and 1/2 truncates to a difficulty of 0, while a weaker player (average 0.5)
         // gives 2.
         float averageDifference = (playerControlls.Damage / companionControlls.Damage + playerControlls.MaxHealth / companionControlls.MaxHealth + plDamage / sDamage) / 3;
-        var difff = (int)(1 / averageDifference);
-        CONEnemyControllerBase.difficultyByCompanion = difff;
-        Debug.Log("Plus difficult: " + difff);
+        var companionDifficulty = (int)(1 / averageDifference);
+        CONEnemyControllerBase.difficultyByCompanion = companionDifficulty;
+        Debug.Log("Plus difficult: " + companionDifficulty);
 
         go.SetActive(false);
     }
@@ -277,7 +277,7 @@ public class MANPlayerManager : MonoBehaviour
         while (currentTime < maxTime)
         {
             currentTime += Time.deltaTime;
-            MANBaseManager.Instance.TimeScale = Mathf.Lerp(startValue, 1f, (float)currentTime / maxTime);
+            MANBaseManager.Instance.TimeScale = Mathf.Lerp(startValue, 1f, currentTime / maxTime);
             yield return new WaitForEndOfFrame();
         }
         Immortal = false;
