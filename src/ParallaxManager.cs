@@ -121,7 +121,7 @@ public class ParallaxManager : MonoBehaviour {
         // Five units inside the far plane so the layers stay behind everything and are not
         // clipped.
         farCam = MainCam.farClipPlane - 5;
-        GameObject decorGameobject = Instantiate(deco, parallaxParent.transform) as GameObject;
+        GameObject decorGameobject = Instantiate(deco, parallaxParent.transform);
         parallaxParent.transform.localRotation = MainCam.transform.rotation;
         parallaxParent.transform.position = MainCam.transform.position;
         return decorGameobject;
@@ -223,7 +223,7 @@ public class ParallaxManager : MonoBehaviour {
     public ParallaxPart SetNewItem(ParallaxItem item, GameObject decor = null)
     {
         ParallaxPart pp = new ParallaxPart();
-        pp.Decor = (decor != null) ? decor : Instantiate(item.decor, item.decor.transform.parent) as GameObject;
+        pp.Decor = (decor != null) ? decor : Instantiate(item.decor, item.decor.transform.parent);
         pp.active = false;
         item.decors.Add(pp);
         return pp;
@@ -231,7 +231,7 @@ public class ParallaxManager : MonoBehaviour {
 
     public void AddCopy(ParallaxItem item)
     {
-        GameObject copyO = Instantiate(item.decor,transform) as GameObject;
+        GameObject copyO = Instantiate(item.decor,transform);
         copyO.SetActive(false);
         SetNewItem(item, copyO);
     }
