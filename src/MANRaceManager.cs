@@ -274,8 +274,7 @@ public class MANRaceManager : MANBaseManager {
 				break;
 			case "Change":
 				// Cycles the control scheme 0 → 1 → 2 → 0.
-				int buttConrolls = (buttonControlls + 1)  == 3 ? 0 : buttonControlls + 1;
-				buttonControlls = buttConrolls;
+				buttonControlls = (buttonControlls + 1)  == 3 ? 0 : buttonControlls + 1;
                 ProgressCokies.progressGame.controls = buttonControlls;
 				ChangeControlls();
 				break;
@@ -382,9 +381,9 @@ public class MANRaceManager : MANBaseManager {
 		LogicHUDController.Instance.OpenRevive(OnRevive);
 	}
 
-	private void OnRevive(bool obj) {
-		_playerManager.ReviveDecide(obj);
-		if (obj)
+	private void OnRevive(bool revived) {
+		_playerManager.ReviveDecide(revived);
+		if (revived)
 		{
 			GlobalGame.Instance.LogEvent("Delay_Death", new Dictionary<string, object> { { "mission_id", ConfigLoader.TaskRelations.Task(taskId).indexMission } });
 		}
