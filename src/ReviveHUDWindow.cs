@@ -209,22 +209,22 @@ public class ReviveHUDWindow : MonoBehaviour
         watchButton.gameObject.SetActive(false);
     }
 
-    private void WatchedVideo(bool obj)
+    private void WatchedVideo(bool watched)
     {
         MANInputBackManager.Instance.DestroyLast(SetVideoNotAvailable);
         DisableTint();
-        if (obj)
+        if (watched)
         {
-            var world = ProgressCokies.levels.GetLevelByID(MANLevelBuilder.taskId).countWon;
+            var chestLevel = ProgressCokies.levels.GetLevelByID(MANLevelBuilder.taskId).countWon;
 
             // Win counts above 2 are reported as -1 in the level name, for example "Level_03_-1".
-            if (world > 2) world = -1;
+            if (chestLevel > 2) chestLevel = -1;
 
             // A negative task id skips the analytics lookup, but the revive is still granted.
             if (MANLevelBuilder.taskId >= 0)
             {
                 SCRTasksRelations.TaskItem taskItem = ConfigLoader.TaskRelations.Task(MANLevelBuilder.taskId);
-                string levelName = $"Level_{taskItem.indexMission:D2}_{world}";
+                string levelName = $"Level_{taskItem.indexMission:D2}_{chestLevel}";
                 AnalyticsManager.Log_Event("video", "free revive", levelName, -1);
             }
 
