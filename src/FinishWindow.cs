@@ -278,7 +278,7 @@ public class FinishWindow : MonoBehaviour
     /// </summary>
     private void ShowRecord(ProgressCokies.Levels.LevelsItem save, int countKill, float time, int combokills, bool isWin)
     {
-        if (save.RecordTime == 0 && isWin != false)
+        if (save.RecordTime == 0 && isWin)
         {
             save.RecordTime = time;
         }
@@ -379,20 +379,19 @@ public class FinishWindow : MonoBehaviour
     public IEnumerator SetMoney(Text text, int start, int nextValue, Vector3 scale, float timePlay = 1)
     {
         float currectTime = 0;
-        float TimePlay = timePlay;
         Vector3 startscale = text.transform.localScale;
         text.transform.localScale = scale;
         int lastcoint = start;
         int currectMonney = start;
         float lastStartSound = 0;
-        while (currectTime < TimePlay)
+        while (currectTime < timePlay)
         {
             currectTime += Time.unscaledDeltaTime;
             lastStartSound = Mathf.Clamp(lastStartSound - Time.unscaledDeltaTime, 0, 1);
 
             // The cast truncates, so the final value shown can be one short of nextValue if the
             // last frame lands just before timePlay.
-            currectMonney = (int) Mathf.Lerp(start, nextValue, currectTime / TimePlay);
+            currectMonney = (int) Mathf.Lerp(start, nextValue, currectTime / timePlay);
             if (lastcoint != currectMonney)
             {
                 text.text = currectMonney.ToString();
