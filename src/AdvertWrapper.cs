@@ -560,11 +560,11 @@ public class AdvertWrapper : MonoBehaviour
     {
 
 
-        var time = ConfigLoader.GameConfig.advertCds;
+        var cooldowns = ConfigLoader.GameConfig.advertCds;
 
         // FindIndex takes the first entry whose countWon threshold is reached, so the order of
         // advertCds decides which cooldown applies. With no match the cooldown is 30 minutes.
-        var index = time.FindIndex(w => ProgressCokies.levels.CountWonLevels >= w.countWon);
+        var index = cooldowns.FindIndex(w => ProgressCokies.levels.CountWonLevels >= w.countWon);
         var min = index == -1 ? 30 : ConfigLoader.GameConfig.advertCds[index].cdMinutes;
 
         nextFreeBooster = DateTime.UtcNow.AddMinutes(min);
