@@ -348,11 +348,11 @@ public class TestDPCheats : MonoBehaviour {
             new ButtonInfo("Set Win levels", () =>
             {
                 // Marks every level open and won with countWon set to 3.
-                foreach(var dict in ProgressCokies.levels.levelTasks)
+                foreach(var level in ProgressCokies.levels.levelTasks)
                 {
-                    dict.isOpen = true;
-                    dict.won = true;
-                    dict.countWon = 3;
+                    level.isOpen = true;
+                    level.won = true;
+                    level.countWon = 3;
                 }
             }, -1),
 
