@@ -261,17 +261,17 @@ public class MANEnemyManager : MonoBehaviour
         var booster = go.GetComponentInChildren<ACTBooster>();
         // Direction becomes the z of the drop point. One is added for a health booster when
         // countEnemies > 1; otherwise one is added when a companion is present.
-        var pid = _player.Direction;
+        var dropZ = _player.Direction;
         if (booster != null && booster.type == ACTBooster.eTypeBooster.Health && countEnemies > 1)
-            pid += 1;
+            dropZ += 1;
         else
         {
             if (_hasCompanion)
-                pid += 1;
+                dropZ += 1;
         }
         // The target is 10 units ahead in x. The ray cast from 2.7 above snaps it to ground or an
         // obstacle, then raises it 0.666.
-        Vector3 posTo = new Vector3(enemy.transform.position.x + 10f, enemy.transform.position.y, pid);
+        Vector3 posTo = new Vector3(enemy.transform.position.x + 10f, enemy.transform.position.y, dropZ);
         RaycastHit hit;
         int mask = 1 << LayerMask.NameToLayer("Ground") | 1 << LayerMask.NameToLayer("Obs");
         if (Physics.Raycast(posTo + Vector3.up*2.7f, Vector3.down, out hit, 100f, mask))
