@@ -103,7 +103,7 @@ public class ExplosionCenter : MonoBehaviour , IInit
             float mag = (transformation - selectedByBounds[i].transform.position).magnitude;
             // Falloff from 1 at the centre to 0 at the radius or beyond; e.g. distance 2, radius
             // 4: RangeExp 1 gives 0.5 and RangeExp 2 gives 0.75.
-            float blObj = 1 - Mathf.Pow(Mathf.Clamp01(mag / radius), RangeExp);
+            float falloff = 1 - Mathf.Pow(Mathf.Clamp01(mag / radius), RangeExp);
 
             if (damage > 0)
             {
@@ -121,7 +121,7 @@ public class ExplosionCenter : MonoBehaviour , IInit
                 if (IDmgItem != null && usedUIDmgItem.IndexOf(IDmgItem) == -1)
                 {
                     usedUIDmgItem.Add(IDmgItem);
-                    IDmgItem.SetDamage(blObj * damage, ACTDamageObject.eTypeDamage.Explosion);
+                    IDmgItem.SetDamage(falloff * damage, ACTDamageObject.eTypeDamage.Explosion);
                 }
             }
 
@@ -135,7 +135,7 @@ public class ExplosionCenter : MonoBehaviour , IInit
                 if (dir.magnitude < 0.1f)
                     dir = Vector3.right;
 
-                currentTarget.AddForce(dir * power * blObj, ForceMode.VelocityChange);
+                currentTarget.AddForce(dir * power * falloff, ForceMode.VelocityChange);
                 // Bodies also get a random spin when the centre is set from outside.
                 if (useCustomTransform)
                 {
