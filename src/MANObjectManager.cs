@@ -7,7 +7,7 @@ public partial class MANObjectManager : MonoBehaviour
     private bool inited;
     public Transform objActivator;
     private ObjectList<Rigidbody> rigidbodies;
-    private ObjectList<ParticleSystem> triggers;
+    private ObjectList<ParticleSystem> particleSystems;
     private ObjectList<MeshRenderer> meshes;
     private ObjectList<Animator> animators;
 
@@ -53,7 +53,7 @@ public partial class MANObjectManager : MonoBehaviour
             }
         }
             , 5);
-        triggers = new ObjectList<ParticleSystem>((visible, obj) =>
+        particleSystems = new ObjectList<ParticleSystem>((visible, obj) =>
         {
             if (visible)
             {
@@ -76,7 +76,7 @@ public partial class MANObjectManager : MonoBehaviour
     {
         _instance = null;
         rigidbodies.Dispose();
-        triggers.Dispose();
+        particleSystems.Dispose();
         animators.Dispose();
     }
 
