@@ -17,36 +17,7 @@ public class GUITransformLayout : MonoBehaviour
     /// </summary>
     public delegate void OnChoosed(int index, bool reverse);
 
-    public event OnChoosed onChoosed
-    {
-        // Lock-free subscribe: the handler is swapped in only if no other thread replaced it
-        // meanwhile, otherwise the combine is retried on the new value.
-        add
-        {
-            OnChoosed onChoosedDelegate;
-            OnChoosed tmp = onChoosedHandler;
-            do
-            {
-                onChoosedDelegate = tmp;
-                tmp = System.Threading.Interlocked
-                    .CompareExchange(ref onChoosedHandler, (OnChoosed) System.Delegate.Combine(onChoosedDelegate, value),
-                        tmp);
-            } while (tmp != onChoosedDelegate);
-        }
-        // Same retry loop as add, but removes the handler.
-        remove
-        {
-            OnChoosed onChoosedDelegate;
-            OnChoosed tmp = onChoosedHandler;
-            do
-            {
-                onChoosedDelegate = tmp;
-                tmp = System.Threading.Interlocked
-                    .CompareExchange(ref onChoosedHandler, (OnChoosed) System.Delegate.Remove(onChoosedDelegate, value),
-                        tmp);
-            } while (tmp != onChoosedDelegate);
-        }
-    }
+    public event OnChoosed onChoosed;
 
     #endregion
     #region OnReward
@@ -56,41 +27,11 @@ public class GUITransformLayout : MonoBehaviour
     /// </summary>
     public delegate void OnReward(bool isScale, int index);
 
-    public event OnReward onReward
-    {
-        add
-        {
-            OnReward onChoosedDelegate;
-            OnReward tmp = onRewardHandler;
-            do
-            {
-                onChoosedDelegate = tmp;
-                tmp = System.Threading.Interlocked
-                    .CompareExchange(ref onRewardHandler, (OnReward) System.Delegate.Combine(onChoosedDelegate, value),
-                        tmp);
-            } while (tmp != onChoosedDelegate);
-        }
-        remove
-        {
-            OnReward onChoosedDelegate;
-            OnReward tmp = onRewardHandler;
-            do
-            {
-                onChoosedDelegate = tmp;
-                tmp = System.Threading.Interlocked
-                    .CompareExchange(ref onRewardHandler, (OnReward) System.Delegate.Remove(onChoosedDelegate, value),
-                        tmp);
-            } while (tmp != onChoosedDelegate);
-        }
-    }
+    public event OnReward onReward;
 
     #endregion
 
 
-    [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private GUITransformLayout.OnChoosed onChoosedHandler;
-    [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private GUITransformLayout.OnReward onRewardHandler;
     /// <summary>
     /// Shifts the whole laid-out row along x. It is added after centring.
     /// </summary>
@@ -182,9 +123,9 @@ public class GUITransformLayout : MonoBehaviour
                 }
                 lastIndex = index;
 
-                if (onRewardHandler != null && !isScale)
+                if (onReward != null && !isScale)
                 {
-                    onRewardHandler(isScale, ConfigLoader.TaskRelations.tasks[i].id);
+                    onReward(isScale, ConfigLoader.TaskRelations.tasks[i].id);
                 }
 
 
@@ -268,9 +209,9 @@ public class GUITransformLayout : MonoBehaviour
             setting = !setting;
             animating = true;
             lastIndex = index;
-            if (onChoosedHandler != null)
+            if (onChoosed != null)
             {
-                onChoosedHandler(index, reverse);
+                onChoosed(index, reverse);
             }
 
             for (int i = 0; i < transform.childCount; i++)
@@ -379,9 +320,9 @@ public class GUITransformLayout : MonoBehaviour
                         }
                         lastIndex = index;
 
-                        if (onRewardHandler != null && !isScale)
+                        if (onReward != null && !isScale)
                         {
-                            onRewardHandler(isScale, ConfigLoader.TaskRelations.tasks[i_].id);
+                            onReward(isScale, ConfigLoader.TaskRelations.tasks[i_].id);
                         }
 
                         if (isScale == false)
@@ -429,9 +370,9 @@ public class GUITransformLayout : MonoBehaviour
             setting = !setting;
             animating = true;
             lastIndex = index;
-            if (onChoosedHandler != null)
+            if (onChoosed != null)
             {
-                onChoosedHandler(index, reverse);
+                onChoosed(index, reverse);
             }
             for (int i = 0; i < transform.childCount; i++)
             {
