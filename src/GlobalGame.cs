@@ -79,7 +79,6 @@ public class GlobalGame : MonoBehaviour
     /// </summary>
     private void SetManagers()
     {
-        Dictionary<string, float> dict = DPGameConfig.GetFuelConfig();
         maxCapacity = DPGameConfig.GetFuelConfig()["Capacity"];
         cooldown = DPGameConfig.GetFuelConfig()["Restore"];
         addFuel = DPGameConfig.GetFuelConfig()["AddFuelBuy"];
@@ -121,9 +120,9 @@ public class GlobalGame : MonoBehaviour
     public static void EnableCheats()
     {
         DebugFacade.Init();
-        if(dur == null)
-            dur = new UnityAction(TestDPCheats.CeateCheats);
-        DebugFacade.CustomAction = dur;
+        if(_cheatsAction == null)
+            _cheatsAction = new UnityAction(TestDPCheats.CeateCheats);
+        DebugFacade.CustomAction = _cheatsAction;
 
     }
 
@@ -421,5 +420,5 @@ public class GlobalGame : MonoBehaviour
         }
     }
     private static GlobalGame _instance;
-    private static UnityAction dur;
+    private static UnityAction _cheatsAction;
 }
