@@ -107,7 +107,7 @@ public class GUIShopMagazine : MonoBehaviour
                 InAppManager.instance.Purchase(megapacks.values[index].typePurchases, () =>
                 {
                     ProgressCokies.progressGame.countBuyMegapack++;
-                    AnalyticsManager.Log_Event("premium_shop", "mega_pack_" + ((index + 1)), ConfigLoader.TaskRelations.Task(ProgressCokies.progressGame.lastid).indexMission.ToString(), -1);
+                    AnalyticsManager.Log_Event("premium_shop", "mega_pack_" + (index + 1), ConfigLoader.TaskRelations.Task(ProgressCokies.progressGame.lastid).indexMission.ToString(), -1);
                     MusicManager.OnBayShop(0);
                     ProgressCokies.progressGame.buyMegaPacks[index] = true;
                     BuyInAppProduct(index);
@@ -149,11 +149,11 @@ public class GUIShopMagazine : MonoBehaviour
     private void UpdateStatistics()
     {
         var showMegapacksIndex = ConfigLoader.ShowMegapacksLevels.GetShowMegapack(ProgressCokies.levels.CountWonLevels);
-        int shpw = 0;
+        int shownIndex = 0;
         for (int i = 0; i < MegaPack.megapacks.Count; i++)
         {
-            shpw = showMegapacksIndex.FindIndex(w => w == i);
-            MegaPack.megapacks[i].gameObject.SetActive(shpw != -1);
+            shownIndex = showMegapacksIndex.FindIndex(w => w == i);
+            MegaPack.megapacks[i].gameObject.SetActive(shownIndex != -1);
         }
         var showmegashopbutton = typeButton.Find(w => w.typePanel == SCRShopMagazine.eTypePurchases.MegaPack);
         // When the shop marker is off but the mega pack icon still shows, the icon is hidden and
@@ -240,9 +240,9 @@ public class GUIShopMagazine : MonoBehaviour
 
         MANInputBackManager.Instance.RegisterAction(GUIUpperPanel.Instance.ClickBackShop);
         MusicManager.SetShopMusic();
-        var widdo = typeButton.Find(w => w.typePanel == SCRShopMagazine.eTypePurchases.BluePrint);
+        var blueprintButton = typeButton.Find(w => w.typePanel == SCRShopMagazine.eTypePurchases.BluePrint);
         // The blueprint tab button is shown only in the cross menu, map, saloon and garage states.
-        widdo.btnType.gameObject.SetActive(StateCrossmenu);
+        blueprintButton.btnType.gameObject.SetActive(StateCrossmenu);
     }
 
     public void DestroyBackClick()
@@ -293,8 +293,8 @@ public class GUIShopMagazine : MonoBehaviour
 
     public void InitShopProduct( SCRShopMagazine.eTypePurchases type, bool noConnection)
     {
-        var ze = ConfigLoader.NewShop.values.Find(w => w.typeBuy == type);
-        ActiveBuyWindow = ze;
+        var buyWindow = ConfigLoader.NewShop.values.Find(w => w.typeBuy == type);
+        ActiveBuyWindow = buyWindow;
         if (type != SCRShopMagazine.eTypePurchases.MegaPack)
         {          
             // Changes the layout only when it is in the wrong state. The mega pack panel is hidden
@@ -305,7 +305,7 @@ public class GUIShopMagazine : MonoBehaviour
                 MegaPack.Active = false;
             }
             
-            if (ze != null)
+            if (buyWindow != null)
             {
                 for (int i = 0; i < slots.Count; i++)
                 {
@@ -319,20 +319,20 @@ public class GUIShopMagazine : MonoBehaviour
                         // On the fuel tab slot 0 is the fuel slot, so slot i shows config entry
                         // i-1; on other tabs slot i shows entry i. For example, with fuel entries
                         // A and B, slots 1 and 2 show A and B.
-                        if(ze.values.Count > (type == SCRShopMagazine.eTypePurchases.Fuel ? i -1 : i))
-                            slots[i].InitCard(ze.typeBuy, ze.values[type == SCRShopMagazine.eTypePurchases.Fuel ? i -1 : i], type == SCRShopMagazine.eTypePurchases.Fuel ? i -1 : i);
+                        if(buyWindow.values.Count > (type == SCRShopMagazine.eTypePurchases.Fuel ? i -1 : i))
+                            slots[i].InitCard(buyWindow.typeBuy, buyWindow.values[type == SCRShopMagazine.eTypePurchases.Fuel ? i -1 : i], type == SCRShopMagazine.eTypePurchases.Fuel ? i -1 : i);
                         
                         if (type != SCRShopMagazine.eTypePurchases.CarsBluePrints)
                         {
                             // On the premium tab the last slot is hidden once the player has made
                             // any purchase.
-                            slots[i].Active = (type == SCRShopMagazine.eTypePurchases.Fuel ? i - 1 : i) < ze.values.Count && !(type == SCRShopMagazine.eTypePurchases.Prem &&
+                            slots[i].Active = (type == SCRShopMagazine.eTypePurchases.Fuel ? i - 1 : i) < buyWindow.values.Count && !(type == SCRShopMagazine.eTypePurchases.Prem &&
                                 i == slots.Count - 1 && ProgressCokies.progressGame.countBuys > 0);
                         }
                         else
                         {
                             slots[i].Active =
-                                i < ze.values.Count && IsCarOpen(i);
+                                i < buyWindow.values.Count && IsCarOpen(i);
                         }
                     }
                 }
@@ -345,7 +345,7 @@ public class GUIShopMagazine : MonoBehaviour
 		        GUIUpperPanel.Instance.SpecialButton = false;
 	        }
 	        var showMegapacksIndex = ConfigLoader.ShowMegapacksLevels.GetShowMegapack(ProgressCokies.levels.CountWonLevels);
-	        int shpw = 0;
+	        int shownIndex = 0;
 	        // Marks as seen every mega pack that is active or unlocked at the current won level
 	        // count. showTapMegapack must be at least as long as ActiveMegapacks.
 	        for (int i = 0; i < ProgressCokies.progressGame.ActiveMegapacks.Count; i++)
@@ -357,9 +357,9 @@ public class GUIShopMagazine : MonoBehaviour
 	        }
 	        for (int i = 0; i < ProgressCokies.progressGame.showTapMegapack.Count; i++)
 	        {
-		        shpw = showMegapacksIndex.FindIndex(w => w == i);
+		        shownIndex = showMegapacksIndex.FindIndex(w => w == i);
 		        if (ProgressCokies.progressGame.showTapMegapack[i] == false &&
-		            shpw != -1)
+		            shownIndex != -1)
 		        {
 			        ProgressCokies.progressGame.showTapMegapack[i] = true;
 		        }
@@ -446,16 +446,16 @@ public class GUIShopMagazine : MonoBehaviour
 
     public void ClickHadler(int index)
     {
-        var type = ActiveBuyWindow != null && ActiveBuyWindow.typeBuy == SCRShopMagazine.eTypePurchases.Fuel;
+        var isFuel = ActiveBuyWindow != null && ActiveBuyWindow.typeBuy == SCRShopMagazine.eTypePurchases.Fuel;
         if (ActiveBuyWindow != null)
         {
             // On the fuel tab the clicked slot index is one higher than the config entry index,
             // matching how InitShopProduct laid the slots out. The shift is applied to price,
             // reward and the bounds check alike; slot 0 there is the fuel tank, with no entry.
-            if ((type ? index -1 : index) >= 0 && ActiveBuyWindow.values.Count > (type ? index -1 : index))
+            if ((isFuel ? index -1 : index) >= 0 && ActiveBuyWindow.values.Count > (isFuel ? index -1 : index))
             {
-                int price = ActiveBuyWindow.values[type ? index -1 : index].Price;
-                bool isprem = ActiveBuyWindow.values[type ? index -1 : index].isPrem;
+                int price = ActiveBuyWindow.values[isFuel ? index -1 : index].Price;
+                bool isprem = ActiveBuyWindow.values[isFuel ? index -1 : index].isPrem;
                 if (ProgressCokies.shop.premMoney < price && ActiveBuyWindow.typeBuy != SCRShopMagazine.eTypePurchases.Prem)
                 {
                     MusicManager.SetButtonMusic();
@@ -484,7 +484,7 @@ public class GUIShopMagazine : MonoBehaviour
                     Ups.Add(new GUIShopPanel.UpAnimation(GUIShopPanel.eTypePanel.Premium, price));
                     GUIUpperPanel.Instance._shopPanelAnimationDownPlay(Ups);
                     ProgressCokies.shop.AddPremMoney(-price, "Buy item " + ActiveBuyWindow.typeBuy, "Shop Panel Window");
-                    BuyInAppProduct(type ? index - 1 : index);
+                    BuyInAppProduct(isFuel ? index - 1 : index);
                 }
 
                 // Turning the effect off and on again restarts it on every click.
@@ -821,10 +821,10 @@ public class GUIShopMagazine : MonoBehaviour
                 ResultActiveCar++;
             }
         }
-        var showmegashopbutton = typeButton.Find(w => w.typePanel == SCRShopMagazine.eTypePurchases.CarsBluePrints);
-        if (ResultActiveCar == cars.values.Count && showmegashopbutton.IcoMegaPack.activeSelf)
+        var carsButton = typeButton.Find(w => w.typePanel == SCRShopMagazine.eTypePurchases.CarsBluePrints);
+        if (ResultActiveCar == cars.values.Count && carsButton.IcoMegaPack.activeSelf)
         {
-            showmegashopbutton.IcoMegaPack.SetActive(false);
+            carsButton.IcoMegaPack.SetActive(false);
             return true;
         }
         return false;
