@@ -49,11 +49,10 @@ public class RewardWinBox : MonoBehaviour
         System.Array.Sort(levelRewards, comparer);
         if (contextReward != null)
         {
-            var rewards = levelRewards;
             for (int i = 0; i < contextReward.Length; i++)
             {
                 // Expects at least as many rewards as cards; a shorter rewards array throws here.
-                contextReward[i].SetInfoCard(rewards[i].TypeReward, rewards[i].Suma);
+                contextReward[i].SetInfoCard(levelRewards[i].TypeReward, levelRewards[i].Suma);
             }
         }
     }
@@ -96,7 +95,7 @@ public class RewardWinBox : MonoBehaviour
 
         // Открытие сундука
         // Обновление ежедневной миссии 'open wood,silver,gold'
-        switch ((int)ProgressCokies.levels.GetLevelByID(MANBaseManager.taskId).rewardBluePrint)
+        switch (ProgressCokies.levels.GetLevelByID(MANBaseManager.taskId).rewardBluePrint)
         {
             case 0:
                 ProgressCokies.gamesMission.GetMission(SCRDailyMission.eTypeTask.BoxOpenWood).MyValues++;
@@ -115,9 +114,9 @@ public class RewardWinBox : MonoBehaviour
         int count_Unic_Mission = ConfigLoader.UniqueMission.listMission.Count;
         // The modulo wraps the day counter onto the mission list, so with 5 missions day 7 uses
         // entry 2. An empty list makes this divide by zero.
-        SCRListUnicMission aaaa = ConfigLoader.UniqueMission.listMission[ProgressCokies.gamesMission.dayMissionExactor % count_Unic_Mission];
-        int val1 = aaaa.needElements[ProgressCokies.gamesMission.indexCoefExactor].valueNeed;
-        string str1 = aaaa.needElements[ProgressCokies.gamesMission.indexCoefExactor].BluePrintNeed;
+        SCRListUnicMission exactorMission = ConfigLoader.UniqueMission.listMission[ProgressCokies.gamesMission.dayMissionExactor % count_Unic_Mission];
+        int exactorNeed = exactorMission.needElements[ProgressCokies.gamesMission.indexCoefExactor].valueNeed;
+        string exactorBluePrint = exactorMission.needElements[ProgressCokies.gamesMission.indexCoefExactor].BluePrintNeed;
         ProgressCokies.GameMission.GameMissionItem exact = ProgressCokies.gamesMission.GetMission(SCRDailyMission.eTypeTask.Exactor);
         string typeReward = taskItem.rewards[levelItem.rewardBluePrint].TypeReward;
         if (typeReward != null)
@@ -133,8 +132,8 @@ public class RewardWinBox : MonoBehaviour
                         // While the Exactor mission is active, unfinished, under its target and
                         // asks for this blueprint type, the blueprints go to that mission instead
                         // of the shop stock. The same rule repeats for each blueprint type below.
-                        if (gameMission.isUseExactor && str1 == "BluePrintArmor"
-                            && !exact.isComplete && exact.MyValues < val1)
+                        if (gameMission.isUseExactor && exactorBluePrint == "BluePrintArmor"
+                            && !exact.isComplete && exact.MyValues < exactorNeed)
                         {
                             gameMission.GetMission(SCRDailyMission.eTypeTask.Exactor).MyValues += taskItem.rewards[levelItem.rewardBluePrint].Suma;
                         }
@@ -147,8 +146,8 @@ public class RewardWinBox : MonoBehaviour
 
                 case "BluePrintFuel":
                     {
-                        if (gameMission.isUseExactor && str1 == "BluePrintFuel"
-                            && !exact.isComplete && exact.MyValues < val1)
+                        if (gameMission.isUseExactor && exactorBluePrint == "BluePrintFuel"
+                            && !exact.isComplete && exact.MyValues < exactorNeed)
                         {
                             gameMission.GetMission(SCRDailyMission.eTypeTask.Exactor).MyValues += taskItem.rewards[levelItem.rewardBluePrint].Suma;
                         }
@@ -161,8 +160,8 @@ public class RewardWinBox : MonoBehaviour
 
                 case "BluePrintEngine":
                     {
-                        if (gameMission.isUseExactor && str1 == "BluePrintEngine"
-                            && !exact.isComplete && exact.MyValues < val1)
+                        if (gameMission.isUseExactor && exactorBluePrint == "BluePrintEngine"
+                            && !exact.isComplete && exact.MyValues < exactorNeed)
                         {
                             gameMission.GetMission(SCRDailyMission.eTypeTask.Exactor).MyValues += taskItem.rewards[levelItem.rewardBluePrint].Suma;
                         }
@@ -176,8 +175,8 @@ public class RewardWinBox : MonoBehaviour
 
                 case "BluePrintDamage":
                     {
-                        if (gameMission.isUseExactor && str1 == "BluePrintDamage"
-                            && !exact.isComplete && exact.MyValues < val1)
+                        if (gameMission.isUseExactor && exactorBluePrint == "BluePrintDamage"
+                            && !exact.isComplete && exact.MyValues < exactorNeed)
                         {
                             gameMission.GetMission(SCRDailyMission.eTypeTask.Exactor).MyValues += taskItem.rewards[levelItem.rewardBluePrint].Suma;
                         }
@@ -305,7 +304,7 @@ public class RewardWinBox : MonoBehaviour
         while (currentTime < maxTime)
         {
             currentTime += Time.unscaledDeltaTime;
-            animation.transform.parent.transform.position = Vector3.Lerp(posParant, finParant, (float)currentTime / maxTime);
+            animation.transform.parent.transform.position = Vector3.Lerp(posParant, finParant, currentTime / maxTime);
             yield return new WaitForEndOfFrame();
         }
     }
