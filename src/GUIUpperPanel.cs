@@ -457,7 +457,7 @@ public class GUIUpperPanel : MonoBehaviour
 		int value = 0;
 		int mayNeed = 0;	
 		
-		SCRShopMagazine.PuschasesType puscheses = ConfigLoader.NewShop.values.Find((SCRShopMagazine.PuschasesType w) => w.typeBuy == typePurchase );
+		SCRShopMagazine.PuschasesType purchases = ConfigLoader.NewShop.values.Find((SCRShopMagazine.PuschasesType w) => w.typeBuy == typePurchase );
 		
 		
 		switch (typeBuy)
@@ -499,9 +499,9 @@ public class GUIUpperPanel : MonoBehaviour
 			// Picks the first card whose amount exceeds the shortfall. For example, need 500 and
 			// have 200 gives a shortfall of 300; with cards of 100, 500 and 1000, the result is
 			// index 1. Fuel indices are shifted up by one.
-			for (int i = 0; i < puscheses.values.Count; i++)
+			for (int i = 0; i < purchases.values.Count; i++)
 			{
-				if (mayNeed < puscheses.values[i].TypeAndValue[0].value)
+				if (mayNeed < purchases.values[i].TypeAndValue[0].value)
 				{
 					return (typePurchase == SCRShopMagazine.eTypePurchases.Fuel) ? i+1 : i;
 				}
@@ -511,10 +511,10 @@ public class GUIUpperPanel : MonoBehaviour
 		{
 			// Premium scans from the last card down and returns the highest index whose amount
 			// exceeds the shortfall. Index 0 becomes 1 once the player has bought anything.
-			for (int i = puscheses.values.Count-1; i >= 0; i--)
+			for (int i = purchases.values.Count-1; i >= 0; i--)
 			{
 				
-				if (mayNeed < puscheses.values[i].TypeAndValue[0].value)
+				if (mayNeed < purchases.values[i].TypeAndValue[0].value)
 				{
 					return (i == 0 && ProgressCokies.progressGame.countBuys>0) ? i+1 : i;
 				}
@@ -524,7 +524,7 @@ public class GUIUpperPanel : MonoBehaviour
 
 		// No card covers the shortfall, so the last card is used. The value is Count for fuel to
 		// match its +1 shift.
-		return (typePurchase != SCRShopMagazine.eTypePurchases.Fuel) ? puscheses.values.Count-1 : puscheses.values.Count;
+		return (typePurchase != SCRShopMagazine.eTypePurchases.Fuel) ? purchases.values.Count-1 : purchases.values.Count;
 
 	}
 	
@@ -762,7 +762,7 @@ public class GUIUpperPanel : MonoBehaviour
 	/// Opens the shop tab requested through OpenInAwake after 0.2 unscaled seconds. Only Fuel and
 	/// Premium choose a tab; other values switch to the shop without setting one.
 	/// </summary>
-	IEnumerator BlockFroTime()
+	IEnumerator OpenShopAfterDelay()
 	{
 		float currentTime = 0;
 		float maxTime = 0.2f;
@@ -811,7 +811,7 @@ public class GUIUpperPanel : MonoBehaviour
 	{
 		if (OpenInAwake != GUIShopPanel.eTypePanel.None)
 		{
-			StartCoroutine(BlockFroTime());
+			StartCoroutine(OpenShopAfterDelay());
 		}
 	}
 	
