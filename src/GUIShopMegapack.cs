@@ -101,9 +101,7 @@ public class GUIShopMegapack : MonoBehaviour {
                 float value = 1000 / (timeLeft * 60 * 4);
 
                      DateTime dateLast = ProgressCokies.progressGame.TimeCloseMegaPack[i];
-                int newValue = megapacks [i].value;
                 var localizatString = SmartLocalization.MANLocalizationManager.Instance.GetWord(megapacks [i].localization.localizedKey);
-                int text = Mathf.Clamp(megapacks[i].value, 0, megapacks [i].value);
                 // The stored count is shown before it is recomputed, so the first frame shows
                 // startValue and each later frame shows the previous frame's count.
                 megapacks [i].TimeRemains.text = localizatString.Replace("*", megapacks [i].value.ToString());
@@ -114,7 +112,6 @@ public class GUIShopMegapack : MonoBehaviour {
 			if (megapacks [i].isTimer && ProgressCokies.progressGame.TimeCloseMegaPack[i] >= DateTime.UtcNow && !ProgressCokies.progressGame.buyMegaPacks[i]) {
 
                 TimeSpan time = ProgressCokies.progressGame.TimeCloseMegaPack[i] - DateTime.UtcNow;
-                double timeSecond = time.TotalSeconds;
                 // Hours excludes whole days, so a span of 1 day 2 hours shows as 02:…
                 megapacks [i].TimeRemains.text = string.Format ("{0:D2}:{1:D2}:{2:D2}", time.Hours, time.Minutes, time.Seconds);
 
