@@ -111,7 +111,7 @@ public class SaloonMan : MonoBehaviour
     {
         // Cleared in OnDisable and re-added by OnEnableNew on the next enable.
         accept.onClick.AddListener(() => ClickedTaskGiver());
-        transformLayout.onReward += RewardTastGiverClicked;
+        transformLayout.onReward += RewardTaskGiverClicked;
         closeBtn.onClick.AddListener(() => CloseDialogWindow());
         closeBtnTab.onClick.AddListener(() => CloseDialogWindow());
         skipText.onClick.AddListener(() => isSkip = true);
@@ -180,7 +180,7 @@ public class SaloonMan : MonoBehaviour
         }
     }
 
-    private void RewardTastGiverClicked(bool isScale, int index)
+    private void RewardTaskGiverClicked(bool isScale, int index)
     {
        MANInputBackManager.Instance.RegisterAction(CloseDialogWindow);
        SCRTasksRelations.TaskItem activatedtask = ConfigLoader.TaskRelations.Task(index);
@@ -523,7 +523,6 @@ public class SaloonMan : MonoBehaviour
                     parentGO.transform.GetChild(allTask[i].taskGiver).GetComponent<Button>().onClick.RemoveListener(action);
                 listAction.Add(ev);
                 parentGO.transform.GetChild(allTask[i].taskGiver).GetComponent<Button>().onClick.AddListener(ev);
-                int count = parentGO.transform.GetChild(allTask[i].taskGiver).childCount;
                 for (int j = 0; j < parentGO.transform.GetChild(allTask[i].taskGiver).childCount; j++)
                 {
                     // Every child of the giver is hidden, then only child 1 is shown. The last
