@@ -15,21 +15,21 @@ public class GUIShopItemBluePrint : MonoBehaviour
     [SerializeField]
     private Text _counter;
 
-    private int _lastCoint;
+    private int _lastCount;
     private int _maxCount;
     // Use this for initialization
     public void Start()
     {
-        _lastCoint = ProgressCokies.shop.cars[_indexBluePrint].bluePrint;
+        _lastCount = ProgressCokies.shop.cars[_indexBluePrint].bluePrint;
         _maxCount = ConfigLoader.CarUpgrade.Cars[_indexBluePrint].CountBluePrint;
-        SetRes(_lastCoint, _maxCount);
+        SetRes(_lastCount, _maxCount);
     }
 
     public void OnEnable()
     {
-        _lastCoint = ProgressCokies.shop.cars[_indexBluePrint].bluePrint;
+        _lastCount = ProgressCokies.shop.cars[_indexBluePrint].bluePrint;
         _maxCount = ConfigLoader.CarUpgrade.Cars[_indexBluePrint].CountBluePrint;
-        SetRes(_lastCoint, _maxCount);
+        SetRes(_lastCount, _maxCount);
     }
 
     public void SetRes(int count, int max)
@@ -43,10 +43,10 @@ public class GUIShopItemBluePrint : MonoBehaviour
     public void Update()
     {
         // Polls only the collected count; the required count refreshes on Start or OnEnable.
-        if (_lastCoint != ProgressCokies.shop.cars[_indexBluePrint].bluePrint)
+        if (_lastCount != ProgressCokies.shop.cars[_indexBluePrint].bluePrint)
         {
-            _lastCoint = ProgressCokies.shop.cars[_indexBluePrint].bluePrint;
-            SetRes(_lastCoint, _maxCount);
+            _lastCount = ProgressCokies.shop.cars[_indexBluePrint].bluePrint;
+            SetRes(_lastCount, _maxCount);
         }
     }
 }
