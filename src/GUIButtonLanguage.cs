@@ -8,8 +8,8 @@ public class GUIButtonLanguage : MonoBehaviour {
 	public string language;
 
 	void Start() {
-		var oknopki = GetComponent<Button>();
+		var button = GetComponent<Button>();
 		// Clicking passes this button's language string on to SaveNextAvailableLanguage.
-		oknopki.onClick.AddListener(() => MANLocalizationManager.Instance.SaveNextAvailableLanguage(language));
+		button.onClick.AddListener(() => MANLocalizationManager.Instance.SaveNextAvailableLanguage(language));
 	}
 }
