@@ -41,13 +41,13 @@ public class GUISplashScreenTap : MonoBehaviour {
 		FBLeaderboard.OnUserLoginError += UserConnectError;
 	}
 
-	void OnEnableUser(bool helloworld) {
+	void OnEnableUser(bool succeeded) {
 		Debug.Log("is ok user");
 		DisableMusic();
 		fbButton.gameObject.SetActive(FBLeaderboard.IsFBInited && !FBLeaderboard.IsUserLoggedIn);
 		// The login reward is given once; FirstConnectFacebook is set before the grants so it is
 		// never paid twice.
-		if(helloworld && !ProgressCokies.progressGame.FirstConnectFacebook) {
+		if(succeeded && !ProgressCokies.progressGame.FirstConnectFacebook) {
 			fbScreen.gameObject.SetActive(true);
 			ProgressCokies.progressGame.FirstConnectFacebook = true;
 			ProgressCokies.shop.money += DPGameConfig.GetFaceBook()["Coins"];
