@@ -69,8 +69,8 @@ public class GUIBriefingWindow : MonoBehaviour {
 		}
 	}
 
-	public void OnPlayFaceBook(int obj) {
-		MANLevelBuilder.friendId = obj;
+	public void OnPlayFaceBook(int friendId) {
+		MANLevelBuilder.friendId = friendId;
 	}
 
 	/// <summary>
