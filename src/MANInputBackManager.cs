@@ -49,7 +49,7 @@ public class MANInputBackManager : MonoBehaviour
     {
         escapes.Clear();
     }
-    private void RemoteLast()
+    private void RemoveLast()
     {
         if (escapes.Count == 0)
             return;
