@@ -32,7 +32,7 @@ public class LogicCrossMenu : MonoBehaviour {
     public static bool yesVideo = true;
 
     private Vector2 LastPosition = Vector2.zero, NowPosition = Vector2.zero;
-    private Vector3 lastMousePosition = Vector3.zero, tmp = Vector3.zero, NowPosition_ = Vector3.zero;
+    private Vector3 lastMousePosition = Vector3.zero, mouseDelta = Vector3.zero, nowMousePosition = Vector3.zero;
     /// <summary>
     /// Seconds over which the camera fling eases to zero after the finger lifts.
     /// </summary>
@@ -124,7 +124,7 @@ public class LogicCrossMenu : MonoBehaviour {
     void Start() {
         // Set when Start has already opened the map for a blueprint search. CheckTransition is
         // then skipped, so the Map entry just pushed is not popped again.
-        bool goToAudioEvent = false;
+        bool mapOpenedForSearch = false;
         MANInputBackManager.Instance.RegisterAction(CheckCancelClick);
         MusicManager.DisableAudioEfectToFinish();
         MusicManager.SetInterfaceMusic();
@@ -193,7 +193,7 @@ public class LogicCrossMenu : MonoBehaviour {
             // Cleared so that the next load of the hub does not repeat the search.
             MapLoadBlFind = string.Empty;
 
-            goToAudioEvent = true;
+            mapOpenedForSearch = true;
             ClickHandlerMap(true);
         }
         #endregion
@@ -275,11 +275,11 @@ public class LogicCrossMenu : MonoBehaviour {
 
         isShowRate = false;
 
-        Debug.Log("Going to: " + goToAudioEvent);
-        if (!goToAudioEvent)
+        Debug.Log("Going to: " + mapOpenedForSearch);
+        if (!mapOpenedForSearch)
             CheckTransition();
         StartState = MANGameManager.eStates.CrossMenu;
-        goToAudioEvent = false;
+        mapOpenedForSearch = false;
     }
 
     /// <summary>
@@ -1339,7 +1339,7 @@ public class LogicCrossMenu : MonoBehaviour {
     public void UnBlock() {
     }
 
-    IEnumerator UnlockCarotina() {
+    IEnumerator UnlockCoroutine() {
         yield return new WaitForSeconds(0.15f);
         if (countBlock == 0) {
             blocking = false;
@@ -1373,21 +1373,21 @@ public class LogicCrossMenu : MonoBehaviour {
 
 
                 }
-                NowPosition_ = Input.mousePosition;
-                tmp = NowPosition_ - (lastMousePosition);
-                if (NowPosition_ != lastMousePosition) {
+                nowMousePosition = Input.mousePosition;
+                mouseDelta = nowMousePosition - lastMousePosition;
+                if (nowMousePosition != lastMousePosition) {
                     if (MyTouchMouse != EventTouchAction.swipe) {
                         MyTouchMouse = EventTouchAction.swipe;
                     }
 
                     // The mouse drag turns the camera 0.1 degree per pixel. Unlike the touch path,
                     // a step that would leave the borders is dropped rather than clamped.
-                    Quaternion deltaObj = MyCamera.transform.rotation * Quaternion.Euler(tmp.y * 0.1f, -tmp.x * 0.1f, 0);
+                    Quaternion deltaObj = MyCamera.transform.rotation * Quaternion.Euler(mouseDelta.y * 0.1f, -mouseDelta.x * 0.1f, 0);
                     if (deltaObj.x <= UpBorder && deltaObj.x >= DownBorder && deltaObj.y <= rightBorder && deltaObj.y >= leftBorder) {
                         MyCamera.transform.rotation = deltaObj;
                         MyCamera.transform.rotation = new Quaternion(MyCamera.transform.rotation.x, MyCamera.transform.rotation.y, 0, MyCamera.transform.rotation.w);
                     }
-                    lastMousePosition = NowPosition_;
+                    lastMousePosition = nowMousePosition;
                 } else if (Input.GetMouseButton(0)) {
                     // A press without movement raycasts up to 1000 units and records the hit
                     // object as clickObject.
