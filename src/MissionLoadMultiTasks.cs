@@ -873,8 +873,8 @@ public class MissionLoadMultiTasks : MonoBehaviour
                 break;
             }
         }
-        var aCurLevel = ProgressCokies.levels.GetLevelByID(id).isOpen;
-        if (aCurLevel || index == 0)
+        var isOpen = ProgressCokies.levels.GetLevelByID(id).isOpen;
+        if (isOpen || index == 0)
         {
             try
             {
@@ -995,11 +995,11 @@ public class MissionLoadMultiTasks : MonoBehaviour
 
     public void DeactiveAllFaceBookElements()
     {
-        List<SpamPosition> fsds = PointMap.ListNameScene.FindAll(w => w.MaskFBImage.activeSelf);
-        for (int i = 0; i < fsds.Count; i++)
+        List<SpamPosition> shownAvatarPoints = PointMap.ListNameScene.FindAll(w => w.MaskFBImage.activeSelf);
+        for (int i = 0; i < shownAvatarPoints.Count; i++)
         {
-            fsds[i].FBAvatarsImage.transform.parent.gameObject.SetActive(false);
-            fsds[i].MaskFBImage.SetActive(false);
+            shownAvatarPoints[i].FBAvatarsImage.transform.parent.gameObject.SetActive(false);
+            shownAvatarPoints[i].MaskFBImage.SetActive(false);
         }
     }
 
@@ -1189,7 +1189,7 @@ public class MissionLoadMultiTasks : MonoBehaviour
         SpamPosition sp = PointMap.FindSpam(ConfigLoader.TaskRelations.Task(idMission).name);
 
         MusicManager.SetButtonMusic();
-        int countBlatPrint = 0;
+        int countBluePrint = 0;
         string lastNameLevel = string.Empty;
         AllMission(idMission, indexProt, isProt);
         // With a pending blueprint request, only the entries on this marker that have that reward
@@ -1213,11 +1213,11 @@ public class MissionLoadMultiTasks : MonoBehaviour
                 {
                     if (protos[i].typeReward[j] == isFindBl)
                     {
-                        countBlatPrint++;
+                        countBluePrint++;
                     }
                 }
             }
-            if (countBlatPrint != 0)
+            if (countBluePrint != 0)
             {
                 for (int i = 0; i < protos.Length; i++)
                 {
@@ -1245,7 +1245,7 @@ public class MissionLoadMultiTasks : MonoBehaviour
         {
             LogicCrossMenu.Instance.SetBriefing(idMission);
         }
-        else if (!isProt && countBlatPrint == 1 && lastNameLevel != string.Empty)
+        else if (!isProt && countBluePrint == 1 && lastNameLevel != string.Empty)
         {
             SCRTasksRelations.TaskItem blisTask = Array.Find(ConfigLoader.TaskRelations.tasks, w => w.name == lastNameLevel);
             if (blisTask != null)
