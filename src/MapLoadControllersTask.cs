@@ -44,51 +44,51 @@ public class MapLoadControllersTask:MonoBehaviour {
 
     private void InitMission(int idMission, LevelsItem save, TaskItem task) {
 
-        PrototypeScript obj = null;
+        PrototypeScript prototype = null;
 
         if (stackPrototype.Count != 0) {
             // A pooled entry keeps its parent, scale and stars from last time. A click may have
             // hidden it and marked it, so it is shown again unmarked; the rest is set again below.
-            obj = stackPrototype.Pop();
-            obj.gameObject.SetActive(true);
-            obj.ClickMission.SetActive(false);
+            prototype = stackPrototype.Pop();
+            prototype.gameObject.SetActive(true);
+            prototype.ClickMission.SetActive(false);
            
         } else {
 
-            obj = Instantiate(prototypeMission);
+            prototype = Instantiate(prototypeMission);
 
-            obj.transform.SetParent(MissionArea.transform);
-            obj.transform.localScale = Vector3.one;
-            obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, obj.transform.localPosition.y, 0);
+            prototype.transform.SetParent(MissionArea.transform);
+            prototype.transform.localScale = Vector3.one;
+            prototype.transform.localPosition = new Vector3(prototype.transform.localPosition.x, prototype.transform.localPosition.y, 0);
         }
         
-        obj.NameConfigMission = task.name;
+        prototype.NameConfigMission = task.name;
         string s = string.Empty;
         s= SmartLocalization.MANLocalizationManager.Instance.GetWord(task.realNameMission);
-        obj.NameMission.text = task.indexMission + " " + s;
+        prototype.NameMission.text = task.indexMission + " " + s;
 
-        obj.indexMission = task.indexMission;
-        InitReward(obj, save, task);
+        prototype.indexMission = task.indexMission;
+        InitReward(prototype, save, task);
 
         // Stars are shown for the first rewardBluePrint slots. For example, with 3 stars and
         // rewardBluePrint 2, stars 0 and 1 show.
-        for (int i = 0; i < obj.Stars.Count; i++) {
-            obj.Stars[i].gameObject.SetActive(i < save.rewardBluePrint);
+        for (int i = 0; i < prototype.Stars.Count; i++) {
+            prototype.Stars[i].gameObject.SetActive(i < save.rewardBluePrint);
         }
 
-        if (obj.AvatarsGanters != null) {
-            obj.AvatarsGanters.GetComponent<RawImage>().texture = ConfigLoader.AvatarsMap.FindTexture(ConfigLoader.TaskRelations.Task(idMission).taskGiver);
+        if (prototype.AvatarsGanters != null) {
+            prototype.AvatarsGanters.GetComponent<RawImage>().texture = ConfigLoader.AvatarsMap.FindTexture(ConfigLoader.TaskRelations.Task(idMission).taskGiver);
         }
 
         // Listeners are cleared first so a reused entry does not keep the click handler of the
         // mission it showed before.
-        obj.ButtonMission.onClick.RemoveAllListeners();
-        obj.ButtonMission.onClick.AddListener(() => {
+        prototype.ButtonMission.onClick.RemoveAllListeners();
+        prototype.ButtonMission.onClick.AddListener(() => {
             ClickToMission(idMission, true);
         });
 
         InitPoints(idMission, save, task);
-        listPrototypes.Add(obj);
+        listPrototypes.Add(prototype);
     }
 
     private void InitPoints(int id, LevelsItem save, TaskItem task) {
@@ -117,25 +117,25 @@ public class MapLoadControllersTask:MonoBehaviour {
 
     private void InitReward(PrototypeScript prot, LevelsItem save, TaskItem task) {
 
-        RawImage obj = null;
+        RawImage rewardImage = null;
 
         // Slots run over typeReward.Length, as far as the task has rewards. Existing child images
         // are reused and extra ones are created only when children run out.
         for (int i = 0; i < prot.typeReward.Length && i < task.rewards.Length; i++) {
 
             if (prot.Rewars.transform.childCount > i) {
-                obj = prot.Rewars.transform.GetChild(i).GetComponent<RawImage>();
+                rewardImage = prot.Rewars.transform.GetChild(i).GetComponent<RawImage>();
             } else {
-                obj = Instantiate(imageReward);
-                obj.transform.SetParent(prot.Rewars.transform);
-                obj.transform.localScale = Vector3.one;
-                obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, obj.transform.localPosition.y, 0);
+                rewardImage = Instantiate(imageReward);
+                rewardImage.transform.SetParent(prot.Rewars.transform);
+                rewardImage.transform.localScale = Vector3.one;
+                rewardImage.transform.localPosition = new Vector3(rewardImage.transform.localPosition.x, rewardImage.transform.localPosition.y, 0);
             }
 
-            obj.texture = SearchImageReward(task.rewards[i].TypeReward);
+            rewardImage.texture = SearchImageReward(task.rewards[i].TypeReward);
             // Reward i is shown only while i >= rewardBluePrint, the reverse of the stars. With 3
             // slots and rewardBluePrint 1, rewards 1 and 2 stay visible.
-            obj.gameObject.SetActive(i >= save.rewardBluePrint);
+            rewardImage.gameObject.SetActive(i >= save.rewardBluePrint);
             prot._rewardText[i].gameObject.SetActive(i >= save.rewardBluePrint);
             prot._rewardText[i].text = "+ " + task.rewards[i].Suma.ToString();
             prot.typeReward[i] = task.rewards[i].TypeReward;
