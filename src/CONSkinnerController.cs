@@ -166,27 +166,27 @@ public class CONSkinnerController : MonoBehaviour
 		rigid.isKinematic = true;
 		// Spin length covers the per-part fade plus delay for every part, with 10% slack so the
 		// spin outlasts the fade, e.g. 20 parts at 0.2 s + 0.05 s gives 20 * 0.25 * 1.1 = 5.5 s.
-		float maxTime = (float)allMeshes.Length * (_skinSettings.timeToNormal + _skinSettings.settingDelay) * 1.1f;
-		float time2 = 0f;
+		float maxTime = allMeshes.Length * (_skinSettings.timeToNormal + _skinSettings.settingDelay) * 1.1f;
+		float time = 0f;
 		float maxUp = 0.5f;
 		Debug.Log("fdsfsdfsdfsdfs");
 		Vector3 position = base.transform.position;
 		// Lifts the car 0.4 units over 0.5 s before spinning.
-		while (time2 < maxUp)
+		while (time < maxUp)
 		{
-			time2 += Time.deltaTime;
-			base.transform.position = Vector3.Lerp(position, position + Vector3.up * 0.4f, time2 / maxUp);
+			time += Time.deltaTime;
+			base.transform.position = Vector3.Lerp(position, position + Vector3.up * 0.4f, time / maxUp);
 			yield return new WaitForEndOfFrame();
 		}
 		// Started as a separate coroutine so the part-by-part fade runs alongside the spin.
 		StartCoroutine(SetAnimatedCar());
-		time2 = 0f;
+		time = 0f;
 		Vector3 startEuler = base.transform.eulerAngles;
 		Debug.Log("Rotate");
-		while (time2 < maxTime)
+		while (time < maxTime)
 		{
-			time2 += Time.deltaTime;
-			float t = _skinSettings.animBehaviour.Evaluate(time2 / maxTime);
+			time += Time.deltaTime;
+			float t = _skinSettings.animBehaviour.Evaluate(time / maxTime);
 			base.transform.eulerAngles = Vector3.Lerp(startEuler, startEuler + Vector3.up * 360f, t);
 			yield return new WaitForEndOfFrame();
 		}
@@ -206,8 +206,7 @@ public class CONSkinnerController : MonoBehaviour
 		// materials.
 		allMeshesSetHologram = false;
 		hologramMeshes.Clear();
-		MeshRenderer[] array = allMeshes;
-		foreach (MeshRenderer mesh in array)
+		foreach (MeshRenderer mesh in allMeshes)
 		{
 			// Renderers tagged "NoGameShader" were left as they are by SetAllCarHolographic.
 			if (mesh.tag == "NoGameShader")
@@ -259,8 +258,7 @@ public class CONSkinnerController : MonoBehaviour
 
 	public void SetDestroySkinner(bool enable)
 	{
-		ParticleSystem[] array = destroyParticleSystems;
-		foreach (ParticleSystem particle in array)
+		foreach (ParticleSystem particle in destroyParticleSystems)
 		{
 			particle.gameObject.SetActive(enable);
 		}
@@ -272,42 +270,42 @@ public class CONSkinnerController : MonoBehaviour
 	/// </summary>
 	private IEnumerator AnimationUp(GameObject[] change, GameObject[] add)
 	{
-		List<MeshRenderer> meshes2 = new List<MeshRenderer>();
+		List<MeshRenderer> meshes = new List<MeshRenderer>();
 		int i;
 		for (i = 0; i < change.Length; i++)
 		{
-			meshes2.AddRange((IEnumerable<MeshRenderer>)change[i].GetComponentsInChildren<MeshRenderer>());
+			meshes.AddRange(change[i].GetComponentsInChildren<MeshRenderer>());
 		}
 		for (i = 0; i < add.Length; i++)
 		{
-			meshes2.AddRange((IEnumerable<MeshRenderer>)add[i].GetComponentsInChildren<MeshRenderer>());
+			meshes.AddRange(add[i].GetComponentsInChildren<MeshRenderer>());
 		}
 		// Target scales are captured before any are changed so each part grows back to its own
 		// size.
-		Vector3[] scales = new Vector3[meshes2.Count];
+		Vector3[] scales = new Vector3[meshes.Count];
 		for (i = 0; i < scales.Length; i++)
 		{
-			scales[i] = meshes2[i].transform.localScale;
+			scales[i] = meshes[i].transform.localScale;
 		}
-		float time2 = 0f;
+		float time = 0f;
 		float maxTime = _skinSettings.timeToNormal;
-		while (time2 < maxTime)
+		while (time < maxTime)
 		{
-			time2 += Time.deltaTime;
-			for (int j = 0; j < meshes2.Count; j++)
+			time += Time.deltaTime;
+			for (int j = 0; j < meshes.Count; j++)
 			{
-				MeshRenderer mesh = meshes2[j];
-				mesh.material.color = Color.Lerp(_skinSettings.hologramColor, Color.white, time2 / _skinSettings.timeToNormal);
-				mesh.transform.localScale = Vector3.Lerp(scales[j] * _skinSettings.startScale, scales[j], time2 / _skinSettings.timeToNormal);
+				MeshRenderer mesh = meshes[j];
+				mesh.material.color = Color.Lerp(_skinSettings.hologramColor, Color.white, time / _skinSettings.timeToNormal);
+				mesh.transform.localScale = Vector3.Lerp(scales[j] * _skinSettings.startScale, scales[j], time / _skinSettings.timeToNormal);
 			}
 			yield return new WaitForEndOfFrame();
 		}
-		time2 = 0f;
+		time = 0f;
 		maxTime = 0.5f;
-		while (time2 < maxTime)
+		while (time < maxTime)
 		{
 			// Unscaled time keeps this pause running even while the game is paused.
-			time2 += Time.unscaledDeltaTime;
+			time += Time.unscaledDeltaTime;
 			yield return new WaitForEndOfFrame();
 		}
 		if (OnUpgradeComplete != null)
@@ -504,10 +502,10 @@ public class CONSkinnerController : MonoBehaviour
 		}
 		// Wheel meshes can change with the speed level, so the vehicle's wheel references are
 		// rebuilt from the active children; graphWheels must have a slot for each one.
-		MeshRenderer[] componentsInChildren = _wheelsParent.GetComponentsInChildren<MeshRenderer>();
-		for (int j = 0; j < componentsInChildren.Length; j++)
+		MeshRenderer[] wheelRenderers = _wheelsParent.GetComponentsInChildren<MeshRenderer>();
+		for (int j = 0; j < wheelRenderers.Length; j++)
 		{
-			_vehicle.graphWheels[j] = componentsInChildren[j].gameObject.transform.parent.gameObject;
+			_vehicle.graphWheels[j] = wheelRenderers[j].gameObject.transform.parent.gameObject;
 		}
 		if (canChange)
 		{
@@ -547,8 +545,7 @@ public class CONSkinnerController : MonoBehaviour
 
 	private void Merge()
 	{
-		MergeMeshes[] array = mergeMeshes;
-		foreach (MergeMeshes merge in array)
+		foreach (MergeMeshes merge in mergeMeshes)
 		{
 			merge.Merge();
 		}
