@@ -13,60 +13,8 @@ public class GUIGarageBuyInfo : MonoBehaviour
     /// </summary>
     public delegate void OnEventInfo(string key);
 
-    public event OnEventInfo OnSetPressed
-    {
-        add
-        {
-            OnEventInfo onEventInfoDelegate;
-            OnEventInfo tmp = onSetPressedHandler;
-            do
-            {
-                onEventInfoDelegate = tmp;
-                tmp = System.Threading.Interlocked
-                    .CompareExchange(ref onSetPressedHandler, (OnEventInfo) System.Delegate.Combine(onEventInfoDelegate, value),
-                        tmp);
-            } while (tmp != onEventInfoDelegate);
-        }
-        remove
-        {
-            OnEventInfo onEventInfoDelegate;
-            OnEventInfo tmp = onSetPressedHandler;
-            do
-            {
-                onEventInfoDelegate = tmp;
-                tmp = System.Threading.Interlocked
-                    .CompareExchange(ref onSetPressedHandler, (OnEventInfo) System.Delegate.Remove(onEventInfoDelegate, value),
-                        tmp);
-            } while (tmp != onEventInfoDelegate);
-        }
-    }
-    public event OnEventInfo OnBoostPressed
-    {
-        add
-        {
-            OnEventInfo onEventInfoDelegate;
-            OnEventInfo tmp = onBoostPressedHandler;
-            do
-            {
-                onEventInfoDelegate = tmp;
-                tmp = System.Threading.Interlocked
-                    .CompareExchange(ref onBoostPressedHandler, (OnEventInfo) System.Delegate.Combine(onEventInfoDelegate, value),
-                        tmp);
-            } while (tmp != onEventInfoDelegate);
-        }
-        remove
-        {
-            OnEventInfo onEventInfoDelegate;
-            OnEventInfo tmp = onBoostPressedHandler;
-            do
-            {
-                onEventInfoDelegate = tmp;
-                tmp = System.Threading.Interlocked
-                    .CompareExchange(ref onBoostPressedHandler, (OnEventInfo) System.Delegate.Remove(onEventInfoDelegate, value),
-                        tmp);
-            } while (tmp != onEventInfoDelegate);
-        }
-    }
+    public event OnEventInfo OnSetPressed;
+    public event OnEventInfo OnBoostPressed;
 
 
     #endregion
@@ -87,10 +35,6 @@ public class GUIGarageBuyInfo : MonoBehaviour
     private float _pricePrem, _priceMoney;
     private bool _isActive;
     private bool _bought;
-    [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private GUIGarageBuyInfo.OnEventInfo onSetPressedHandler;
-    [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private GUIGarageBuyInfo.OnEventInfo onBoostPressedHandler;
     private bool _activated;
     #endregion
 
@@ -100,9 +44,9 @@ public class GUIGarageBuyInfo : MonoBehaviour
         _setButton.onClick.AddListener
         (() =>
         {
-            if (onSetPressedHandler != null)
+            if (OnSetPressed != null)
             {
-                onSetPressedHandler(upKey);
+                OnSetPressed(upKey);
             }
             // The sound plays even when nobody subscribed.
             MusicPlay (upKey);
@@ -111,9 +55,9 @@ public class GUIGarageBuyInfo : MonoBehaviour
         _boostButton.onClick.AddListener
         (() =>
         {
-            if (onBoostPressedHandler != null)
+            if (OnBoostPressed != null)
             {
-                onBoostPressedHandler(upKey);
+                OnBoostPressed(upKey);
 
             }
         }
