@@ -52,7 +52,7 @@ public class GUIGarageBuyPanel : MonoBehaviour
     private int _needBlue;
     private int _currentBlue;
     private int _currentPrice;
-    private string __key;
+    private string _key;
     private string _buy;
     public Button buyButton;
     public Button closeButton;
@@ -75,7 +75,7 @@ public class GUIGarageBuyPanel : MonoBehaviour
             // Defaults to armor blueprints when the key matches no case, so the shop still opens
             // on a valid tab.
             SCRShopMagazine.eTypeShopBuy eTypeShopBuy = SCRShopMagazine.eTypeShopBuy.BluePrintArmor;
-            switch (this.__key)
+            switch (this._key)
             {
                 case "Armor":
                     find = "BluePrintArmor";
@@ -107,7 +107,7 @@ public class GUIGarageBuyPanel : MonoBehaviour
                     ProgressCokies.progressGame.choosenCar = GUIGarageModel.currentCar;
                 }
 
-                LogicCrossMenu.MapLoadBlFind = this.__key;
+                LogicCrossMenu.MapLoadBlFind = this._key;
                 MANGameManager.StateChange(MANGameManager.eStates.Map, true);
                 MANGameManager.LoadScene(MANGameManager.eScenes.CrossMenu, true);
             }
@@ -155,7 +155,7 @@ public class GUIGarageBuyPanel : MonoBehaviour
 
     private void Bought()
     {
-        OnBuy?.Invoke(_needBlue, _currentBlue, _currentPrice, __key, _buy);
+        OnBuy?.Invoke(_needBlue, _currentBlue, _currentPrice, _key, _buy);
     }
 
     public void Close()
@@ -294,12 +294,12 @@ public class GUIGarageBuyPanel : MonoBehaviour
             }
         }
 
-        var c = _countBlueprints.color = _blueprints.color =
+        _countBlueprints.color = _blueprints.color =
             (countBlueprints >= bundles[1].prices[0].value ? canBuyBluePrint : cantBuyBluePrint);
 
         _needBlue = bundles[1].prices[0].value;
         _currentBlue = countBlueprints;
-        __key = name;
+        _key = name;
         _currentPrice = bundles[0].prices[0].value;
         
         // SetIco below sets these again from the same currency check.
