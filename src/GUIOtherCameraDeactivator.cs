@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class GUIOtherCameraDeactivator : MonoBehaviour
 {
 	private Canvas _parentCanvas;
-	private Camera _locateCamera;
+	private Camera _canvasCamera;
 
 	private Stack<Camera> _disabledCameras = new Stack<Camera>();
 	private Stack<Canvas> _disabledCanvas = new Stack<Canvas>();
@@ -21,14 +21,14 @@ public class GUIOtherCameraDeactivator : MonoBehaviour
 
 	private void OnEnable()
 	{
-		// Only a Screen Space Camera canvas has a render camera to spare; otherwise _locateCamera
+		// Only a Screen Space Camera canvas has a render camera to spare; otherwise _canvasCamera
 		// stays as it was and all cameras are disabled.
 		if (_parentCanvas != null && _parentCanvas.renderMode == RenderMode.ScreenSpaceCamera)
 		{
-			_locateCamera = _parentCanvas.worldCamera;
+			_canvasCamera = _parentCanvas.worldCamera;
 		}
 
-		DisableObjects(_locateCamera, _disabledCameras);
+		DisableObjects(_canvasCamera, _disabledCameras);
 	}
 
 	private void DisableObjects<T> (T original, Stack<T> disabled) where T : Behaviour
@@ -38,7 +38,7 @@ public class GUIOtherCameraDeactivator : MonoBehaviour
 		{
 			// Only cameras enabled now are stored, so OnDisable re-enables just what this
 			// component turned off.
-			if (all[i].enabled && (T) all[i] != original)
+			if (all[i].enabled && all[i] != original)
 			{
 				disabled.Push(all[i]);
 				all[i].enabled = false;
