@@ -139,7 +139,7 @@ public class GUIPhotoWindow : MonoBehaviour
 
         // The previous capture is released; Destroy runs at the frame's end, after the read below.
         Destroy(newTexture);
-        newTexture = new Texture2D((int)renderTexture.texture.width, (int)renderTexture.texture.height, TextureFormat.ARGB32, false);
+        newTexture = new Texture2D(renderTexture.texture.width, renderTexture.texture.height, TextureFormat.ARGB32, false);
         CombineTextures(newTexture, renderTexture.texture as RenderTexture, icoTexture.sprite.texture, new Vector2(localPosition.x / rectOverlay.rect.width, localPosition.y / rectOverlay.rect.height));
         renderTexture.texture = newTexture;
 
