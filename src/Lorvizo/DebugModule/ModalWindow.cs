@@ -42,9 +42,8 @@ namespace Lorvizo.DebugModule
             var window = new GameObject(title);
             window.transform.SetParent(transform, false);
             CreateText(window.transform, "Title", title);
-            foreach (ButtonInfo info in buttons)
+            foreach (ButtonInfo item in buttons)
             {
-                ButtonInfo item = info;
                 CreateButton(window.transform, item.name, () =>
                 {
                     if (item.action != null)
