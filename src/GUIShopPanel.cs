@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The old shop panel under the upper bar: its close buttons, its close and purchase callbacks,
+/// The shop panel under the upper bar: its close buttons, its close and purchase callbacks,
 /// and the kinds of counters the upper bar animates.
 /// </summary>
 public class GUIShopPanel : MonoBehaviour

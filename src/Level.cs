@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// A level of the older pack/level map: its task, target value, rewards and scene.
+/// A level of the pack/level map: its task, target value, rewards and scene.
 /// </summary>
 [Serializable]
 public class Level

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The older pack/level map: five locations with their levels.
+/// The pack/level map: five locations with their levels.
 /// </summary>
 public class SCRLevelsConfig : ScriptableObject
 {
