@@ -11,8 +11,7 @@ public static partial class Scenes
     {
         foreach (var task in ConfigLoader.TaskRelations.tasks)
         {
-            var t = task;
-            SceneManager.RegisterScene(t.sceneLoad, () => BuildLevel(t));
+            SceneManager.RegisterScene(task.sceneLoad, () => BuildLevel(task));
         }
         SceneManager.RegisterScene("Lvl_01_00", () => BuildLevel(null));
     }
@@ -51,7 +50,7 @@ public static partial class Scenes
         finish.transform.position = new Vector3(length, 0, 0);
 
         var ground = new GameObject("Ground");
-        ground.layer = 12;
+        ground.layer = LayerMask.NameToLayer("Ground");
         ground.transform.position = new Vector3(length / 2, -1, 0);
         ground.AddComponent<BoxCollider>().size = new Vector3(length * 2, 2, 40);
 
@@ -161,9 +160,9 @@ public static partial class Scenes
         hud.friendHp = RaceHidden(SceneChild<HUDFriendHpBar>(go, "friendHp").gameObject).GetComponent<HUDFriendHpBar>();
         hud.damageParent = RaceHidden(SceneChild(go, "damageParent"));
         // The control tips of the tutorial level, each with its words.
-        foreach (var name in new[] { "tutorialGas=Drive", "tutorialTurret=Shoot", "tutorialBrake=Drive", "tutorialRocket=Rocket" })
+        foreach (var pair in new[] { "tutorialGas=Drive", "tutorialTurret=Shoot", "tutorialBrake=Drive", "tutorialRocket=Rocket" })
         {
-            var kv = name.Split('=');
+            var kv = pair.Split('=');
             var tip = RaceHidden(SceneChild<Text>(go, kv[0]).gameObject);
             tip.AddComponent<LocalizedText>().localizedKey = "dlg_Tutorial" + kv[1] + "_1";
             SceneSet(hud, kv[0], tip);
