@@ -119,7 +119,7 @@ public static partial class Scenes
             map.PointMap.ListNameScene.Add(point);
         }
         mapRoot.SetActive(false);
-        ShopLinkMapAndSaloon();
+        LinkMapAndSaloon();
     }
 
     // The saloon: four mission givers and the daily blueprint giver in a row, and their dialogue.
@@ -133,8 +133,8 @@ public static partial class Scenes
         saloon.parentGO = saloon.transformLayout.transform;
         // A giver's children: 0 the new-mission mark, 1 the prize mark, last the tutorial pointer.
         for (int i = 0; i < 4; i++)
-            ShopGiver(saloon.parentGO, "Giver" + (i + 1), "NewMission");
-        saloon.TaskGiver = ShopGiver(saloon.parentGO, "DailyGiver", "Goal").gameObject;
+            SaloonGiver(saloon.parentGO, "Giver" + (i + 1), "NewMission");
+        saloon.TaskGiver = SaloonGiver(saloon.parentGO, "DailyGiver", "Goal").gameObject;
 
         saloon.dialogWindow = SceneChild(saloonRoot, "Dialog");
         Transform dialog = saloon.dialogWindow.transform;
@@ -158,10 +158,10 @@ public static partial class Scenes
         SceneSet(saloon, "TextReward", prizeTexts);
         saloon.accept = SceneChild<Button>(dialog.gameObject, "Accept");
         saloon.accept.gameObject.AddComponent<CanvasGroup>();
-        saloon.AcceptTxt = ShopLabel(saloon.accept.transform, "AcceptTxt", "Accept", true);
-        saloon.RewardTxt = ShopLabel(saloon.accept.transform, "RewardTxt", "Take the prize", false);
-        saloon.TakeTxt = ShopLabel(saloon.accept.transform, "TakeTxt", "Take", false);
-        saloon.ContinueTxt = ShopLabel(saloon.accept.transform, "ContinueTxt", "Continue", false);
+        saloon.AcceptTxt = SaloonLabel(saloon.accept.transform, "AcceptTxt", "Accept", true);
+        saloon.RewardTxt = SaloonLabel(saloon.accept.transform, "RewardTxt", "Take the prize", false);
+        saloon.TakeTxt = SaloonLabel(saloon.accept.transform, "TakeTxt", "Take", false);
+        saloon.ContinueTxt = SaloonLabel(saloon.accept.transform, "ContinueTxt", "Continue", false);
         saloon.skipText = SceneChild<Button>(dialog.gameObject, "Skip");
         saloon.skipText.gameObject.SetActive(false);
         saloon.closeBtn = SceneChild<Button>(dialog.gameObject, "Close");
@@ -176,11 +176,11 @@ public static partial class Scenes
             SceneSet(saloon, hidden, go);
         }
         saloonRoot.SetActive(false);
-        ShopLinkMapAndSaloon();
+        LinkMapAndSaloon();
     }
 
     // The map opens the saloon while no mission is open, the saloon opens the map on accepting.
-    static void ShopLinkMapAndSaloon()
+    static void LinkMapAndSaloon()
     {
         if (mapRoot == null || saloonRoot == null)
             return;
@@ -188,7 +188,7 @@ public static partial class Scenes
         saloonRoot.GetComponent<SaloonMan>().Map = mapRoot;
     }
 
-    static Transform ShopGiver(Transform row, string name, string mark)
+    static Transform SaloonGiver(Transform row, string name, string mark)
     {
         Transform giver = SceneChild(row.gameObject, name).transform;
         giver.gameObject.AddComponent<Image>();
@@ -200,7 +200,7 @@ public static partial class Scenes
         return giver;
     }
 
-    static Text ShopLabel(Transform parent, string name, string text, bool active)
+    static Text SaloonLabel(Transform parent, string name, string text, bool active)
     {
         Transform node = SceneChild(parent.gameObject, name).transform;
         node.gameObject.AddComponent<Animator>();
