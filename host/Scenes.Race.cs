@@ -190,7 +190,7 @@ public static partial class Scenes
         logic.rocket2 = SceneChild<GUIButtonSelect>(controls, "Rocket");
         // The options window holds the settings, shown whenever the window is.
         logic.OptionWindow = SceneChild<Animator>(root, "OptionWindow").gameObject;
-        hubHidden.Remove(AddSettings(logic.OptionWindow.transform));
+        hiddenWindows.Remove(AddSettings(logic.OptionWindow.transform));
         RaceHidden(logic.OptionWindow);
         logic.AreYouSureWindow = RaceHidden(SceneChild(root, "AreYouSureWindow"));
         logic.AreYouYes = SceneChild<Button>(logic.AreYouSureWindow, "AreYouYes");

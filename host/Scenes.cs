@@ -20,9 +20,9 @@ public static partial class Scenes
     static void BuildPreloader()
     {
         var splash = new GameObject("SplashScreen").AddComponent<GUISplashScreenTap>();
-        splash.fbScreen = HubHidden("fbScreen", splash.transform).AddComponent<FBWindowNice>();
-        splash.FbFail = HubHidden("FbFail", splash.transform);
-        HubHideAll();
+        splash.fbScreen = HiddenWindow("fbScreen", splash.transform).AddComponent<FBWindowNice>();
+        splash.FbFail = HiddenWindow("FbFail", splash.transform);
+        HideWindows();
     }
 
     // The hub: the tappable hub objects, its windows, the settings, and the shop, map and saloon.
@@ -55,39 +55,39 @@ public static partial class Scenes
         HubObject(logic, "TasksObject", LogicCrossMenu.EventWork.Daily);
         HubObject(logic, "ChestObject", LogicCrossMenu.EventWork.DailyReward);
 
-        logic.dialogue = HubHidden("Dialogue", hub.transform).AddComponent<GUIDialogueController>();
-        logic.crossmenuTutorial = HubHidden("TutorialPointers", hub.transform).AddComponent<GUITutorialCrossmenu>();
+        logic.dialogue = HiddenWindow("Dialogue", hub.transform).AddComponent<GUIDialogueController>();
+        logic.crossmenuTutorial = HiddenWindow("TutorialPointers", hub.transform).AddComponent<GUITutorialCrossmenu>();
         logic.crossmenuTutorial.steps = Enumerable.Range(0, 4).Select(i => SceneChild(logic.crossmenuTutorial.gameObject, "Step" + i)).ToArray();
-        logic.FbNice = HubHidden("FbNice", hub.transform).AddComponent<FBWindowNice>();
-        logic.FbConfirm = HubHidden("FbConfirm", hub.transform).AddComponent<FBWindowNice>();
-        logic.dailyRewardNew = HubHidden("DailyReward", hub.transform).AddComponent<GUIDailyRewards>();
-        logic.timerBox = HubHidden("NextChestTimer", hub.transform).AddComponent<GUITimerOpenNextBox>();
-        logic.FamilyPortrait = HubHidden("FamilyPortrait", hub.transform);
+        logic.FbNice = HiddenWindow("FbNice", hub.transform).AddComponent<FBWindowNice>();
+        logic.FbConfirm = HiddenWindow("FbConfirm", hub.transform).AddComponent<FBWindowNice>();
+        logic.dailyRewardNew = HiddenWindow("DailyReward", hub.transform).AddComponent<GUIDailyRewards>();
+        logic.timerBox = HiddenWindow("NextChestTimer", hub.transform).AddComponent<GUITimerOpenNextBox>();
+        logic.FamilyPortrait = HiddenWindow("FamilyPortrait", hub.transform);
         logic.FamilyPortrait.AddComponent<Animator>();
-        var rate = HubHidden("RateUs", hub.transform).AddComponent<GUIRateUs>();
+        var rate = HiddenWindow("RateUs", hub.transform).AddComponent<GUIRateUs>();
         rate.toggles = Enumerable.Range(1, 5).Select(i => SceneChild<Toggle>(rate.gameObject, "Star" + i)).ToArray();
         logic.RateUsWindows = rate.gameObject;
 
-        view.AreYouSure = HubHidden("AreYouSure", hub.transform);
+        view.AreYouSure = HiddenWindow("AreYouSure", hub.transform);
         view.OKExitButton = SceneChild<Button>(view.AreYouSure, "OKExitButton");
         view.CancelExitButton = SceneChild<Button>(view.AreYouSure, "CancelExitButton");
-        view.connectionFailed = HubHidden("connectionFailed", hub.transform);
-        view.connectionSuccess = HubHidden("connectionSuccess", hub.transform);
-        view.TintSallon = HubHidden("TintSallon", hub.transform);
-        view.cloudSave = HubHidden("CloudSave", hub.transform).AddComponent<GUICloudSave>();
-        view.rewardVideo = HubHidden("RewardVideo", hub.transform).AddComponent<GUIRewardVideoWindow>();
-        view.weekMission = HubHidden("WeekTasks", hub.transform).AddComponent<GUIWeekGameTasks>();
+        view.connectionFailed = HiddenWindow("connectionFailed", hub.transform);
+        view.connectionSuccess = HiddenWindow("connectionSuccess", hub.transform);
+        view.TintSallon = HiddenWindow("TintSallon", hub.transform);
+        view.cloudSave = HiddenWindow("CloudSave", hub.transform).AddComponent<GUICloudSave>();
+        view.rewardVideo = HiddenWindow("RewardVideo", hub.transform).AddComponent<GUIRewardVideoWindow>();
+        view.weekMission = HiddenWindow("WeekTasks", hub.transform).AddComponent<GUIWeekGameTasks>();
         view.SettingPanel = AddSettings(hub.transform);
         view.RealMap = realMap;
         view.BarElement = bar;
-        HubHideAll();
+        HideWindows();
     }
 
     // The settings window: sub-panels (each with its CanvasGroup), control schemes, language
     // buttons, the reset confirmation, and the credits' logo that turns cheats on.
     static GameObject AddSettings(Transform parent)
     {
-        var go = HubHidden("Settings", parent);
+        var go = HiddenWindow("Settings", parent);
         var settings = go.AddComponent<SettingCrossMenu>();
         settings.AnimationPlay = go.AddComponent<Animator>();
         settings.ControlsPanel = HubPanel("ControlsPanel", go);
@@ -172,22 +172,22 @@ public static partial class Scenes
         target.GetType().GetField(field, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
     }
 
-    static readonly System.Collections.Generic.List<GameObject> hubHidden = new System.Collections.Generic.List<GameObject>();
+    static readonly System.Collections.Generic.List<GameObject> hiddenWindows = new System.Collections.Generic.List<GameObject>();
 
     // A window that starts hidden in the scene: hidden once the build has added its parts, so
     // that the engine fills their references.
-    static GameObject HubHidden(string name, Transform parent)
+    static GameObject HiddenWindow(string name, Transform parent)
     {
         var go = SceneChild(parent.gameObject, name);
-        hubHidden.Add(go);
+        hiddenWindows.Add(go);
         return go;
     }
 
-    static void HubHideAll()
+    static void HideWindows()
     {
-        foreach (var go in hubHidden)
+        foreach (var go in hiddenWindows)
             go.SetActive(false);
-        hubHidden.Clear();
+        hiddenWindows.Clear();
     }
 
     static GameObject HubPanel(string name, GameObject parent)
