@@ -18,11 +18,11 @@ public partial class MANObjectManager
             {
                 spheres[i] = new BoundingSphere(objects[i].transform.position, radius);
             }
-            _cullingMask = new CullingGroup();
-            _cullingMask.targetCamera = Camera.main;
-            _cullingMask.SetBoundingSpheres(spheres);
-            _cullingMask.SetBoundingSphereCount(objects.Length);
-            _cullingMask.onStateChanged = StateChanged;
+            _cullingGroup = new CullingGroup();
+            _cullingGroup.targetCamera = Camera.main;
+            _cullingGroup.SetBoundingSpheres(spheres);
+            _cullingGroup.SetBoundingSphereCount(objects.Length);
+            _cullingGroup.onStateChanged = StateChanged;
             SetDefaultStates();
         }
     }

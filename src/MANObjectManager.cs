@@ -82,7 +82,7 @@ public partial class MANObjectManager : MonoBehaviour
 
     public partial class ObjectList<T> where T : Component
     {
-        private CullingGroup _cullingMask;
+        private CullingGroup _cullingGroup;
         private Action<bool, T> _executeAction;
         private T[] objects;
 
@@ -94,7 +94,7 @@ public partial class MANObjectManager : MonoBehaviour
         {
             for (var i = 0; i < objects.Length; i++)
             {
-                _executeAction(_cullingMask.IsVisible(i), objects[i]);
+                _executeAction(_cullingGroup.IsVisible(i), objects[i]);
             }
         }
 
@@ -109,7 +109,7 @@ public partial class MANObjectManager : MonoBehaviour
 
         public void Dispose()
         {
-            _cullingMask.Dispose();
+            _cullingGroup.Dispose();
         }
     }
 }
