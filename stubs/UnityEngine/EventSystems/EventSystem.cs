@@ -33,14 +33,6 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int clickCount { get; set; }
-        public float clickTime { get; set; }
-        public bool dragging { get; set; }
-        public bool eligibleForClick { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
     }
 
     public abstract class BaseInputModule : UIBehaviour
@@ -99,11 +91,9 @@ namespace UnityEngine.EventSystems
         // in canvas units, which the stand-in takes as pixels).
         private static PointerEventData Data(GameObject go)
         {
-            Vector2 p = go != null ? (Vector2)go.transform.position : Vector2.zero;
             return new PointerEventData(EventSystem.current)
             {
-                position = p, pressPosition = p, pointerEnter = go, pointerPress = go, eligibleForClick = true, clickCount = 1,
-                clickTime = Time.unscaledTime
+                position = go != null ? (Vector2)go.transform.position : Vector2.zero
             };
         }
 
@@ -150,14 +140,11 @@ namespace UnityEngine.EventSystems
             PointerEventData data = Data(go);
             over = go;
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
-            data.dragging = true;
-            data.pointerDrag = go;
             Send<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
             data.position += delta;
             data.delta = delta;
             Send<IDragHandler>(go, h => h.OnDrag(data));
             Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
-            data.dragging = false;
             Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
             over = null;
         }

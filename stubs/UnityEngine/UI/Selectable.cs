@@ -7,17 +7,13 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
         [SerializeField] private bool m_Interactable = true;
         private Graphic targetGraphicField;
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public Graphic targetGraphic { get { return targetGraphicField != null ? targetGraphicField : GetComponent<Graphic>(); } set { targetGraphicField = value; } }
-
-        // Pointer state, as Unity keeps it for the transitions.
-        protected bool isPointerInside { get; private set; }
-        protected bool isPointerDown { get; private set; }
 
         // Not interactable when a parent CanvasGroup says so.
         public virtual bool IsInteractable()
@@ -29,7 +25,6 @@ namespace UnityEngine.UI
                 {
                     if (!g.enabled) continue;
                     if (!g.interactable) return false;
-                    if (g.ignoreParentGroups) return true;
                 }
             }
             return true;
@@ -43,11 +38,9 @@ namespace UnityEngine.UI
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             if (IsInteractable()) Select();
-            isPointerDown = true;
         }
-        public virtual void OnPointerUp(PointerEventData eventData) { isPointerDown = false; }
-        public virtual void OnPointerEnter(PointerEventData eventData) { isPointerInside = true; }
-        public virtual void OnPointerExit(PointerEventData eventData) { isPointerInside = false; }
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+        public virtual void OnPointerExit(PointerEventData eventData) { }
         public virtual void OnSelect(BaseEventData eventData) { }
         public virtual void OnDeselect(BaseEventData eventData) { }
     }
