@@ -91,16 +91,10 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
-
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private bool m_WholeNumbers;
         [SerializeField] private float m_Value;
-        public SliderEvent onValueChanged = new SliderEvent();
 
         public float value { get { return m_Value; } set { Set(value); } }
 
@@ -108,51 +102,24 @@ namespace UnityEngine.UI
         {
             v = Mathf.Clamp(v, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
             if (m_WholeNumbers) v = Mathf.Round(v);
-            if (m_Value == v) return;
             m_Value = v;
-            onValueChanged.Invoke(v);
         }
     }
 
     public class Scrollbar : Selectable
     {
-        [Serializable]
-        public class ScrollEvent : UnityEvent<float>
-        {
-        }
-
         [SerializeField] private float m_Value;
-        public ScrollEvent onValueChanged = new ScrollEvent();
 
-        public float value
-        {
-            get { return m_Value; }
-            set
-            {
-                value = Mathf.Clamp01(value);
-                if (m_Value == value) return;
-                m_Value = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public float value { get { return m_Value; } set { m_Value = Mathf.Clamp01(value); } }
     }
 
-    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public class ScrollRect : UIBehaviour, IDragHandler
     {
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2>
-        {
-        }
-
         public bool horizontal = true;
         public bool vertical = true;
-        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         private Vector2 position = new Vector2(0f, 1f);
 
         public RectTransform content { get; set; }
-        public Scrollbar horizontalScrollbar { get; set; }
-        public Scrollbar verticalScrollbar { get; set; }
-        public Vector2 velocity { get; set; }
 
         // Kept as plain state (0..1 on each axis); no layout is computed.
         public Vector2 normalizedPosition
@@ -162,41 +129,22 @@ namespace UnityEngine.UI
             {
                 if (position == value) return;
                 position = value;
-                if (horizontalScrollbar != null) horizontalScrollbar.value = value.x;
-                if (verticalScrollbar != null) verticalScrollbar.value = value.y;
-                onValueChanged.Invoke(value);
             }
         }
         public float horizontalNormalizedPosition { get { return position.x; } set { normalizedPosition = new Vector2(value, position.y); } }
         public float verticalNormalizedPosition { get { return position.y; } set { normalizedPosition = new Vector2(position.x, value); } }
 
-        public virtual void OnBeginDrag(PointerEventData eventData) { velocity = Vector2.zero; }
         public virtual void OnDrag(PointerEventData eventData)
         {
             if (content == null) return;
-            Vector2 d = new Vector2(horizontal ? eventData.delta.x : 0f, vertical ? eventData.delta.y : 0f);
-            content.anchoredPosition += d;
-            velocity = d / Mathf.Max(Time.unscaledDeltaTime, 0.001f);
+            content.anchoredPosition += new Vector2(horizontal ? eventData.delta.x : 0f, vertical ? eventData.delta.y : 0f);
         }
-        public virtual void OnEndDrag(PointerEventData eventData) { }
     }
 
     public class InputField : Selectable
     {
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
         [SerializeField] protected string m_Text = "";
         [SerializeField] private int m_CharacterLimit;
-        public SubmitEvent onEndEdit = new SubmitEvent();
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
         public Color selectionColor = new Color(0.65882355f, 0.807843149f, 1f, 0.752941191f);
         public bool shouldHideMobileInput;
         private Text textComponentField;
@@ -206,8 +154,6 @@ namespace UnityEngine.UI
             get { return textComponentField != null ? textComponentField : GetComponentsInChildren<Text>(true).FirstOrDefault(); }
             set { textComponentField = value; }
         }
-        public bool isFocused { get; private set; }
-        public int caretPosition { get; set; }
 
         public string text
         {
@@ -219,29 +165,18 @@ namespace UnityEngine.UI
                 if (m_Text == v) return;
                 m_Text = v;
                 if (textComponent != null) textComponent.text = v;
-                onValueChanged.Invoke(v);
             }
         }
 
-        public void ActivateInputField() { isFocused = true; }
-        public void DeactivateInputField()
-        {
-            if (!isFocused) return;
-            isFocused = false;
-            onEndEdit.Invoke(m_Text);
-        }
-        public void MoveTextStart(bool shift) { caretPosition = 0; }
+        // No keyboard or caret here: focusing and caret moves change nothing.
+        public void ActivateInputField() { }
+        public void DeactivateInputField() { }
+        public void MoveTextStart(bool shift) { }
 
         public override void OnSelect(BaseEventData eventData)
         {
             base.OnSelect(eventData);
             ActivateInputField();
-        }
-
-        public override void OnDeselect(BaseEventData eventData)
-        {
-            DeactivateInputField();
-            base.OnDeselect(eventData);
         }
     }
 }
