@@ -118,19 +118,9 @@ namespace UnityEngine
         }
     }
 
-    public struct ContactPoint
-    {
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
-    }
-
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public Vector3 relativeVelocity { get; internal set; }
-        public ContactPoint[] contacts { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
     }
 
@@ -245,8 +235,8 @@ namespace UnityEngine
 
         private static void Send(Collider a, Collider b, bool trigger, string message)
         {
-            SendTo(a, trigger ? (object)b : MakeCollision(a, b), message);
-            SendTo(b, trigger ? (object)a : MakeCollision(b, a), message);
+            SendTo(a, trigger ? (object)b : new Collision { collider = b }, message);
+            SendTo(b, trigger ? (object)a : new Collision { collider = a }, message);
         }
 
         // To the collider's object, and to its rigidbody's object when that is another one.
@@ -259,16 +249,6 @@ namespace UnityEngine
             {
                 rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
             }
-        }
-
-        private static Collision MakeCollision(Collider self, Collider other)
-        {
-            Rigidbody r1 = self.attachedRigidbody, r2 = other.attachedRigidbody;
-            Vector3 v = (r2 != null ? r2.velocity : Vector3.zero) - (r1 != null ? r1.velocity : Vector3.zero);
-            Vector3 point = other.bounds.ClosestPoint(self.bounds.center);
-            Vector3 normal = (self.bounds.center - other.bounds.center).normalized;
-            ContactPoint cp = new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other };
-            return new Collision { collider = other, relativeVelocity = v, contacts = new[] { cp } };
         }
     }
 }
