@@ -49,7 +49,6 @@ namespace UnityEngine.SceneManagement
         static SceneData dontDestroy;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
 
         // Host: a scene's build creates its root objects
         public static void RegisterScene(string name, Action build)
@@ -139,11 +138,6 @@ namespace UnityEngine.SceneManagement
             }
             loaded.Remove(scene);
             if (active == scene) active = loaded.FirstOrDefault();
-            if (sceneUnloaded != null)
-            {
-                try { sceneUnloaded(new Scene(scene)); }
-                catch (Exception e) { Debug.LogException(e); }
-            }
         }
 
         static SceneData Active()
@@ -171,7 +165,6 @@ namespace UnityEngine.SceneManagement
             pending.Clear();
             active = building = dontDestroy = null;
             sceneLoaded = null;
-            sceneUnloaded = null;
         }
     }
 }
