@@ -30,7 +30,6 @@ namespace HeroCraftSDK.API
         {
             public string Name;
             public int Position;
-            public int Value;
             public bool User;
         }
 
@@ -189,9 +188,8 @@ namespace HeroCraftSDK.API
         {
             ErrorCodes state = State(network);
             List<Score> scores = new List<Score>();
-            int best;
-            if (state == ErrorCodes.Success && Load().scores.TryGetValue(leaderboard, out best))
-                scores.Add(new Score { Name = LocalName, Position = 1, Value = best, User = true });
+            if (state == ErrorCodes.Success && Load().scores.ContainsKey(leaderboard))
+                scores.Add(new Score { Name = LocalName, Position = 1, User = true });
             if (getScoresCB != null)
                 getScoresCB(state, scores.ToArray(), tag);
         }

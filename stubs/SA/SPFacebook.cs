@@ -42,7 +42,6 @@ public class SPFacebook : Singleton<SPFacebook>
     public static event Action<FB_Result> OnAuthCompleteAction;
     public static event Action OnLogOut;
     public static event Action<FB_Result> OnAppScoresRequestCompleteAction;
-    public static event Action<FB_Result> OnSubmitScoreRequestCompleteAction;
     public static event Action<FB_PostResult> OnPostingCompleteAction;
 
     public readonly FB_UserInfo userInfo = new FB_UserInfo { Id = "local", Name = "Player" };
@@ -134,8 +133,6 @@ public class SPFacebook : Singleton<SPFacebook>
             store.score = score;
             Save(store);
         }
-        if (OnSubmitScoreRequestCompleteAction != null)
-            OnSubmitScoreRequestCompleteAction(new FB_Result(store.loggedIn));
     }
 
     /// <summary>
