@@ -241,10 +241,6 @@ namespace UnityEngine
         public Texture2D texture { get { return textureField ?? (textureField = new Texture2D(4, 4) { name = name }); } }
     }
 
-    public class Font : Object
-    {
-    }
-
     public class Projector : Behaviour
     {
         public int ignoreLayers;
@@ -283,13 +279,8 @@ namespace UnityEngine
 
     public struct TextGenerationSettings
     {
-        public Font font;
         public int fontSize;
         public float lineSpacing;
-        public Vector2 generationExtents;
-        public TextAnchor textAnchor;
-        public bool richText;
-        public Color color;
     }
 
     // Plain metrics: a character is half the font size wide, a line is the font size high.

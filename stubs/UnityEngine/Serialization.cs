@@ -14,7 +14,7 @@ namespace UnityEngine
         const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         static Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
         static Dictionary<Assembly, bool> gameAssemblies = new Dictionary<Assembly, bool>();
-        static readonly string[] artTypes = { "Sprite", "Texture", "Texture2D", "Material", "Shader", "AudioClip", "Font" };
+        static readonly string[] artTypes = { "Sprite", "Texture", "Texture2D", "Material", "Shader", "AudioClip" };
 
         // The game's own types: their assembly references the stand-in
         internal static bool IsGameType(Type t)

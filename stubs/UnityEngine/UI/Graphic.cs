@@ -2,14 +2,6 @@
 using System;
 using UnityEngine.EventSystems;
 
-namespace UnityEngine
-{
-    public enum TextAnchor
-    {
-        UpperLeft = 0
-    }
-}
-
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
@@ -31,20 +23,13 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected string m_Text = "";
         [SerializeField] private int m_FontSize = 14;
-        [SerializeField] private TextAnchor m_Alignment = TextAnchor.UpperLeft;
         [SerializeField] private float m_LineSpacing = 1f;
-        [SerializeField] private bool m_RichText = true;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public Font font { get; set; }
 
         public TextGenerationSettings GetGenerationSettings(Vector2 extents)
         {
-            return new TextGenerationSettings
-            {
-                font = font, fontSize = m_FontSize, lineSpacing = m_LineSpacing, generationExtents = extents,
-                textAnchor = m_Alignment, richText = m_RichText, color = m_Color
-            };
+            return new TextGenerationSettings { fontSize = m_FontSize, lineSpacing = m_LineSpacing };
         }
     }
 
