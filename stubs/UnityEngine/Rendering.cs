@@ -185,7 +185,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         private Color[] pixels;
-        public TextureFormat format { get; private set; }
 
         // A placeholder texture (art that is not here) is 4 x 4 and clear.
         internal Texture2D() : this(4, 4) { }
@@ -194,7 +193,6 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.format = format;
             pixels = new Color[width * height];
         }
 
@@ -221,10 +219,9 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
-        public int depth { get; set; }
 
         internal RenderTexture() { }
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
     // Nothing is drawn: a blit copies no pixels.
@@ -248,10 +245,7 @@ namespace UnityEngine
 
     public struct BoundingSphere
     {
-        public Vector3 position;
-        public float radius;
-
-        public BoundingSphere(Vector3 pos, float rad) { position = pos; radius = rad; }
+        public BoundingSphere(Vector3 pos, float rad) { }
     }
 
     public struct CullingGroupEvent
@@ -265,13 +259,12 @@ namespace UnityEngine
     {
         public delegate void StateChanged(CullingGroupEvent sphere);
 
-        private BoundingSphere[] spheres = new BoundingSphere[0];
         private int count;
 
         public Camera targetCamera { get; set; }
         public StateChanged onStateChanged { get; set; }
 
-        public void SetBoundingSpheres(BoundingSphere[] array) { spheres = array ?? new BoundingSphere[0]; count = spheres.Length; }
+        public void SetBoundingSpheres(BoundingSphere[] array) { count = array != null ? array.Length : 0; }
         public void SetBoundingSphereCount(int count) { this.count = count; }
         public bool IsVisible(int index) { return index >= 0 && index < count; }
         public void Dispose() { onStateChanged = null; targetCamera = null; }
