@@ -31,12 +31,6 @@ namespace UnityEngine
             get { return playing && !paused && clip != null && (loop || Elapsed < clip.length); }
         }
 
-        public float time
-        {
-            get { return playing && clip != null ? (loop && clip.length > 0f ? Elapsed % clip.length : Mathf.Min(Elapsed, clip.length)) : 0f; }
-            set { startTime = Time.unscaledTime - value; pausedAt = value; }
-        }
-
         private void OnEnable()
         {
             if (playOnAwake && clip != null) Play();

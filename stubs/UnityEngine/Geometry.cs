@@ -105,10 +105,6 @@ namespace UnityEngine
             "Obs", "Player", "Enemy", "Support", "Ground"
         };
 
-        private int m_Mask;
-
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
 
         public static int GetMask(params string[] layerNames)

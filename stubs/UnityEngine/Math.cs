@@ -269,8 +269,6 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
 
-        internal static void Reset() { rng = new System.Random(); }
-
         public static float value { get { return (float)rng.NextDouble(); } }
         // int: max exclusive; float: max inclusive
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UI: Graphic, Text, Image and RawImage as plain state; nothing is drawn.
-using System;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -35,13 +34,9 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple = 0 }
-
-        [SerializeField] private Type m_Type = Type.Simple;
         [SerializeField] private float m_FillAmount = 1f;
 
         public Sprite sprite { get; set; }
-        public Type type { get { return m_Type; } set { m_Type = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 
