@@ -145,7 +145,7 @@ namespace UnityEngine
                 float ex, ey, ez;
                 if (Math.Abs(sinX) > 0.99999f)
                 {
-                    ex = (float)Math.Sign(sinX) * 90f;
+                    ex = Math.Sign(sinX) * 90f;
                     ey = (float)Math.Atan2(-2f * (q.x * q.z - q.w * q.y), 1f - 2f * (q.y * q.y + q.z * q.z)) * Mathf.Rad2Deg;
                     ez = 0f;
                 }
@@ -235,16 +235,16 @@ namespace UnityEngine
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
             smoothTime = Math.Max(0.0001f, smoothTime);
-            float num = 2f / smoothTime;
-            float x = num * deltaTime;
+            float omega = 2f / smoothTime;
+            float x = omega * deltaTime;
             float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
             float change = current - target;
             float origTarget = target;
             float maxChange = maxSpeed * smoothTime;
             change = Clamp(change, -maxChange, maxChange);
             target = current - change;
-            float temp = (currentVelocity + num * change) * deltaTime;
-            currentVelocity = (currentVelocity - num * temp) * exp;
+            float temp = (currentVelocity + omega * change) * deltaTime;
+            currentVelocity = (currentVelocity - omega * temp) * exp;
             float result = target + (change + temp) * exp;
             if (origTarget - current > 0f == result > origTarget)
             {

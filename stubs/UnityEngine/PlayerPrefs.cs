@@ -38,7 +38,7 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { JToken t = Get(key, JTokenType.Integer); return t != null ? (int)t : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { JToken t = Get(key, JTokenType.String); return t != null ? (string)t : defaultValue; }
-        public static void SetInt(string key, int value) { Set(key, new JValue((long)value)); }
+        public static void SetInt(string key, int value) { Set(key, new JValue(value)); }
         public static void SetString(string key, string value) { Set(key, new JValue(value ?? "")); }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 
