@@ -54,7 +54,6 @@ namespace UnityEngine
     public sealed class ExecuteInEditMode : Attribute
     {
     }
-
 }
 
 // ProgressCokies.cs imports this namespace.

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: GameObject (active state, tag, layer, components, messages, Find).
+// Stand-in for Unity's engine: GameObject (active state, tag, layer, components, messages, FindWithTag).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -177,6 +177,5 @@ namespace UnityEngine
         public static GameObject FindWithTag(string tag) { return all.FirstOrDefault(g => g.tagField == tag && g.activeInHierarchy); }
         public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return all.Where(g => g.tagField == tag && g.activeInHierarchy).ToArray(); }
-
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         internal bool started;
 
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
         public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.root == routine); }
         public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
