@@ -15,7 +15,6 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 
     public class UIBehaviour : MonoBehaviour
     {
@@ -67,7 +66,6 @@ namespace UnityEngine.EventSystems
             alreadySelecting = true;
             try
             {
-                PointerInput.Send<IDeselectHandler>(currentSelectedGameObject, h => h.OnDeselect(pointer));
                 this.selected = selected;
                 PointerInput.Send<ISelectHandler>(selected, h => h.OnSelect(pointer));
             }
