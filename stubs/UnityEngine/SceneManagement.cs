@@ -129,7 +129,7 @@ namespace UnityEngine.SceneManagement
 
         static void Unload(SceneData scene)
         {
-            GameObject[] roots = GameObject.all.Where(g => g.sceneData == scene && g.transform.parentField == null).ToArray();
+            GameObject[] roots = new Scene(scene).GetRootGameObjects();
             // As in Unity, every object of the scene gets OnDisable before any gets OnDestroy.
             foreach (GameObject go in roots) if (!go.destroyed && go.activeInHierarchy) EngineLoop.ActivationChanged(go, false);
             foreach (GameObject go in roots)
