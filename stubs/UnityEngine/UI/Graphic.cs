@@ -1,14 +1,5 @@
 // Stand-in for Unity's UI: Graphic, Text, Image and RawImage as plain state; nothing is drawn.
-using System;
 using UnityEngine.EventSystems;
-
-namespace UnityEngine
-{
-    public enum TextAnchor
-    {
-        UpperLeft = 0
-    }
-}
 
 namespace UnityEngine.UI
 {
@@ -31,32 +22,21 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected string m_Text = "";
         [SerializeField] private int m_FontSize = 14;
-        [SerializeField] private TextAnchor m_Alignment = TextAnchor.UpperLeft;
         [SerializeField] private float m_LineSpacing = 1f;
-        [SerializeField] private bool m_RichText = true;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public Font font { get; set; }
 
         public TextGenerationSettings GetGenerationSettings(Vector2 extents)
         {
-            return new TextGenerationSettings
-            {
-                font = font, fontSize = m_FontSize, lineSpacing = m_LineSpacing, generationExtents = extents,
-                textAnchor = m_Alignment, richText = m_RichText, color = m_Color
-            };
+            return new TextGenerationSettings { fontSize = m_FontSize, lineSpacing = m_LineSpacing };
         }
     }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple = 0 }
-
-        [SerializeField] private Type m_Type = Type.Simple;
         [SerializeField] private float m_FillAmount = 1f;
 
         public Sprite sprite { get; set; }
-        public Type type { get { return m_Type; } set { m_Type = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 
