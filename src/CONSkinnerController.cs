@@ -114,7 +114,7 @@ public class CONSkinnerController : MonoBehaviour
 		hologramMeshes.Clear();
 		for (int i = 0; i < allMeshes.Length; i++)
 		{
-			if (!(allMeshes[i].tag == "NoGameShader"))
+			if (allMeshes[i].tag != "NoGameShader")
 			{
 				allMeshes[i].material.shader = ((!set) ? _skinSettings.normalShader : _skinSettings.golographicShader);
 				allMeshes[i].material.color = ((!set) ? Color.white : _skinSettings.hologramColor);
@@ -134,7 +134,7 @@ public class CONSkinnerController : MonoBehaviour
 		hologramMeshes.Clear();
 		for (int i = 0; i < allMeshes.Length; i++)
 		{
-			if (!(allMeshes[i].tag == "NoGameShader"))
+			if (allMeshes[i].tag != "NoGameShader")
 			{
 				// Swapping the shader resets the material's render queue to the shader default;
 				// saving and restoring it keeps the draw order set on the material.
@@ -170,24 +170,24 @@ public class CONSkinnerController : MonoBehaviour
 		float time = 0f;
 		float maxUp = 0.5f;
 		Debug.Log("fdsfsdfsdfsdfs");
-		Vector3 position = base.transform.position;
+		Vector3 position = transform.position;
 		// Lifts the car 0.4 units over 0.5 s before spinning.
 		while (time < maxUp)
 		{
 			time += Time.deltaTime;
-			base.transform.position = Vector3.Lerp(position, position + Vector3.up * 0.4f, time / maxUp);
+			transform.position = Vector3.Lerp(position, position + Vector3.up * 0.4f, time / maxUp);
 			yield return new WaitForEndOfFrame();
 		}
 		// Started as a separate coroutine so the part-by-part fade runs alongside the spin.
 		StartCoroutine(SetAnimatedCar());
 		time = 0f;
-		Vector3 startEuler = base.transform.eulerAngles;
+		Vector3 startEuler = transform.eulerAngles;
 		Debug.Log("Rotate");
 		while (time < maxTime)
 		{
 			time += Time.deltaTime;
 			float t = _skinSettings.animBehaviour.Evaluate(time / maxTime);
-			base.transform.eulerAngles = Vector3.Lerp(startEuler, startEuler + Vector3.up * 360f, t);
+			transform.eulerAngles = Vector3.Lerp(startEuler, startEuler + Vector3.up * 360f, t);
 			yield return new WaitForEndOfFrame();
 		}
 		rigid.isKinematic = false;
@@ -464,7 +464,7 @@ public class CONSkinnerController : MonoBehaviour
 		{
 			// Hides the parent of each level's first changeSkin object, so every level needs at
 			// least one changeSkin entry.
-			_damageUp[i].changeSkin[0].transform.parent.gameObject.SetActive(value: false);
+			_damageUp[i].changeSkin[0].transform.parent.gameObject.SetActive(false);
 		}
 	}
 
@@ -585,7 +585,7 @@ public class CONSkinnerController : MonoBehaviour
 			{
 				for (int i = 0; i < allMeshes.Length; i++)
 				{
-					if (!(allMeshes[i].tag == "NoGameShader"))
+					if (allMeshes[i].tag != "NoGameShader")
 					{
 						allMeshes[i].sharedMaterial.shader = _skinSettings.normalShader;
 						allMeshes[i].sharedMaterial.color = Color.white;
@@ -597,7 +597,7 @@ public class CONSkinnerController : MonoBehaviour
 			{
 				for (int j = 0; j < allMeshes.Length; j++)
 				{
-					if (!(allMeshes[j].tag == "NoGameShader"))
+					if (allMeshes[j].tag != "NoGameShader")
 					{
 						allMeshes[j].sharedMaterial.shader = _skinSettings.gameShader;
 						allMeshes[j].sharedMaterial.color = Color.white;

@@ -67,7 +67,7 @@ public class CONSoundPlayerController : MonoBehaviour
 
 	private void AttachSound(Audio.Action action, out AudioSource source, bool loop)
 	{
-		source = base.gameObject.AddComponent<AudioSource>();
+		source = gameObject.AddComponent<AudioSource>();
 		AudioAction audioAction = Audio.GetAction(action);
 		source.clip = audioAction.clips[0].clip;
 		source.volume = audioAction.clips[0].volume;

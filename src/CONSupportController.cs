@@ -59,7 +59,7 @@ public class CONSupportController : CONDamageActor, IControllsVehicle
 	{
 		set
 		{
-			base.enabled = value;
+			enabled = value;
 		}
 	}
 
@@ -69,9 +69,9 @@ public class CONSupportController : CONDamageActor, IControllsVehicle
 		if (vehicle == null)
 		{
 			vehicle = GetComponent<CONVehicleController>();
-			Debug.LogError(base.name + ": Vehicle is not assigned");
+			Debug.LogError(name + ": Vehicle is not assigned");
 		}
-		_defaultDirection = base.transform.position.z;
+		_defaultDirection = transform.position.z;
 		Direction = _defaultDirection;
 		MaxSpeed = player.MaxSpeed * _coofSpeedCar;
 	}
@@ -86,10 +86,10 @@ public class CONSupportController : CONDamageActor, IControllsVehicle
 		{
 			Direction = _defaultDirection;
 		}
-		vehicle.Break(value: false);
+		vehicle.Break(false);
 		// Stops accelerating once more than 7 units ahead of the player on x, and otherwise keeps
 		// driving.
-		vehicle.Accelerate((base.transform.position.x - player.transform.position.x > 7f) ? 0 : 1);
+		vehicle.Accelerate((transform.position.x - player.transform.position.x > 7f) ? 0 : 1);
 		// instantDeath counts seconds spent overturned and still; after 1 s all remaining health
 		// is removed.
 		if (instantDeath > 1f)
@@ -108,7 +108,7 @@ public class CONSupportController : CONDamageActor, IControllsVehicle
 			{
 				// Counts only while upside down and almost motionless; any other contact resets
 				// the timer.
-				if (base.transform.up.y < 0f)
+				if (transform.up.y < 0f)
 				{
 					instantDeath += Time.deltaTime;
 					return;

@@ -130,7 +130,6 @@ public class ProgressCokies : Lorvizo.Progress.ProgressBase<ProgressCokies>
         {
 
         }
-        [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
         private int _premMoney = 0;
         [SerializeField]
         public int premMoney

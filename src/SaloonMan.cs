@@ -173,7 +173,7 @@ public class SaloonMan : MonoBehaviour
                 // The day counter wraps through the mission list: with 5 missions, day 7 selects
                 // mission 2. The list must be non-empty, since modulo by zero throws.
                 string namemis = SmartLocalization.MANLocalizationManager.Instance.GetWord(ConfigLoader.UniqueMission.GetUniqMissionDay(dayGame % countMission).NameMission);
-                missionName.text = !(namemis == string.Empty)
+                missionName.text = namemis != string.Empty
                     ? namemis
                     : ConfigLoader.UniqueMission.GetUniqMissionDay(dayGame % countMission).NameMission;
             }
