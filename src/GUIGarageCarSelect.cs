@@ -33,20 +33,20 @@ public class GUIGarageCarSelect : MonoBehaviour
 
         for (int i = 0; i < gos.Length; i++)
         {
-            var einst = Object.Instantiate(gos[i]);
+            var carCopy = Object.Instantiate(gos[i]);
             // Previews are display-only: driving input, motion and stabilising are turned off and
             // effects stopped.
-            einst.GetComponent<IControllsVehicle>().Enable = false;
-            einst.transform.rotation = Quaternion.Euler(0f, -45f, 0f);
-            einst.GetComponent<Rigidbody>().velocity = Vector3.zero;
-            einst.GetComponent<CONVehicleController>().useStabiliing = false;
-            carSkinners.Add(einst.GetComponent<CONSkinnerController>());
-            var pieffs = einst.GetComponentsInChildren<ParticleSystem>(true);
-            if (pieffs != null)
+            carCopy.GetComponent<IControllsVehicle>().Enable = false;
+            carCopy.transform.rotation = Quaternion.Euler(0f, -45f, 0f);
+            carCopy.GetComponent<Rigidbody>().velocity = Vector3.zero;
+            carCopy.GetComponent<CONVehicleController>().useStabiliing = false;
+            carSkinners.Add(carCopy.GetComponent<CONSkinnerController>());
+            var particles = carCopy.GetComponentsInChildren<ParticleSystem>(true);
+            if (particles != null)
             {
-                for (int j = 0; j < pieffs.Length; j++)
+                for (int j = 0; j < particles.Length; j++)
                 {
-                    pieffs[j].Stop();
+                    particles[j].Stop();
                 }
             }
 
@@ -57,9 +57,9 @@ public class GUIGarageCarSelect : MonoBehaviour
                 scale = customScales[i];
             }
 
-            var nGo = scrollSnap.AddIco(einst, scale);
-            Helpers.SetOnGround(einst.transform, einst.transform.position);
-            Debug.Log(nGo.name);
+            var icon = scrollSnap.AddIco(carCopy, scale);
+            Helpers.SetOnGround(carCopy.transform, carCopy.transform.position);
+            Debug.Log(icon.name);
             // Pads camZoom with 1 so every vehicle index has a factor, which keeps the lookups in
             // the zoom handlers in range.
             if (camZoom.Count <= i)

@@ -119,13 +119,13 @@ public class MANGameManager : GameBase
     {
         if (ProgressCokies.shop.cars.Length != ConfigLoader.CarUpgrade.Cars.Count)
         {
-            var nc = new ProgressCokies.Shop.Car[ConfigLoader.CarUpgrade.Cars.Count];
-            System.Array.Copy(ProgressCokies.shop.cars, nc, Mathf.Min(ProgressCokies.shop.cars.Length, nc.Length));
+            var resized = new ProgressCokies.Shop.Car[ConfigLoader.CarUpgrade.Cars.Count];
+            System.Array.Copy(ProgressCokies.shop.cars, resized, Mathf.Min(ProgressCokies.shop.cars.Length, resized.Length));
 
-            for (int i = ProgressCokies.shop.cars.Length; i < nc.Length; i++)
-                nc[i] = new ProgressCokies.Shop.Car();
+            for (int i = ProgressCokies.shop.cars.Length; i < resized.Length; i++)
+                resized[i] = new ProgressCokies.Shop.Car();
 
-            ProgressCokies.shop.cars = nc;
+            ProgressCokies.shop.cars = resized;
         }
     }
 

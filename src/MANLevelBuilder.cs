@@ -123,17 +123,17 @@ public class MANLevelBuilder : MonoBehaviour
 
         if (mat == null) return;
 
-        var ar = GameObject.FindGameObjectsWithTag("SetMaterialGround");
+        var grounds = GameObject.FindGameObjectsWithTag("SetMaterialGround");
 
-        if (ar == null) return;
+        if (grounds == null) return;
 
         var inst = Instantiate(mat);
 
         // Only objects with a MeshRenderer change. sharedMaterial assigns the config asset itself,
         // with no per-renderer copy.
-        for (int i = 0; i < ar.Length; i++)
+        for (int i = 0; i < grounds.Length; i++)
         {
-            var r = ar[i].GetComponent<MeshRenderer>();
+            var r = grounds[i].GetComponent<MeshRenderer>();
             if (r == null) continue;
             r.sharedMaterial = mat;
         }

@@ -231,9 +231,9 @@ public class ParallaxManager : MonoBehaviour {
 
     public void AddCopy(ParallaxItem item)
     {
-        GameObject copyO = Instantiate(item.decor,transform);
-        copyO.SetActive(false);
-        SetNewItem(item, copyO);
+        GameObject decorCopy = Instantiate(item.decor,transform);
+        decorCopy.SetActive(false);
+        SetNewItem(item, decorCopy);
     }
 
     void LateUpdate()

@@ -601,16 +601,16 @@ public class SaloonMan : MonoBehaviour
 
                 List<Reward> taskItems = new List<Reward>(activatedtask.rewardInSalon);
                 string nameblprint = string.Empty;
-                int valueprink = 0;
+                int valuePrint = 0;
                 string itemblprint = string.Empty;
                 bool res = false;
                 for (int i = 0; i < taskItems.Count; i++)
                 {
                     nameblprint = taskItems[i].TypeReward;
-                    res = ConfigLoader.SubstituteBlueprint.GetTypes(nameblprint, ref itemblprint, ref valueprink);    
+                    res = ConfigLoader.SubstituteBlueprint.GetTypes(nameblprint, ref itemblprint, ref valuePrint);    
                     PrizeZone.transform.GetChild(i).GetChild(0).GetComponent<RawImage>().texture =
                         ConfigLoader.TypeReward.FindReward(res ? itemblprint : taskItems[i].TypeReward).Image;
-                    TextReward.transform.GetChild(i).GetComponent<Text>().text = "+"+(res ?  valueprink.ToString() : taskItems[i].Suma.ToString());
+                    TextReward.transform.GetChild(i).GetComponent<Text>().text = "+"+(res ?  valuePrint.ToString() : taskItems[i].Suma.ToString());
                     PrizeZone.transform.GetChild(i).gameObject.SetActive(true);
                     TextReward.transform.GetChild(i).gameObject.SetActive(true);
                 }
@@ -741,9 +741,9 @@ public class SaloonMan : MonoBehaviour
 
     private void CheckGarage(bool instantly = false, int i = 0)
     {   
-        int tshowPrint = ProgressCokies.shop.cars[i].bluePrintShow;
+        int bluePrintShow = ProgressCokies.shop.cars[i].bluePrintShow;
         bool isok = ProgressCokies.shop.cars[i].BluePrint >=
-                    ConfigLoader.CarUpgrade.Cars[i].CountBluePrint && tshowPrint != 0;
+                    ConfigLoader.CarUpgrade.Cars[i].CountBluePrint && bluePrintShow != 0;
         // Car slot 1 never triggers the garage while it has fewer than 2 blueprints.
         bool closedzero = (i == 1 && ProgressCokies.shop.cars[i].BluePrint < 2);
         // The collect-car tutorial is armed only on reaching exactly 2 blueprints for slot 1, and
@@ -752,7 +752,7 @@ public class SaloonMan : MonoBehaviour
                         !ProgressCokies.progressGame.showCollectCar;
         // Leaving for the garage requires bluePrintShow to be non-zero. LoadToCar is set only for
         // slots other than 0.
-        if (!closedzero && tshowPrint != 0)
+        if (!closedzero && bluePrintShow != 0)
         {
             if (i != 0)
                 GUIGarageModel.LoadToCar = i;
